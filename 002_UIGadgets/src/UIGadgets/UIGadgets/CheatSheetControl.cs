@@ -1,0 +1,392 @@
+using System;
+using System.Windows.Forms;
+using System.Windows.Forms.Design;
+using System.Drawing;
+using System.Xml;
+using System.Drawing.Design;
+
+
+namespace PrinoVex.Gadgets
+{
+	public class CheatSheetControl : UserControl
+	{
+		CollapsablePanel helpPanel;
+		CollapsablePanel suppportPanel;
+		private System.ComponentModel.IContainer components;
+		private TableLayoutPanel tableLayoutPanel1;
+		private Panel pnl_Help;
+		private Panel pnl_support;
+		private WebBrowser webBrowser2;
+
+		public CheatSheetControl()
+		{
+			InitializeComponent();
+
+		}
+
+		protected override CreateParams CreateParams
+		{
+			get
+			{
+				CreateParams param = base.CreateParams;
+				param.Style &= ~0x02000000;  // Turn off WS_CLIPCHILDREN
+				return param;
+			}
+		}
+		public string ContentsXMLPath
+		{
+			set
+			{
+				this.Controls.Clear();
+				InitializeComponent();
+				this.Dock = DockStyle.Fill;
+				try
+				{
+					addSupportPanel();
+
+					XmlDocument xmlDoc = new XmlDocument();
+					xmlDoc.XmlResolver = null;
+					xmlDoc.Load(value);
+
+					buildCollapsablePanel(xmlDoc);
+				}
+				catch (Exception ex)
+				{
+					Util.ShowAlert("CheetSheetControl->ContentsXMLPath", ex.Message);
+				}
+			}
+		}
+
+		public string ContentsXML
+		{
+			set
+			{
+				try
+				{
+					this.Controls.Clear();
+					InitializeComponent();
+					this.Dock = DockStyle.Fill;
+					addSupportPanel();
+
+					XmlDocument xmlDoc = new XmlDocument();
+					xmlDoc.XmlResolver = null;
+					xmlDoc.LoadXml(value);
+
+					buildCollapsablePanel(xmlDoc);
+				}
+				catch (Exception ex)
+				{
+					Util.ShowAlert("CheetSheetControl->ContentsXML", ex.Message);
+				}
+			}
+		}
+
+		private void addSupportPanel()
+		{
+			suppportPanel = new CollapsablePanel();
+			suppportPanel.Animation_Rate = 7;
+			suppportPanel.ContentPane = null;
+			suppportPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+			suppportPanel.Font = new System.Drawing.Font("Verdana", 12, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			suppportPanel.Location = new System.Drawing.Point(0, 0);
+			suppportPanel.Name = "suppportPanel";
+			suppportPanel.Size = new System.Drawing.Size(10, 10);
+			suppportPanel.HeaderLabel = "24X7 Online Support";
+			suppportPanel.ContentPane_HEIGHT = 200;
+
+			//Hide control
+			suppportPanel.pictureBox_plusMinusImage.Hide();
+			suppportPanel.headerLabel.Location = suppportPanel.pictureBox_plusMinusImage.Location;
+
+			System.Windows.Forms.WebBrowser webBrowser1 = new WebBrowser();
+			webBrowser1.Location = new System.Drawing.Point(0, 0);
+			webBrowser1.Margin = new Padding(0, 0, 0, 0);
+
+			try
+			{
+				webBrowser1.Navigate(Application.StartupPath + @"\HtmlPages\supportHtml.html");
+			}
+			catch (Exception supportHTMLEx)
+			{
+				MessageBox.Show(supportHTMLEx.Message + supportHTMLEx.StackTrace);
+			}
+
+			webBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
+			webBrowser1.ScrollBarsEnabled = false;
+
+			suppportPanel.helpContentPanel.AutoScroll = false;
+			suppportPanel.AutoScroll = false;
+
+			suppportPanel.helpContentPanel.Dock = DockStyle.Fill;
+			suppportPanel.helpContentPanel.Controls.Add(webBrowser1);
+
+			pnl_support.Controls.Add(suppportPanel);
+			this.Refresh();
+		}
+
+		private void webBrowser_Navigating(object sender, WebBrowserNavigatingEventArgs e)
+		{
+			e.Cancel = true;
+			System.Diagnostics.Process p = new System.Diagnostics.Process();
+			p.StartInfo.FileName = e.Url.ToString();
+			p.Start();
+		}
+
+		
+		private void buildCollapsablePanel(XmlDocument xmlDoc)
+		{
+			try
+			{
+				// mylist contains all the child nodes of the main node
+				XmlElement root = xmlDoc.DocumentElement;
+				System.Collections.Generic.List<XmlNode> myList = new System.Collections.Generic.List<XmlNode>();
+
+				while (root.HasChildNodes)
+				{
+					myList.Add(root.RemoveChild(root.FirstChild));
+				}
+				// reverse order in mylist
+				for (int i = myList.Count - 1; i >= 0; i--)
+				{
+					root.AppendChild(myList[i]);
+				}
+				//end reversing
+
+				string title, body, isCollapse, heightStr;
+				int height;
+
+				foreach (XmlNode node in root.ChildNodes)
+				{
+					title = "";
+					body = "";
+					heightStr = "100";
+					isCollapse = "True";
+					height = 0;
+
+					if (node.ChildNodes.Item(0).ChildNodes.Item(0) != null)
+						title = node.ChildNodes.Item(0).ChildNodes.Item(0).Value;
+
+					if (node.ChildNodes.Item(1).ChildNodes.Item(0) != null)
+						body = node.ChildNodes.Item(1).InnerXml;
+
+					if (node.ChildNodes.Item(2).ChildNodes.Item(0) != null)
+						isCollapse = node.ChildNodes.Item(2).ChildNodes.Item(0).Value;
+
+					if (node.ChildNodes.Item(3).ChildNodes.Item(0) != null)
+					{
+						heightStr = node.ChildNodes.Item(3).ChildNodes.Item(0).Value;
+						height = Int32.Parse(heightStr);
+						height = (int)((float)this.Height * (float)((float)height / 100f));
+					}
+					addNewPanel(title, body, isCollapse, height);
+				}
+			}
+			catch (Exception ex)
+			{
+				Util.ShowAlert("CheetSheetControl->buildCollapsablePanel", ex.Message + ex.StackTrace);
+			}
+		}
+
+		private void addNewPanel(string title, string body, string isCollapsable, int height)
+		{
+			helpPanel = new CollapsablePanel();
+			helpPanel.Animation_Rate = 7;
+			helpPanel.ContentPane = null;
+			helpPanel.Dock = System.Windows.Forms.DockStyle.Top;
+			helpPanel.Font = new System.Drawing.Font("Verdana", 12, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			helpPanel.Location = new System.Drawing.Point(0, 0);
+			helpPanel.Name = "helpPanel";
+			helpPanel.Size = new System.Drawing.Size(10, 10);
+			helpPanel.HeaderLabel = title;;
+			helpPanel.ContentPane_HEIGHT = height;
+
+			if (isCollapsable.ToUpper() == "FALSE")
+			{
+				helpPanel.pictureBox_plusMinusImage.Hide();
+				helpPanel.headerLabel.Location = helpPanel.pictureBox_plusMinusImage.Location; ;
+			}
+
+			WebBrowser webBrowser1 = new WebBrowser();
+			body = body.Trim();
+
+			try
+			{
+				webBrowser1.Navigate(Application.StartupPath + body);
+			}
+			catch (Exception helpHTMLEx)
+			{
+				MessageBox.Show(helpHTMLEx.Message + helpHTMLEx.StackTrace);
+			}
+
+			webBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
+
+			helpPanel.helpContentPanel.Controls.Add(webBrowser1);
+			helpPanel.helpContentPanel.Dock = DockStyle.Fill;
+			helpPanel.Dock = DockStyle.Fill;
+			pnl_Help.Controls.Add(helpPanel);
+			this.Refresh();
+		}
+
+		public void UpdateHelpPanel(string contentsXml)
+		{
+			try
+			{
+				string title, body, isCollapse, heightStr;
+				int height;
+				XmlDocument xmlDoc;
+				Exception ex;
+				title = "";
+				body = "body";
+				heightStr = "100";
+				isCollapse = "TRUE";
+				height = 0;
+
+				xmlDoc = new XmlDocument();
+				xmlDoc.XmlResolver = null;
+				try
+				{
+					xmlDoc.LoadXml(contentsXml);
+				}
+				catch(Exception e)
+				{
+					ex= e;
+					xmlDoc.Load(contentsXml);
+				}
+				XmlElement root = xmlDoc.DocumentElement;
+				foreach (XmlNode node in root.ChildNodes)
+				{
+					if (node.ChildNodes.Item(0).ChildNodes.Item(0) != null)
+						title = node.ChildNodes.Item(0).ChildNodes.Item(0).Value;
+
+					if (node.ChildNodes.Item(1).ChildNodes.Item(0) != null)
+						body = node.ChildNodes.Item(1).InnerXml;
+
+					if (node.ChildNodes.Item(2).ChildNodes.Item(0) != null)
+						isCollapse = node.ChildNodes.Item(2).ChildNodes.Item(0).Value;
+
+					if (node.ChildNodes.Item(3).ChildNodes.Item(0) != null)
+					{
+						heightStr = node.ChildNodes.Item(3).ChildNodes.Item(0).Value;
+						height = Int32.Parse(heightStr);
+						height = (int)((float)this.Height * (float)((float)height / 100f));
+					}
+					WebBrowser webBrowser1 = new WebBrowser();
+
+
+					body = body.Trim();
+					try
+					{
+						webBrowser1.Navigate(Application.StartupPath + body);
+					}
+					catch (Exception helpHTMLEx)
+					{
+						MessageBox.Show(helpHTMLEx.Message + helpHTMLEx.StackTrace);
+					}
+					
+					webBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
+				
+					webBrowser1.ScrollBarsEnabled = false;
+					helpPanel.helpContentPanel.Controls.Clear();
+					helpPanel.helpContentPanel.Controls.Add(webBrowser1);
+				 }
+			}
+			catch (Exception exe)
+			{
+				Util.ShowAlert("CheetSheetControl->UpdateHelpPanel", exe.Message + exe.StackTrace);
+			}
+		}
+
+
+
+		/// <summary> 
+		/// Clean up any resources being used.
+		/// </summary>
+		/// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+		protected override void Dispose(bool disposing)
+		{
+			if (disposing && (components != null))
+			{
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		#region Component Designer generated code
+
+		/// <summary> 
+		/// Required method for Designer support - do not modify 
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
+			this.pnl_Help = new System.Windows.Forms.Panel();
+			this.pnl_support = new System.Windows.Forms.Panel();
+			this.webBrowser2 = new System.Windows.Forms.WebBrowser();
+			this.tableLayoutPanel1.SuspendLayout();
+			this.pnl_support.SuspendLayout();
+			this.SuspendLayout();
+			// 
+			// tableLayoutPanel1
+			// 
+			this.tableLayoutPanel1.ColumnCount = 1;
+			this.tableLayoutPanel1.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle());
+			this.tableLayoutPanel1.Controls.Add(this.pnl_Help, 0, 0);
+			this.tableLayoutPanel1.Controls.Add(this.pnl_support, 0, 1);
+			this.tableLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.tableLayoutPanel1.Location = new System.Drawing.Point(0, 0);
+			this.tableLayoutPanel1.Margin = new System.Windows.Forms.Padding(0);
+			this.tableLayoutPanel1.Name = "tableLayoutPanel1";
+			this.tableLayoutPanel1.RowCount = 2;
+			this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 70F));
+			this.tableLayoutPanel1.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 30F));
+			this.tableLayoutPanel1.Size = new System.Drawing.Size(1268, 573);
+			this.tableLayoutPanel1.TabIndex = 0;
+			// 
+			// pnl_Help
+			// 
+			this.pnl_Help.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.pnl_Help.Location = new System.Drawing.Point(0, 0);
+			this.pnl_Help.Margin = new System.Windows.Forms.Padding(0);
+			this.pnl_Help.Name = "pnl_Help";
+			this.pnl_Help.Size = new System.Drawing.Size(1268, 401);
+			this.pnl_Help.TabIndex = 0;
+			// 
+			// pnl_support
+			// 
+			this.pnl_support.Controls.Add(this.webBrowser2);
+			this.pnl_support.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.pnl_support.Location = new System.Drawing.Point(3, 404);
+			this.pnl_support.Name = "pnl_support";
+			this.pnl_support.Size = new System.Drawing.Size(1262, 166);
+			this.pnl_support.TabIndex = 1;
+			// 
+			// webBrowser2
+			// 
+			this.webBrowser2.Dock = System.Windows.Forms.DockStyle.Fill;
+			this.webBrowser2.Location = new System.Drawing.Point(0, 0);
+			this.webBrowser2.MinimumSize = new System.Drawing.Size(20, 20);
+			this.webBrowser2.Name = "webBrowser2";
+			this.webBrowser2.Size = new System.Drawing.Size(1262, 166);
+			this.webBrowser2.TabIndex = 0;
+			// 
+			// CheatSheetControl
+			// 
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.BackColor = System.Drawing.Color.White;
+			this.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+			this.Controls.Add(this.tableLayoutPanel1);
+			this.Margin = new System.Windows.Forms.Padding(0);
+			this.Name = "CheatSheetControl";
+			this.Size = new System.Drawing.Size(1268, 573);
+			this.tableLayoutPanel1.ResumeLayout(false);
+			this.pnl_support.ResumeLayout(false);
+			this.ResumeLayout(false);
+
+		}
+
+		#endregion
+	}
+
+}
