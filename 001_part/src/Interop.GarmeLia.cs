@@ -54,6 +54,12 @@ namespace GarmeLia {
         void GetUnReadStatus(int NoteID, ref short val);
     }
     
+    [Guid("1BCB850E-9786-4A87-992A-045231B76180")]
+    [CoClass(typeof(LotusNotesReaderClass))]
+    [ComImport()]
+    public interface LotusNotesReader : ILotusNotesReader {
+    }
+    
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
     [Guid("FAE82028-04D3-4FC4-AC17-B1DE9B03579D")]

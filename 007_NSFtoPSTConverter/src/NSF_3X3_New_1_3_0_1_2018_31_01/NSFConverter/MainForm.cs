@@ -13,6 +13,7 @@ using System.IO;
 using GarmeLia;
 using Microsoft.Win32;
 using SysFramework.Tools;
+using Requisite = PrinoVex.Gadgets.Requisite;
 
 
 namespace NSFConverter

@@ -7,11 +7,9 @@ using SysFramework;
 
 using SysFramework.Tools;
 
-using SysFramework.SupportClasses;
 using System.Collections;
 using log4net;
 using System.Diagnostics;
-using DDay.iCal;
 
 namespace NSFConverter
 {

@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace Tests
+{
+    /// <summary>
+    /// Answers the modal dialogs that the program opens while a test drives it, and records their titles and texts.
+    /// </summary>
+    internal sealed class DialogWatcher : IDisposable
+    {
+        private readonly Timer m_objTimer = new Timer { Interval = 100 };
+        private readonly DialogResult m_objAnswer;
+        public readonly List<string> Titles = new List<string>();
+        public readonly List<string> Texts = new List<string>();
+
+        public DialogWatcher(DialogResult p_objAnswer = DialogResult.OK)
+        {
+            m_objAnswer = p_objAnswer;
+            m_objTimer.Tick += delegate
+            {
+                foreach (Form objForm in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                {
+                    Titles.Add(objForm.Text);
+                    Texts.Add(TextOf(objForm));
+                    objForm.DialogResult = m_objAnswer;
+                }
+            };
+            m_objTimer.Start();
+        }
+
+        private static string TextOf(Control p_objControl)
+        {
+            // Mono's message box draws its text itself and keeps it in a field
+            string strOwn = Convert.ToString(p_objControl.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(p_objControl));
+            return strOwn + string.Join("\n", p_objControl.Controls.Cast<Control>().Select(c => c.Text + "\n" + TextOf(c)));
+        }
+
+        public void Dispose()
+        {
+            m_objTimer.Dispose();
+        }
+    }
+}
