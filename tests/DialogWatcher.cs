@@ -12,19 +12,26 @@ namespace Tests
     {
         private readonly Timer m_objTimer = new Timer { Interval = 100 };
         private readonly DialogResult m_objAnswer;
+        private readonly Action<Form> m_objAction;
         public readonly List<string> Titles = new List<string>();
         public readonly List<string> Texts = new List<string>();
 
-        public DialogWatcher(DialogResult p_objAnswer = DialogResult.OK)
+        /// <param name="p_objAnswer">the button pressed in each dialog</param>
+        /// <param name="p_objAction">what to do in a dialog instead; it must close the dialog</param>
+        public DialogWatcher(DialogResult p_objAnswer = DialogResult.OK, Action<Form> p_objAction = null)
         {
             m_objAnswer = p_objAnswer;
+            m_objAction = p_objAction;
             m_objTimer.Tick += delegate
             {
                 foreach (Form objForm in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
                 {
                     Titles.Add(objForm.Text);
                     Texts.Add(TextOf(objForm));
-                    objForm.DialogResult = m_objAnswer;
+                    if (m_objAction != null)
+                        m_objAction(objForm);
+                    else
+                        objForm.DialogResult = m_objAnswer;
                 }
             };
             m_objTimer.Start();
@@ -35,6 +42,12 @@ namespace Tests
             // Mono's message box draws its text itself and keeps it in a field
             string strOwn = Convert.ToString(p_objControl.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(p_objControl));
             return strOwn + string.Join("\n", p_objControl.Controls.Cast<Control>().Select(c => c.Text + "\n" + TextOf(c)));
+        }
+
+        /// <summary>Whether a dialog showed the text.</summary>
+        public bool Saw(string p_strText)
+        {
+            return Texts.Any(t => t.Contains(p_strText));
         }
 
         public void Dispose()

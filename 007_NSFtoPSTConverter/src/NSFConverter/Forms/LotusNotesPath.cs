@@ -28,7 +28,7 @@ namespace NSFConverter
         {
             InitializeComponent();
             FilterControl.CloseFlag = true;
-            string strLNPath = ConfigurationManager.AppSettings["LNPath"];
+            string strLNPath = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["LNPath"].Value;
             txtLotusNotesPath.Text = string.IsNullOrEmpty(strLNPath) ? FilterControl.TmpLotusNotesPath : strLNPath;
         }
         #endregion Constructor

@@ -35,6 +35,7 @@ namespace NSFConverter
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemHelpcontent;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemPrerequisite;
         private System.Windows.Forms.ToolStripMenuItem registerLotusCOMToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemcheckLog;
 
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItem1;
         private System.Windows.Forms.ToolStripMenuItem toolStripMenuItemConfigure;
@@ -742,7 +743,7 @@ namespace NSFConverter
                 {
 
                     FilterControl.isSave = false;
-                    string strLNPath = ConfigurationManager.AppSettings["LNPath"].ToString();
+                    string strLNPath = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["LNPath"].Value;
 
                     if (!string.IsNullOrEmpty(strLNPath))
                     {
@@ -949,6 +950,7 @@ namespace NSFConverter
             this.toolStripMenuItemRegisterComp = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemPrerequisite = new System.Windows.Forms.ToolStripMenuItem();
             this.registerLotusCOMToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.toolStripMenuItemcheckLog = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemConfigure = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItemImportMail = new System.Windows.Forms.ToolStripMenuItem();
@@ -1044,7 +1046,8 @@ namespace NSFConverter
             this.toolStripMenuItemHelpcontent,
             this.toolStripMenuItemRegisterComp,
             this.toolStripMenuItemPrerequisite,
-            this.registerLotusCOMToolStripMenuItem});
+            this.registerLotusCOMToolStripMenuItem,
+            this.toolStripMenuItemcheckLog});
             this.toolStripMenuItemHelp.Font = new System.Drawing.Font("Verdana", 9F);
             this.toolStripMenuItemHelp.ForeColor = System.Drawing.SystemColors.ControlText;
             this.toolStripMenuItemHelp.Name = "toolStripMenuItemHelp";
@@ -1093,6 +1096,13 @@ namespace NSFConverter
             this.registerLotusCOMToolStripMenuItem.Size = new System.Drawing.Size(203, 22);
             this.registerLotusCOMToolStripMenuItem.Text = "Register Lotus COM";
             this.registerLotusCOMToolStripMenuItem.Click += new System.EventHandler(this.registerLotusCOMToolStripMenuItem_Click);
+            // 
+            // toolStripMenuItemcheckLog
+            // 
+            this.toolStripMenuItemcheckLog.Name = "toolStripMenuItemcheckLog";
+            this.toolStripMenuItemcheckLog.Size = new System.Drawing.Size(203, 22);
+            this.toolStripMenuItemcheckLog.Text = "View Log";
+            this.toolStripMenuItemcheckLog.Click += new System.EventHandler(this.toolStripMenuItemcheckLog_Click);
             // 
             // toolStripMenuItem1
             // 
