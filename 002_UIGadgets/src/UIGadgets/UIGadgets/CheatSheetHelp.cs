@@ -138,7 +138,6 @@ namespace PrinoVex.Gadgets
 
 			helpPanel.helpContentPanel.Controls.Add(webBrowser1);
 			helpPanel.helpContentPanel.Dock = DockStyle.Fill;
-			helpPanel.Dock = DockStyle.Fill;
 			pnl_Help.Controls.Add(helpPanel);
 			this.Refresh();
 		}
