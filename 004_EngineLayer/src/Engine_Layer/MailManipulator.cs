@@ -3,8 +3,6 @@
 
 using System;
 using MailBee.Mime;
-using MailBee.Smime;
-using MailBee.TnefMime;
 using TORTEZA.SysMessagingItems;
 using System.Text;
 using System.IO;
@@ -21,7 +19,6 @@ using Itenso.Rtf.Converter.Image;
 using Itenso.Rtf.Converter.Html;
 using Itenso.Rtf.Interpreter;
 using Itenso.Rtf.Parser;
-using MailBee.Pop3Mail;
 using System.Windows.Forms;
 using Attachment = TORTEZA.SysMessagingItems.Attachment;
 

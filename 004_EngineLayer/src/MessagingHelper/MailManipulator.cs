@@ -3,8 +3,6 @@ using System.Collections;
 using System.IO;
 using TORTEZA.SysMessagingItems;
 //EmailHelper Libraries
-using Aspose.Email.Pop3;
-using Aspose.Email.Imap;
 using System.Collections.Generic;
 //End of EmailHelper Libraries
 using System.Windows.Forms;

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 
 using MailBee.Mime;
 using MailBee.Outlook;
-using MailExaminerCommon;
 using log4net;
 using TORTEZA.Writer;
 using TORTEZA.SysMessagingItems;

@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.IO;
-using SysWriterCommon;
-using TORTEZA.MessagingHelper.Helper;
 using TORTEZA.SysMessagingItems;
 using System.Reflection;
 using TORTEZA.Writer;

@@ -7,9 +7,7 @@ using System.Windows.Forms;
 
 using MailBee;
 using MailBee.Mime;
-using MailBee.ImapMail;
 using TORTEZA.SysMessagingItems;
-using MailBee.IO;
 using Attachment = TORTEZA.SysMessagingItems.Attachment;
 
 namespace TORTEZA.MessagingHelper

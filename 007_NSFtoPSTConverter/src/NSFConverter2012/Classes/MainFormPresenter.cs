@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using log4net;
 using SysFramework.Tools;
-using TORTEZA.DBReader.NSFReaderX;
 using TORTEZA.Writer;
 using System.Data;
 using NSFConverter.Manager;

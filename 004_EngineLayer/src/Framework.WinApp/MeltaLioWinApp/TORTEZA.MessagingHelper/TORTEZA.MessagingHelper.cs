@@ -6,10 +6,8 @@ using System.Collections;
 using System.Net.Mail;
 using System.Text;
 using System.Diagnostics;
-using Aspose ;
 using Chilkat;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.Logger;
 using log4net;
 using Itenso.Rtf;
 using Itenso.Rtf.Interpreter;
@@ -23,7 +21,6 @@ using System.Drawing;
 using MailBee.Mime;
 using Aspose.Email.Outlook;
 using Aspose.Email.Mail;
-using Aspose.Email.Mime;
 using LoadOptions = Aspose.Email.Outlook.LoadOptions;
 using System.Runtime.CompilerServices;
 

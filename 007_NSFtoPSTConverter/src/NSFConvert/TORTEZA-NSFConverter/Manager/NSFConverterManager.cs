@@ -1,13 +1,10 @@
 using System;
 using System.Windows.Forms;
-using NSF;
 using TORTEZA.Writer;
-using TORTEZA.Reader.MailBoxExplorer;
 using SysFramework.Tools;
 using TORTEZA.Reader;
 using TORTEZA.MailExaminerCommon;
 using log4net;
-using TORTEZA.UIGadgets;
 
 namespace NSFConverter.Manager
 {
@@ -253,7 +250,7 @@ namespace NSFConverter.Manager
             {
 
 
-                m_ReadingManager.ScanCompletion -= new global::TORTEZA.Reader.ReadingManager.Scaning(m_ReadingManager_ScanCompletion);
+                m_ReadingManager.ScanCompletion -= new ReadingManager.Scaning(m_ReadingManager_ScanCompletion);
                 m_ReadingManager.ScanCompletion += new ReadingManager.Scaning(m_ReadingManager_ScanCompletion);
 
                 m_ReadingManager.EventForMail -= new ReadingManager.event_Mail(m_ReadingManager_EventForMail);

@@ -3,7 +3,6 @@ namespace TORTEZA.MessagingHelper
     using Aspose.Email.Outlook;
     using TORTEZA.MailExaminerCommon;
     using TORTEZA.SysMessagingItems;
-    using TORTEZA.SysMessagingItems.Utils;
     using Chilkat;
     using log4net;
     using MailBee.Mime;

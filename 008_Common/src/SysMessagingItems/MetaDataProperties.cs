@@ -1,0 +1,23 @@
+using System.Drawing.Imaging;
+
+namespace TORTEZA.SysMessagingItems
+{
+    /// <summary>
+    /// Metadata of a document; its public properties are what the document hash codes are computed from.
+    /// </summary>
+    public class MetaDataProperties
+    {
+    }
+
+    /// <summary>
+    /// Settings for the images that an RTF to HTML conversion writes out.
+    /// </summary>
+    public class ProgramSettings
+    {
+        /// <summary>File name pattern of an image: {0} is the image's number, {1} its extension.</summary>
+        public string ImageFileNamePattern { get; set; } = "Image{0}{1}";
+
+        /// <summary>Format the images are saved in.</summary>
+        public ImageFormat ImageFormat { get; set; } = ImageFormat.Png;
+    }
+}
