@@ -5,9 +5,9 @@ using System.Runtime.CompilerServices;
 using Logger;
 
 
-namespace WriterManager2
+namespace TORTEZA.WriterManager
 {
-    class WriterManager
+    public class WriterManager
     {
         private ExceptionLogger m_LogFileObj;
 
@@ -17,7 +17,7 @@ namespace WriterManager2
 
         #region  " CreateInstance "
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal object CreateInstance(string p_DllPATH, object[] p_objParams)
+        public object CreateInstance(string p_DllPATH, object[] p_objParams)
         {
             object objResponder = null;
             try

@@ -385,7 +385,7 @@ namespace NSFConverter.Manager
 
                 WriterManager objWriterManager = new WriterManager();
 
-                m_ObjWriter = (IWriter)objWriterManager.GetWriter(strWriterDllpath, strWriterReflectionClassName, obj);
+                m_ObjWriter = (IWriter)objWriterManager.CreateInstance(strWriterDllpath, obj);
                 m_ObjWriter.DiskFullContinue = true;
 
                 if (m_ObjWriter != null)
@@ -445,7 +445,7 @@ namespace NSFConverter.Manager
 
                 WriterManager objWriterManager = new WriterManager();
 
-                m_ObjWriter = (IWriter)objWriterManager.GetWriter(strWriterDllpath, strWriterReflectionClassName, obj);
+                m_ObjWriter = (IWriter)objWriterManager.CreateInstance(strWriterDllpath, obj);
 
                 m_ObjWriter.DiskFullContinue = true;
 
