@@ -118,11 +118,13 @@ namespace Stubs
             {
                 objText = new TextPart("plain");
                 objText.SetText(objEncoding, m_strText);
+                objText.ContentTransferEncoding = objText.GetBestEncoding(EncodingConstraint.SevenBit);
             }
             if (m_strHtml != null)
             {
                 objHtml = new TextPart("html");
                 objHtml.SetText(objEncoding, m_strHtml);
+                objHtml.ContentTransferEncoding = objHtml.GetBestEncoding(EncodingConstraint.SevenBit);
             }
 
             List<MimeEntity> lstRelated = new List<MimeEntity>();

@@ -684,7 +684,7 @@ namespace TORTEZA.MessagingHelper
                             {
                                 this.m_objMail.SenderEmailAddress = f_objMail.GetHeaderField(strHeaderFieldName);                                
                             }
-                            else
+                            else if (string.IsNullOrEmpty(this.m_objMail.SenderName))
                             {
                                 this.m_objMail.SenderName = f_objMail.GetHeaderField(strHeaderFieldName);
                             }

@@ -244,7 +244,7 @@ namespace TORTEZA.MessagingHelper
                                             {
                                                 attchment = new Aspose.Email.Mail.Attachment(extractedFilePath);
 
-                                                attchment.Name = attachment.FileName + strExt;
+                                                attchment.Name = attachment.FileName + (Path.GetExtension(attachment.FileName) == strExt ? "" : strExt);
                                                 if (string.IsNullOrEmpty(attachment.FileName))
                                                 {
                                                     attchment.Name = attachment.DisplayName + strExt;
@@ -261,7 +261,7 @@ namespace TORTEZA.MessagingHelper
                                             else
                                             {
                                                 attchment = new Aspose.Email.Mail.Attachment(extractedFilePath);
-                                                attchment.Name = attachment.FileName + strExt;
+                                                attchment.Name = attachment.FileName + (Path.GetExtension(attachment.FileName) == strExt ? "" : strExt);
                                                 if (string.IsNullOrEmpty(attachment.FileName))
                                                 {
                                                     attchment.Name = attachment.DisplayName + strExt;
@@ -306,7 +306,7 @@ namespace TORTEZA.MessagingHelper
                                                 {
                                                     attchment = new Aspose.Email.Mail.Attachment(strNewFileName);
 
-                                                    attchment.Name = attachment.FileName + strExt;
+                                                    attchment.Name = attachment.FileName + (Path.GetExtension(attachment.FileName) == strExt ? "" : strExt);
                                                     if (string.IsNullOrEmpty(attachment.FileName))
                                                     {
                                                         attchment.Name = attachment.DisplayName + strExt;
@@ -322,7 +322,7 @@ namespace TORTEZA.MessagingHelper
                                                 else
                                                 {
                                                     attchment = new Aspose.Email.Mail.Attachment(strNewFileName);
-                                                    attchment.Name = attachment.FileName + strExt;
+                                                    attchment.Name = attachment.FileName + (Path.GetExtension(attachment.FileName) == strExt ? "" : strExt);
                                                     if (string.IsNullOrEmpty(attachment.FileName))
                                                     {
                                                         attchment.Name = attachment.DisplayName + strExt;
@@ -368,7 +368,7 @@ namespace TORTEZA.MessagingHelper
                                             {
                                                 attchment = new Aspose.Email.Mail.Attachment(strNewFileName);
 
-                                                attchment.Name = attachment.FileName + strExt;
+                                                attchment.Name = attachment.FileName + (Path.GetExtension(attachment.FileName) == strExt ? "" : strExt);
                                                 if (string.IsNullOrEmpty(attachment.FileName))
                                                 {
                                                     attchment.Name = attachment.DisplayName + strExt;
@@ -384,7 +384,7 @@ namespace TORTEZA.MessagingHelper
                                             else
                                             {
                                                 attchment = new Aspose.Email.Mail.Attachment(strNewFileName);
-                                                attchment.Name = attachment.FileName + strExt;
+                                                attchment.Name = attachment.FileName + (Path.GetExtension(attachment.FileName) == strExt ? "" : strExt);
                                                 if (string.IsNullOrEmpty(attachment.FileName))
                                                 {
                                                     attchment.Name = attachment.DisplayName + strExt;

@@ -391,7 +391,7 @@ namespace TORTEZA.MessagingHelper
                                 }
                             }
                         }
-                        else if (p_emailItem.BCC.Contains(";"))
+                        else
                         {
                             string[] arrBcc = p_emailItem.BCC.ToString().Split(';');
                             foreach (string emailid in arrBcc)
@@ -448,7 +448,7 @@ namespace TORTEZA.MessagingHelper
                                 }
                             }
                         }
-                        else if (p_emailItem.CC.Contains(";"))
+                        else
                         {
                             string[] arrCc = p_emailItem.CC.ToString().Split(';');
                             foreach (string emailid in arrCc)
@@ -504,7 +504,7 @@ namespace TORTEZA.MessagingHelper
                                 }
                             }
                         }
-                        else if (p_emailItem.To.Contains(";"))
+                        else
                         {
                             string[] arrTo = p_emailItem.To.ToString().Split(';');
                             foreach (string emailid in arrTo)

@@ -749,16 +749,11 @@ namespace TORTEZA.MessagingHelper
                         intIndexOfStart += strCharsetString.Length;
 
                         string strMain = p_strHtmlBody.Substring(intIndexOfStart);
-                        if (p_strHtmlBody.Contains("charset=\""))
-                        {
-                            intIndexOfEnd = p_strHtmlBody.IndexOf("\"", intIndexOfStart + 1);
-                        }
-                        else
-                            intIndexOfEnd = p_strHtmlBody.IndexOf("\n", intIndexOfStart + 1);
-                        if (intIndexOfEnd == -1)
-                            intIndexOfEnd = p_strHtmlBody.IndexOf(";", intIndexOfStart + 1);
-                        if (intIndexOfEnd == -1)
-                            intIndexOfEnd = p_strHtmlBody.IndexOf(" ", intIndexOfStart + 1);
+                        if (strMain.StartsWith("\"") || strMain.StartsWith("'"))
+                            intIndexOfStart++;
+                        intIndexOfEnd = intIndexOfStart;
+                        while (intIndexOfEnd < p_strHtmlBody.Length && (char.IsLetterOrDigit(p_strHtmlBody[intIndexOfEnd]) || "-_.:".IndexOf(p_strHtmlBody[intIndexOfEnd]) != -1))
+                            intIndexOfEnd++;
                         if (intIndexOfEnd != -1 && intIndexOfEnd > intIndexOfStart)
                             intLengthOfString = intIndexOfEnd - intIndexOfStart;
 
