@@ -218,6 +218,68 @@ namespace HtmlWriter2
             return ItemCreated;
         }
 
+        /// <summary>
+        /// Items without their CreateParams carry no destination: not supported (as in the MSG writer).
+        /// </summary>
+        public override bool AddFolderItems(TORTEZA.SysMessagingItems.Folder p_objFolder, GenericMessageItem[] p_objItems)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
+        /// Writes each item as AddItem does; raises OnExportSuccess / OnExportFailure for each of them.
+        /// </summary>
+        public override bool AddFolderItems(TORTEZA.SysMessagingItems.Folder p_objFolder, TORTEZA.Writer.CreateParams[] p_objParams)
+        {
+            String FuncName = "AddFolderItems";
+            bool Created = true;
+            ItemInfo InfoObj = null;
+            bool ItemCreated = false;
+            try
+            {
+                for (int count = 0; count < p_objParams.Length; count++)
+                {
+                    InfoObj = new ItemInfo();
+                    ItemCreated = false;
+                    try
+                    {
+                        if (p_objParams[count] != null && p_objParams[count].objGenericMsgItem != null)
+                            Add(p_objParams[count], ref ItemCreated, ref Created, ref InfoObj);
+                        else
+                            Message.ObjLogger.Error(CLASS_NAME + "->" + FuncName + " :: Generic item object is null.");
+                    }
+                    catch (Exception ex)
+                    {
+                        Message.ObjLogger.Error(CLASS_NAME + "->" + FuncName + " :: " + ex.Message);
+                        Message.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
+                    }
+                    finally
+                    {
+                        if (ItemCreated)
+                            RaiseOnExportSuccess(InfoObj);
+                        else
+                        {
+                            Created = false;
+                            InfoObj.ErrorMsg = "Fail To Export";
+                            RaiseOnExportFailure(InfoObj);
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Created = false;
+                Message.ObjLogger.Error(CLASS_NAME + "->" + FuncName + " :: " + ex.Message);
+                Message.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
+            }
+            finally
+            {
+                p_objFolder = null;
+                p_objParams = null;
+            }
+            return Created;
+        }
+
         private void Add(CreateParams p_Params, ref bool itemCreated, ref bool created, ref ItemInfo f_InfoObj  )
         {
             Mail Mail_Item = null;
