@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using log4net;
+using NSFConverter.Classes;
 using SysFramework.Tools;
 
 namespace NSFConverter
@@ -31,6 +32,7 @@ namespace NSFConverter
 
         /// <summary>The live status report of the conversion.</summary>
         public Status_Report StatusReportObj = null;
+        private MainFormPresenter m_objPresenter = null;
 
         private Label lblStep;
         private GroupBox grpItems;
@@ -99,10 +101,34 @@ namespace NSFConverter
                     return;
                 }
                 SetFilterControl();
+                NSFFilterOption objFilterOption = new NSFFilterOption();
+                StatusReportObj = new Status_Report();
+                StatusReportObj.btnStop.Click += new EventHandler(btnStop_Click);
+                StatusReportObj.btnCancel.Click += new EventHandler(btnStop_Click);
+                m_objPresenter = new MainFormPresenter(this);
+                m_objPresenter.IniTailizeReader(objFilterOption);
+                StatusReportObj.ShowDialog(this);
             }
             catch (Exception ex)
             {
                 m_objLogFile.Error("FilterUserControl class : btnConvert_Click() : " + ex.Message);
+                m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
+            }
+        }
+        /// <summary>
+        /// Stop (and Cancel) on the status report: the reader stops at its next document and no further NSF file is read.
+        /// </summary>
+        private void btnStop_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                FilterControl.Stopflag = true;
+                m_objPresenter.m_ObjManager.StopReaderCalled();
+                StatusReportObj.btnStop.Enabled = false;
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.Error("FilterUserControl class : btnStop_Click() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -125,6 +151,7 @@ namespace NSFConverter
             FilterControl.Export_ToPDF = rdoPDF.Checked;
             FilterControl.NamingConventionIndex = cmbNamingConvention.SelectedIndex;
             FilterControl.DestinationPath = txt_DestinationPath.Text;
+            FilterControl.FailReportPath = "Failure Report";
         }
         #endregion User Functions
 

@@ -51,6 +51,8 @@ namespace NSFConverter
                     "Converting", 0, 0, 0, 0, 0);
             }
             toolStripStatusLabel1.Text = "Exporting...";
+            // the conversion reports through Invoke from its first item on, before the report is shown
+            this.CreateHandle();
         }
         #endregion Constructor
 
@@ -146,8 +148,9 @@ namespace NSFConverter
                 "File Name", "Status", "Contacts", "Calendar", "Mails", "Journals", "Tasks" };
             foreach (string strColumn in arrColumns)
                 this.grdvwCurrent.Columns.Add(strColumn, strColumn);
-            this.grdvwCurrent.Columns["File Name"].DisplayIndex = 1;
-            this.grdvwCurrent.Columns["Status"].DisplayIndex = 2;
+            // file name, status and counts first
+            for (int i = 8; i < arrColumns.Length; i++)
+                this.grdvwCurrent.Columns[i].DisplayIndex = i - 7;
             this.grdvwCurrent.Location = new Point(12, 12);
             this.grdvwCurrent.Name = "grdvwCurrent";
             this.grdvwCurrent.Size = new Size(760, 250);

@@ -110,7 +110,6 @@ namespace NSFConverter.Classes
         private void m_ObjManager_AfterexportingEnableBtn()
         {
             m_ObjStatus.toolStripStatusLabel1.Text = "Exporting Completed";
-            if (m_ObjStatus.InvokeRequired)
                 m_ObjStatus.Invoke(new EnableButtons(MainFormPresenter_Enablebtn));
             m_ObjStatus.EnablePanel += new Status_Report.EnableMainBodyPanel(m_ObjStatus_EnablePanel);
         }

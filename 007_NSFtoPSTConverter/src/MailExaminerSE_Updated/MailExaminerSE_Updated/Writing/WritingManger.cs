@@ -720,7 +720,7 @@ namespace NSFConverter.Manager
                     f_tempPath = m_DestinationFolderPath + "\\" + l_objFolder.m_strMailboxName;
                 }
 
-                if (f_tempPath.Contains("/"))
+                if (Path.DirectorySeparatorChar != '/' && f_tempPath.Contains("/"))
                 {
                     f_tempPath = f_tempPath.Replace('/', '_');
                 }
@@ -934,7 +934,7 @@ namespace NSFConverter.Manager
 
                 Alarm l_objAlarm = new Alarm();
            
-                System.TimeSpan l_TimeSpan = new TimeSpan(p_objAppointment.ReminderMinutesBeforeStart);
+                System.TimeSpan l_TimeSpan = TimeSpan.FromMinutes(p_objAppointment.ReminderMinutesBeforeStart);
                 l_objAlarm.Duration = l_TimeSpan;
 
                 l_objAlarm.Trigger = new DDay.iCal.Trigger(new TimeSpan(0 ,15, 0));
@@ -1784,7 +1784,7 @@ namespace NSFConverter.Manager
         /// <param name="p_objOnWriteContactEntry"></param>
         /// <param name="p_objectContact"></param>
         /// <returns></returns>
-        public bool WriteContactentry(TORTEZA.WriterManager.WriteContactentry p_objOnWriteContactEntry, TORTEZA.SysMessagingItems.ContactItem p_objectContact)
+        public bool WriteContactentry(WriteContactentry p_objOnWriteContactEntry, TORTEZA.SysMessagingItems.ContactItem p_objectContact)
         {
             DataTable objMessageContactTable = p_objOnWriteContactEntry.m_ObjDTContact;
             string l_destPath = p_objOnWriteContactEntry.m_strDestPath;
@@ -2476,6 +2476,8 @@ namespace NSFConverter.Manager
                 objContactsTable.Columns.Add("Job Title");
                 objContactsTable.Columns.Add("Web Page");
                 objContactsTable.Columns.Add("Business Address");
+                objContactsTable.Columns.Add("Home Address");
+                objContactsTable.Columns.Add("Location");
                 objContactsTable.Columns.Add("Business Phone");
                 objContactsTable.Columns.Add("Home Phone");
                 objContactsTable.Columns.Add("Home Fax");
@@ -4015,6 +4017,7 @@ namespace NSFConverter.Manager
 
                
                 p_objwriterPDFStructure.ShowSubject = true;
+                p_objwriterPDFStructure.ShowSender = true;
                 p_objwriterPDFStructure.ShowCC = true;
                 p_objwriterPDFStructure.ShowDate = true;
                 p_objwriterPDFStructure.ShowImages = true;
