@@ -39,7 +39,9 @@ namespace Tests
         /// Starts the program, converts the NSF files of the folder with the choices made in step 2 and answers the
         /// report's OK when the run is over; p_objWhileRunning acts on the report while it runs.
         /// </summary>
-        internal static Run RunConversion(string p_strMailboxFolder, Action<FilterUserControl> p_objChoose, Action<Status_Report> p_objWhileRunning = null)
+        /// <param name="p_objInDialog">acts in the program's other dialogs; false leaves the dialog to be answered OK</param>
+        internal static Run RunConversion(string p_strMailboxFolder, Action<FilterUserControl> p_objChoose, Action<Status_Report> p_objWhileRunning = null,
+                                          Func<Form, bool> p_objInDialog = null)
         {
             Run objRun = new Run();
             string strDestination = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
@@ -47,7 +49,10 @@ namespace Tests
             {
                 Status_Report objReport = p_objDialog as Status_Report;
                 if (objReport == null)
-                    p_objDialog.DialogResult = DialogResult.OK;
+                {
+                    if (p_objInDialog == null || !p_objInDialog(p_objDialog))
+                        p_objDialog.DialogResult = DialogResult.OK;
+                }
                 else if (!objReport.btnOk.Enabled)
                     p_objWhileRunning?.Invoke(objReport);
                 else

@@ -13,6 +13,7 @@ namespace Tests
         private readonly Timer m_objTimer = new Timer { Interval = 100 };
         private readonly DialogResult m_objAnswer;
         private readonly Action<Form> m_objAction;
+        private readonly HashSet<Form> m_lstBusy = new HashSet<Form>();
         public readonly List<string> Titles = new List<string>();
         public readonly List<string> Texts = new List<string>();
 
@@ -24,14 +25,26 @@ namespace Tests
             m_objAction = p_objAction;
             m_objTimer.Tick += delegate
             {
-                foreach (Form objForm in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
+                // the dialog on top (the last one opened), answered after the tick so that a dialog it opens is answered too
+                foreach (Form objForm in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).Reverse().Take(1).Where(f => !m_lstBusy.Contains(f)).ToList())
                 {
                     Titles.Add(objForm.Text);
                     Texts.Add(TextOf(objForm));
-                    if (m_objAction != null)
-                        m_objAction(objForm);
-                    else
-                        objForm.DialogResult = m_objAnswer;
+                    m_lstBusy.Add(objForm);
+                    objForm.BeginInvoke((MethodInvoker)delegate
+                    {
+                        try
+                        {
+                            if (m_objAction != null)
+                                m_objAction(objForm);
+                            else
+                                objForm.DialogResult = m_objAnswer;
+                        }
+                        finally
+                        {
+                            m_lstBusy.Remove(objForm);
+                        }
+                    });
                 }
             };
             m_objTimer.Start();

@@ -259,7 +259,9 @@ namespace NSFConverter
                     {
                         return false;
                     }
+                    strCSVFilePath = txtCSVFilePath.Text;
                 }
+                IsAddCsv = !string.IsNullOrEmpty(txtCSVFilePath.Text);
                 
             }
             catch (Exception exp)

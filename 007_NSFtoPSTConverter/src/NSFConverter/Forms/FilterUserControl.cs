@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using log4net;
 using NSFConverter.Classes;
@@ -33,6 +34,8 @@ namespace NSFConverter
         /// <summary>The live status report of the conversion.</summary>
         public Status_Report StatusReportObj = null;
         private MainFormPresenter m_objPresenter = null;
+        internal AdvanceSetting m_objAdvanceSetting = null;
+        internal Task_Date_Filter m_objTaskDateFilter = null;
 
         private Label lblStep;
         private GroupBox grpItems;
@@ -52,6 +55,8 @@ namespace NSFConverter
         public TextBox txt_DestinationPath;
         private Button btnBrowseDestination;
         private Button btnBack;
+        internal Button btnAdvanceSetting;
+        internal Button btnTaskFilter;
         internal Button btnConvert;
         #endregion Variables Declaration
 
@@ -102,6 +107,7 @@ namespace NSFConverter
                 }
                 SetFilterControl();
                 NSFFilterOption objFilterOption = new NSFFilterOption();
+                SetAdvanceSettings(objFilterOption);
                 StatusReportObj = new Status_Report();
                 StatusReportObj.btnStop.Click += new EventHandler(btnStop_Click);
                 StatusReportObj.btnCancel.Click += new EventHandler(btnStop_Click);
@@ -115,6 +121,25 @@ namespace NSFConverter
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
+        /// <summary>
+        /// Advanced settings; Reset clears them.
+        /// </summary>
+        private void btnAdvanceSetting_Click(object sender, EventArgs e)
+        {
+            if (m_objAdvanceSetting == null)
+                m_objAdvanceSetting = new AdvanceSetting();
+            m_objAdvanceSetting.ShowDialog(this);
+            if (m_objAdvanceSetting.IsResetAdvSetting)
+                m_objAdvanceSetting = null;
+        }
+
+        private void btnTaskFilter_Click(object sender, EventArgs e)
+        {
+            if (m_objTaskDateFilter == null)
+                m_objTaskDateFilter = new Task_Date_Filter();
+            m_objTaskDateFilter.ShowDialog(this);
+        }
+
         /// <summary>
         /// Stop (and Cancel) on the status report: the reader stops at its next document and no further NSF file is read.
         /// </summary>
@@ -152,6 +177,40 @@ namespace NSFConverter
             FilterControl.NamingConventionIndex = cmbNamingConvention.SelectedIndex;
             FilterControl.DestinationPath = txt_DestinationPath.Text;
             FilterControl.FailReportPath = "Failure Report";
+            FilterControl.RemoveEncryptionFlag = false;
+        }
+        /// <summary>
+        /// Hands on what the advanced settings and the task date filter applied; the CSV file's rows map Notes names to addresses.
+        /// </summary>
+        private void SetAdvanceSettings(NSFFilterOption p_objFilterOption)
+        {
+            MessageClass.strCSVFilePath = null;
+            MessageClass.CSVDictionary.Clear();
+            if (m_objAdvanceSetting != null && m_objAdvanceSetting.IsApplyClick)
+            {
+                p_objFilterOption.IsHTMLFormatting = m_objAdvanceSetting.IsHTMLFormatting;
+                p_objFilterOption.IsInternetHeader = m_objAdvanceSetting.IsInternetHeader;
+                p_objFilterOption.IsRemoveEncryption = m_objAdvanceSetting.IsRemoveEncryption;
+                p_objFilterOption.IsAllDocuments = m_objAdvanceSetting.IsAllDocuments;
+                p_objFilterOption.IsDocLink = m_objAdvanceSetting.IsDockLink;
+                p_objFilterOption.MaintainFolderHierarchy = m_objAdvanceSetting.IsFolderHierarchy;
+                p_objFilterOption.IsSetSMTPManually = m_objAdvanceSetting.IsSetSMTP;
+                p_objFilterOption.SMTPAddressForm = m_objAdvanceSetting.strSMTPFormat;
+                p_objFilterOption.DomainName = m_objAdvanceSetting.strDomainName;
+                p_objFilterOption.IsAddCSV = m_objAdvanceSetting.IsAddCsv;
+                if (m_objAdvanceSetting.IsAddCsv)
+                {
+                    MessageClass.strCSVFilePath = m_objAdvanceSetting.strCSVFilePath;
+                    foreach (string[] arrRow in File.ReadAllLines(MessageClass.strCSVFilePath).Skip(1).Select(l => l.Split(',')).Where(a => a.Length == 2))
+                        MessageClass.CSVDictionary[arrRow[0].Trim()] = arrRow[1].Trim();
+                }
+            }
+            if (m_objTaskDateFilter != null && m_objTaskDateFilter.IsExcludDt && m_objTaskDateFilter.chkExcludeDt.Checked)
+            {
+                p_objFilterOption.ToDoDateFilter = true;
+                p_objFilterOption.ToDo_CreatedOn_From = m_objTaskDateFilter.TaskFrom;
+                p_objFilterOption.ToDo_CreatedOn_To = m_objTaskDateFilter.TaskTo;
+            }
         }
         #endregion User Functions
 
@@ -176,6 +235,8 @@ namespace NSFConverter
             this.txt_DestinationPath = new TextBox();
             this.btnBrowseDestination = new Button();
             this.btnBack = new Button();
+            this.btnAdvanceSetting = new Button();
+            this.btnTaskFilter = new Button();
             this.btnConvert = new Button();
             this.grpItems.SuspendLayout();
             this.grpFormat.SuspendLayout();
@@ -257,6 +318,16 @@ namespace NSFConverter
             this.btnBack.Size = new Size(100, 28);
             this.btnBack.Text = "< Back";
             this.btnBack.Click += new EventHandler(this.btnBack_Click);
+            this.btnAdvanceSetting.Location = new Point(12, 240);
+            this.btnAdvanceSetting.Name = "btnAdvanceSetting";
+            this.btnAdvanceSetting.Size = new Size(150, 28);
+            this.btnAdvanceSetting.Text = "Advanced Settings...";
+            this.btnAdvanceSetting.Click += new EventHandler(this.btnAdvanceSetting_Click);
+            this.btnTaskFilter.Location = new Point(172, 240);
+            this.btnTaskFilter.Name = "btnTaskFilter";
+            this.btnTaskFilter.Size = new Size(150, 28);
+            this.btnTaskFilter.Text = "Task Date Filter...";
+            this.btnTaskFilter.Click += new EventHandler(this.btnTaskFilter_Click);
             this.btnConvert.Location = new Point(775, 420);
             this.btnConvert.Name = "btnConvert";
             this.btnConvert.Size = new Size(100, 28);
@@ -266,7 +337,7 @@ namespace NSFConverter
             // FilterUserControl
             // 
             this.Controls.AddRange(new Control[] { this.lblStep, this.grpItems, this.grpFormat, this.lblNaming, this.cmbNamingConvention,
-                this.lblDestination, this.txt_DestinationPath, this.btnBrowseDestination, this.btnBack, this.btnConvert });
+                this.lblDestination, this.txt_DestinationPath, this.btnBrowseDestination, this.btnAdvanceSetting, this.btnTaskFilter, this.btnBack, this.btnConvert });
             this.ForeColor = SystemColors.ControlText;
             this.Name = "FilterUserControl";
             this.Size = new Size(928, 474);
