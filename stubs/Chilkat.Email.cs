@@ -130,14 +130,7 @@ namespace Chilkat
         /// <summary>The whole header block of the message as text.</summary>
         public string Header
         {
-            get
-            {
-                MimeMessage objMessage = Composed();
-                string strHeader = MimeHelper.HeaderText(objMessage.Headers);
-                if (objMessage.Body != null)
-                    strHeader = strHeader.TrimEnd('\r', '\n') + "\r\n" + MimeHelper.HeaderText(objMessage.Body.Headers);
-                return strHeader;
-            }
+            get { return MimeHelper.HeaderText(Composed()); }
         }
 
         public int NumHeaderFields

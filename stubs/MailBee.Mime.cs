@@ -99,14 +99,7 @@ namespace MailBee.Mime
         /// <summary>The header block of the message as text.</summary>
         public string RawHeader
         {
-            get
-            {
-                MimeMessage objMessage = Composed();
-                string strHeader = MimeHelper.HeaderText(objMessage.Headers);
-                if (objMessage.Body != null)
-                    strHeader = strHeader.TrimEnd('\r', '\n') + "\r\n" + MimeHelper.HeaderText(objMessage.Body.Headers);
-                return strHeader;
-            }
+            get { return MimeHelper.HeaderText(Composed()); }
         }
 
         public HeaderCollection Headers

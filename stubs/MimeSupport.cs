@@ -219,6 +219,15 @@ namespace Stubs
             }
         }
 
+        /// <summary>The header block of the message and of its top body part as text.</summary>
+        public static string HeaderText(MimeMessage p_objMessage)
+        {
+            string strHeader = HeaderText(p_objMessage.Headers);
+            if (p_objMessage.Body != null)
+                strHeader = strHeader.TrimEnd('\r', '\n') + "\r\n" + HeaderText(p_objMessage.Body.Headers);
+            return strHeader;
+        }
+
         public static Encoding GetEncoding(string p_strCharset)
         {
             if (!string.IsNullOrEmpty(p_strCharset))
