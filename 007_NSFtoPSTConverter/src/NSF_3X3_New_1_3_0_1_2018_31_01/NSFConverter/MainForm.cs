@@ -208,6 +208,7 @@ namespace NSFConverter
             {
                 Splash_Screen splShow = new Splash_Screen();
                 splShow.Show();
+                Application.DoEvents();
 
 
                 #region "Thread Sleep on splash screen"
