@@ -241,9 +241,12 @@ namespace Chilkat
                 m_objMessage.From.Add(p_objFrom);
         }
 
+        /// <summary>Adds one recipient; a list separator (';' or ',') at the end of the name or address is not part of it.</summary>
         private bool AddOne(HeaderId p_enumId, string p_strName, string p_strAddress)
         {
-            MailboxAddress objMailbox = MimeHelper.ToMailbox(p_strName, p_strAddress, true);
+            char[] arrSeparators = { ';', ',', ' ' };
+            MailboxAddress objMailbox = MimeHelper.ToMailbox(p_strName == null ? null : p_strName.TrimEnd(arrSeparators),
+                p_strAddress == null ? null : p_strAddress.TrimEnd(arrSeparators), true);
             if (objMailbox == null)
                 return false;
             MimeHelper.AddAddresses(m_objMessage, p_enumId, new[] { objMailbox });

@@ -21,7 +21,7 @@ namespace Tests
                 "<folder name='Inbox'>" +
                 ReaderTests.Memo("Quarterly report", "20180131T101500,00",
                      "<item name='From'><text>CN=John Roe/O=Acme</text></item><item name='INetFrom'><text>john.roe@acme.example</text></item>" +
-                     "<item name='SendTo'><text>bob@example.com</text></item>" +
+                     "<item name='SendTo'><textlist><text>CN=Alice Smith/O=Acme</text><text>bob@example.com</text></textlist></item>" +
                      "<item name='Body'><richtext><par>See the attached file.</par></richtext></item>" +
                      "<item name='$FILE'><file name='report.txt'>" + Convert.ToBase64String(Encoding.UTF8.GetBytes("Quarterly figures")) + "</file></item>") +
                 ReaderTests.Memo("Lunch", "20180201T080000,00", "<item name='From'><text>ann@example.com</text></item><item name='Body'><richtext><par>At noon.</par></richtext></item>") +
@@ -103,12 +103,15 @@ namespace Tests
             Assert.True(objRun.Dialogs.Saw("Please select at least one item type to convert."));
 
             string strOut = Path.Combine(objRun.Folder, "jdoe");
-            MimeKit.MimeMessage objMessage = MimeKit.MimeMessage.Load(Path.Combine(strOut, "Inbox", "Quarterly report.EML"));
+            // the hierarchy is not chosen: the mails stand flat in the mailbox's folder
+            MimeKit.MimeMessage objMessage = MimeKit.MimeMessage.Load(Path.Combine(strOut, "Quarterly report.EML"));
             Assert.Equal("Quarterly report", objMessage.Subject);
             Assert.Equal("john.roe@acme.example", objMessage.From.Mailboxes.Single().Address);
-            Assert.Equal("bob@example.com", objMessage.To.Mailboxes.Single().Address);
+            // a Notes name and an internet address in one list: the name stays a name, the address an address
+            Assert.Equal("CN=Alice Smith/O=Acme <>, bob@example.com", objMessage.Headers["To"]);
+            Assert.Equal("bob@example.com", objMessage.To.Mailboxes.Last().Address);
             Assert.Equal("report.txt", objMessage.Attachments.Single().ContentDisposition.FileName);
-            Assert.True(File.Exists(Path.Combine(strOut, "Inbox", "Lunch.EML")));
+            Assert.True(File.Exists(Path.Combine(strOut, "Lunch.EML")));
             string strCalendar = File.ReadAllText(Path.Combine(strOut, "Budget review.ics"));
             Assert.Contains("BEGIN:VEVENT", strCalendar);
             Assert.Contains("SUMMARY:Budget review", strCalendar);
@@ -178,7 +181,7 @@ namespace Tests
             });
             int iWritten = Directory.GetFiles(objRun.Folder, "*.EML", SearchOption.AllDirectories).Length;
             Assert.InRange(iWritten, 1, 499);
-            Assert.Equal(iWritten.ToString(), objRun.ReportRows.Single()[12]);
+            Assert.Equal(new[] { "Stopped", iWritten.ToString() }, new[] { objRun.ReportRows.Single()[9], objRun.ReportRows.Single()[12] });
         }
     }
 }

@@ -36,7 +36,8 @@ namespace Tests
                 Click(objForm, "toolStripMenuItemAboutUs");
                 string strAbout = objWatcher.Texts[objWatcher.Texts.Count - 1];
                 Assert.Contains("PrinoVex NSF Converter", strAbout);
-                Assert.Contains("Version v2.6.0.0", strAbout);
+                Assert.Contains("v2.6.0.0", strAbout);
+                Assert.DoesNotContain("Version v", strAbout);
                 Assert.Contains("http://www.vendor.example/nsf-converter.html", strAbout);
                 Assert.Contains("2016", strAbout);
             }

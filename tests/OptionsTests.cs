@@ -86,5 +86,34 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(strOut, "Tasks", "New task.msg")));
             Assert.False(File.Exists(Path.Combine(strOut, "Tasks", "Old task.msg")));
         }
+
+        [Fact]
+        public void RefusedTaskDatesWriteEveryTask()
+        {
+            string strMailbox = ReaderTests.WriteMailbox("<folder name='Tasks'>" +
+                "<document form='Task'><item name='Subject'><text>Old task</text></item><item name='DueDateTime'><datetime>20170107T120000,00</datetime></item></document>" +
+                "<document form='Task'><item name='Subject'><text>New task</text></item><item name='DueDateTime'><datetime>20180207T120000,00</datetime></item></document></folder>");
+            FilterUserControl objStep2 = null;
+            ConvertTests.Run objRun = ConvertTests.RunConversion(Path.GetDirectoryName(strMailbox),
+                p => { objStep2 = p; p.chkMails.Checked = false; p.chkTask.Checked = true; p.rdoMSG.Checked = true; p.btnTaskFilter.PerformClick(); },
+                null,
+                delegate (Form p_objDialog)
+                {
+                    Task_Date_Filter objTaskFilter = p_objDialog as Task_Date_Filter;
+                    if (objTaskFilter == null)
+                        return false;
+                    // From after To: Apply refuses the range, and the dialog is closed
+                    objTaskFilter.chkExcludeDt.Checked = true;
+                    objTaskFilter.dtTodoFrom.Value = new DateTime(2018, 12, 31);
+                    objTaskFilter.dtTodoTo.Value = new DateTime(2018, 1, 1);
+                    ((Button)objTaskFilter.Controls.Find("btnApply", true).Single()).PerformClick();
+                    objTaskFilter.Close();
+                    return true;
+                });
+            // Mono's finalizer of the alert lays out its owner, the dialog: dispose the dialog while it can be laid out
+            objStep2.m_objTaskDateFilter.Dispose();
+            Assert.True(objRun.Dialogs.Saw("Task Filter is not applied. Please check the Filter Dates."));
+            Assert.Equal(new[] { "New task.msg", "Old task.msg" }, Directory.GetFiles(Path.Combine(objRun.Folder, "jdoe"), "*.msg").Select(Path.GetFileName).OrderBy(f => f));
+        }
     }
 }

@@ -126,18 +126,38 @@ namespace NSFConverter
         /// </summary>
         private void btnAdvanceSetting_Click(object sender, EventArgs e)
         {
-            if (m_objAdvanceSetting == null)
-                m_objAdvanceSetting = new AdvanceSetting();
-            m_objAdvanceSetting.ShowDialog(this);
-            if (m_objAdvanceSetting.IsResetAdvSetting)
-                m_objAdvanceSetting = null;
+            try
+            {
+                if (m_objAdvanceSetting == null)
+                    m_objAdvanceSetting = new AdvanceSetting();
+                m_objAdvanceSetting.ShowDialog(this);
+                if (m_objAdvanceSetting.IsResetAdvSetting)
+                    m_objAdvanceSetting = null;
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.Error("FilterUserControl class : btnAdvanceSetting_Click() : " + ex.Message);
+                m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
+            }
         }
 
+        /// <summary>
+        /// Task date filter; only a range that Apply accepted reaches the Convert.
+        /// </summary>
         private void btnTaskFilter_Click(object sender, EventArgs e)
         {
-            if (m_objTaskDateFilter == null)
-                m_objTaskDateFilter = new Task_Date_Filter();
-            m_objTaskDateFilter.ShowDialog(this);
+            try
+            {
+                if (m_objTaskDateFilter == null)
+                    m_objTaskDateFilter = new Task_Date_Filter();
+                m_objTaskDateFilter.IsApplyClick = false;
+                m_objTaskDateFilter.ShowDialog(this);
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.Error("FilterUserControl class : btnTaskFilter_Click() : " + ex.Message);
+                m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
+            }
         }
 
         /// <summary>
@@ -150,6 +170,7 @@ namespace NSFConverter
                 FilterControl.Stopflag = true;
                 m_objPresenter.m_ObjManager.StopReaderCalled();
                 StatusReportObj.btnStop.Enabled = false;
+                StatusReportObj.MarkStopped();
             }
             catch (Exception ex)
             {
@@ -205,7 +226,7 @@ namespace NSFConverter
                         MessageClass.CSVDictionary[arrRow[0].Trim()] = arrRow[1].Trim();
                 }
             }
-            if (m_objTaskDateFilter != null && m_objTaskDateFilter.IsExcludDt && m_objTaskDateFilter.chkExcludeDt.Checked)
+            if (m_objTaskDateFilter != null && m_objTaskDateFilter.IsApplyClick && m_objTaskDateFilter.IsExcludDt && m_objTaskDateFilter.chkExcludeDt.Checked)
             {
                 p_objFilterOption.ToDoDateFilter = true;
                 p_objFilterOption.ToDo_CreatedOn_From = m_objTaskDateFilter.TaskFrom;

@@ -108,6 +108,18 @@ namespace NSFConverter
         #endregion Event Handlers
 
         #region User Functions
+        /// <summary>
+        /// Stop: the rows of the files that did not complete show that they were stopped.
+        /// </summary>
+        internal void MarkStopped()
+        {
+            foreach (DataGridViewRow objRow in grdvwCurrent.Rows)
+            {
+                if (Convert.ToString(objRow.Cells["Status"].Value) == "Converting")
+                    objRow.Cells["Status"].Value = "Stopped";
+            }
+        }
+
         internal void SaveReport(string p_strFilePath)
         {
             StringBuilder strReport = new StringBuilder();

@@ -124,7 +124,7 @@ namespace SysFramework.Tools
         /// </summary>
         public static void ShowAboutUs(string p_strProduct, string p_strVersion, string p_strUrl, int p_iYear)
         {
-            ShowInformation("About " + p_strProduct, p_strProduct + Environment.NewLine + "Version " + p_strVersion + Environment.NewLine
+            ShowInformation("About " + p_strProduct, p_strProduct + Environment.NewLine + p_strVersion + Environment.NewLine
                 + "Copyright © " + p_iYear + " PrinoVex Software. All rights reserved.", p_strUrl);
         }
 

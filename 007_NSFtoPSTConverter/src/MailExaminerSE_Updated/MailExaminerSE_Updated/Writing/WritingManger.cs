@@ -3791,6 +3791,10 @@ namespace NSFConverter.Manager
         {
             try
             {
+                if (!FilterControl.MaintainHierarchy)
+                {
+                    finalpath = m_DestinationFolderPath + "\\" + f_FileName;
+                }
                 int remindcnt = 0;
                 bool removefilecheck = false;
                 if (File.Exists(objMail.m_strEMLFilePath))
