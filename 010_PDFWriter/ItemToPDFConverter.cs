@@ -106,7 +106,10 @@ namespace PDFWriter
                 int res = Marshal.GetHRForException(ex) & 0xFFFF;
                 // Destination drive is full
                 if (res == 39 || res == 112)
-                    eDriveFullInfo?.Invoke();
+                {
+                    if (eDriveFullInfo != null)
+                        eDriveFullInfo();
+                }
                 MessageClass.ObjLogger.Error(GetType().Name + "->SaveItem :: " + ex.Message);
                 DeletePartFile(strPartFilePath);
             }

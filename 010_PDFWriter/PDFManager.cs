@@ -85,7 +85,12 @@ namespace PDFWriter
                 if (Added)
                 {
                     if (objInfo.FileNameChanged)
-                        RaiseOnFileNameChanged(new ExportFileInfo { OriginalFileName = objInfo.OriginalFilePath, ChangedFileName = objInfo.SavedFilePath });
+                    {
+                        ExportFileInfo objExportFileInfo = new ExportFileInfo();
+                        objExportFileInfo.OriginalFileName = objInfo.OriginalFilePath;
+                        objExportFileInfo.ChangedFileName = objInfo.SavedFilePath;
+                        RaiseOnFileNameChanged(objExportFileInfo);
+                    }
                     RaiseOnExportSuccess(objInfo);
                 }
                 else
@@ -172,7 +177,10 @@ namespace PDFWriter
             f_InfoObj.Subject = objItem.Subject;
             if (objItemID != null)
             {
-                f_InfoObj.ReaderID = objItemID.m_objFolderID?.m_objMailboxId?.m_strReaderID;
+                if (objItemID.m_objFolderID != null && objItemID.m_objFolderID.m_objMailboxId != null)
+                    f_InfoObj.ReaderID = objItemID.m_objFolderID.m_objMailboxId.m_strReaderID;
+                else
+                    f_InfoObj.ReaderID = null;
                 f_InfoObj.ExportedEntryID = objItemID.GetUniqueID();
             }
 

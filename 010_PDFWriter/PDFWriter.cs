@@ -19,22 +19,26 @@ namespace PDFWriter
 
         public void RaiseOnExportSuccess(ItemInfo p_Info)
         {
-            OnExportSuccess?.Invoke(p_Info);
+            if (OnExportSuccess != null)
+                OnExportSuccess(p_Info);
         }
 
         public void RaiseOnExportFailure(ItemInfo p_Info)
         {
-            OnExportFailure?.Invoke(p_Info);
+            if (OnExportFailure != null)
+                OnExportFailure(p_Info);
         }
 
         public void RaiseOnExportDriveFull()
         {
-            OnExportDriveFull?.Invoke();
+            if (OnExportDriveFull != null)
+                OnExportDriveFull();
         }
 
         public void RaiseOnFileNameChanged(ExportFileInfo p_objEptFileInfo)
         {
-            onExportFileNameChanged?.Invoke(p_objEptFileInfo);
+            if (onExportFileNameChanged != null)
+                onExportFileNameChanged(p_objEptFileInfo);
         }
         #endregion
 

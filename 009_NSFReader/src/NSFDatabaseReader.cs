@@ -28,20 +28,6 @@ namespace TORTEZA.NSFReader
 
         /// <summary>Name of the folder under which the All Documents view is handed on.</summary>
         internal const string ALL_DOCUMENTS_FOLDER = "All Documents";
-
-        /// <summary>The eight SMTP address forms (AdvanceSetting's list), each with how it joins first and last name.</summary>
-        private static readonly Dictionary<string, Func<string, string, string>> m_dictSMTPFormats =
-            new Dictionary<string, Func<string, string, string>>(StringComparer.OrdinalIgnoreCase)
-            {
-                { "firstname@domainname", (f, l) => f },
-                { "lastname@domainname", (f, l) => l },
-                { "firstname.lastname@domainname", (f, l) => f + "." + l },
-                { "lastname.firstname@domainname", (f, l) => l + "." + f },
-                { "FI.lastname@domainname", (f, l) => f.Substring(0, 1) + "." + l },
-                { "lastname.FI@domainname", (f, l) => l + "." + f.Substring(0, 1) },
-                { "firstname.LI@domainname", (f, l) => f + "." + l.Substring(0, 1) },
-                { "LI.firstname@domainname", (f, l) => l.Substring(0, 1) + "." + f }
-            };
         #endregion
 
         #region Private Data
@@ -106,7 +92,12 @@ namespace TORTEZA.NSFReader
                 m_iDoneDocuments = 0;
                 m_iLastPercentage = -1;
 
-                eGetMailbox?.Invoke(new Mailbox { m_strMailboxName = m_strMailboxFileName });
+                if (eGetMailbox != null)
+                {
+                    Mailbox objMailbox = new Mailbox();
+                    objMailbox.m_strMailboxName = m_strMailboxFileName;
+                    eGetMailbox(objMailbox);
+                }
                 UpdateProgress();
                 foreach (NotesFolder objFolder in lstFolders)
                 {
@@ -145,12 +136,14 @@ namespace TORTEZA.NSFReader
             // folder such as "($Inbox)" is handed on by its plain name.
             string strFolderName = Regex.Replace(p_objFolder.Name, @"^\(\$(.*)\)$", "$1");
             string strFolderPath = m_strMailboxFileName + "\\" + strFolderName;
-            eGetFolder?.Invoke(new Folder
+            if (eGetFolder != null)
             {
-                m_folderPath = strFolderPath,
-                m_strFolderName = strFolderName.Substring(strFolderName.LastIndexOf('\\') + 1),
-                m_strMailboxName = Path.GetFileNameWithoutExtension(m_strMailboxFileName)
-            });
+                Folder objFolder = new Folder();
+                objFolder.m_folderPath = strFolderPath;
+                objFolder.m_strFolderName = strFolderName.Substring(strFolderName.LastIndexOf('\\') + 1);
+                objFolder.m_strMailboxName = Path.GetFileNameWithoutExtension(m_strMailboxFileName);
+                eGetFolder(objFolder);
+            }
 
             int iHandedOn = 0;
             foreach (NotesDocument objDocument in p_objFolder.Documents)
@@ -173,7 +166,8 @@ namespace TORTEZA.NSFReader
                 m_iDoneDocuments++;
                 UpdateProgress();
             }
-            eFolderItemsCompletion?.Invoke(new ClsFolderCompletion());
+            if (eFolderItemsCompletion != null)
+                eFolderItemsCompletion(new ClsFolderCompletion());
             return true;
         }
 
@@ -183,7 +177,8 @@ namespace TORTEZA.NSFReader
             if (iPercentage != m_iLastPercentage)
             {
                 m_iLastPercentage = iPercentage;
-                eGetPercentage?.Invoke(iPercentage);
+                if (eGetPercentage != null)
+                    eGetPercentage(iPercentage);
             }
         }
         #endregion
@@ -215,7 +210,8 @@ namespace TORTEZA.NSFReader
                     Mail objMail = GetMail(p_objDocument, p_strFolderID, p_strFolderPath);
                     if (!IsInRange(m_objFilter.bIsEmailFilter, m_objFilter.ObjDateMailFrom, m_objFilter.ObjDateMailTo, objMail.ReceivedDateTime))
                         return false;
-                    eGetMail?.Invoke(objMail);
+                    if (eGetMail != null)
+                        eGetMail(objMail);
                     return true;
 
                 case "person":
@@ -225,7 +221,8 @@ namespace TORTEZA.NSFReader
                     ContactItem objContact = GetContact(p_objDocument, p_strFolderID, p_strFolderPath);
                     if (m_objFilter.bIsExcludeDupContacts && IsDuplicateContact(objContact))
                         return false;
-                    eventContactFound?.Invoke(objContact);
+                    if (eventContactFound != null)
+                        eventContactFound(objContact);
                     return true;
 
                 case "appointment":
@@ -234,7 +231,8 @@ namespace TORTEZA.NSFReader
                     AppointmentItem objAppointment = GetAppointment(p_objDocument, p_strFolderID, p_strFolderPath);
                     if (!IsInRange(m_objFilter.bIsCalFilter, m_objFilter.ObjDateCalFrom, m_objFilter.ObjDateCalTo, objAppointment.Start))
                         return false;
-                    eventCalendarFound?.Invoke(objAppointment);
+                    if (eventCalendarFound != null)
+                        eventCalendarFound(objAppointment);
                     return true;
 
                 case "task":
@@ -243,7 +241,8 @@ namespace TORTEZA.NSFReader
                     TaskItem objTask = GetTask(p_objDocument, p_strFolderID, p_strFolderPath);
                     if (!IsInRange(m_objFilter.bIsTaskFilter, m_objFilter.ObjDateTaskFrom, m_objFilter.ObjDateTaskTo, objTask.ReceivedTime))
                         return false;
-                    eventTaskFound?.Invoke(objTask);
+                    if (eventTaskFound != null)
+                        eventTaskFound(objTask);
                     return true;
 
                 case "journal entry":
@@ -254,7 +253,8 @@ namespace TORTEZA.NSFReader
                     JournalItem objJournal = GetJournal(p_objDocument, p_strFolderID, p_strFolderPath);
                     if (!IsInRange(m_objFilter.bIsJournalFilter, m_objFilter.ObjJournalFrom, m_objFilter.ObjJournalTo, objJournal.ReceivedTime))
                         return false;
-                    eventJournalFound?.Invoke(objJournal);
+                    if (eventJournalFound != null)
+                        eventJournalFound(objJournal);
                     return true;
             }
             return false;
@@ -533,17 +533,16 @@ namespace TORTEZA.NSFReader
             foreach (NotesAttachment objFile in p_objDocument.Attachments)
             {
                 int iNumber = arrAttachments.Count + 1;
-                arrAttachments.Add(new Attachment
-                {
-                    Attachment_ID = new AttachmentID(m_strReaderID, m_strMailboxID, p_strFolderID, p_objDocument.UniversalID, iNumber.ToString()),
-                    AttachmentNo = iNumber,
-                    FileName = objFile.Name,
-                    FileNameLong = objFile.Name,
-                    DisplayName = objFile.Name,
-                    Extension = Path.GetExtension(objFile.Name),
-                    AsArray = objFile.Content,
-                    FileSize = objFile.Content.Length
-                });
+                Attachment objAttachment = new Attachment();
+                objAttachment.Attachment_ID = new AttachmentID(m_strReaderID, m_strMailboxID, p_strFolderID, p_objDocument.UniversalID, iNumber.ToString());
+                objAttachment.AttachmentNo = iNumber;
+                objAttachment.FileName = objFile.Name;
+                objAttachment.FileNameLong = objFile.Name;
+                objAttachment.DisplayName = objFile.Name;
+                objAttachment.Extension = Path.GetExtension(objFile.Name);
+                objAttachment.AsArray = objFile.Content;
+                objAttachment.FileSize = objFile.Content.Length;
+                arrAttachments.Add(objAttachment);
             }
             return arrAttachments;
         }
@@ -605,20 +604,51 @@ namespace TORTEZA.NSFReader
                 }
             }
 
-            Func<string, string, string> objFormat;
             string strDomain = (m_objFilter.DomainName ?? string.Empty).Trim().TrimStart('@');
-            if (m_objFilter.bIsSetSMTP && strDomain.Length > 0 && m_objFilter.SMTPFormat != null &&
-                m_dictSMTPFormats.TryGetValue(m_objFilter.SMTPFormat.Trim(), out objFormat))
+            if (m_objFilter.bIsSetSMTP && strDomain.Length > 0 && m_objFilter.SMTPFormat != null)
             {
                 string[] arrWords = strCommonName.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 string strFirst = !string.IsNullOrEmpty(p_strFirstName) ? p_strFirstName.Trim() : (arrWords.Length > 1 ? arrWords[0] : strCommonName);
                 string strLast = !string.IsNullOrEmpty(p_strLastName) ? p_strLastName.Trim() : (arrWords.Length > 1 ? arrWords[arrWords.Length - 1] : string.Empty);
                 if (strFirst.Length > 0 && strLast.Length > 0)
-                    return (objFormat(strFirst, strLast) + "@" + strDomain).Replace(" ", string.Empty).ToLowerInvariant();
+                {
+                    string strLocalPart = GetSMTPLocalPart(m_objFilter.SMTPFormat, strFirst, strLast);
+                    if (strLocalPart != null)
+                        return (strLocalPart + "@" + strDomain).Replace(" ", string.Empty).ToLowerInvariant();
+                }
             }
 
             string strHeld = (p_strHeldAddress ?? string.Empty).Trim();
             return (strHeld.Length > 0 && strHeld != ".") ? strHeld : strName;
+        }
+
+        /// <summary>
+        /// The part before '@' in one of the eight SMTP address forms (AdvanceSetting's list, in any case), joined from
+        /// first and last name; null for another form.
+        /// </summary>
+        private static string GetSMTPLocalPart(string p_strSMTPFormat, string p_strFirstName, string p_strLastName)
+        {
+            switch (p_strSMTPFormat.Trim().ToUpperInvariant())
+            {
+                case "FIRSTNAME@DOMAINNAME":
+                    return p_strFirstName;
+                case "LASTNAME@DOMAINNAME":
+                    return p_strLastName;
+                case "FIRSTNAME.LASTNAME@DOMAINNAME":
+                    return p_strFirstName + "." + p_strLastName;
+                case "LASTNAME.FIRSTNAME@DOMAINNAME":
+                    return p_strLastName + "." + p_strFirstName;
+                case "FI.LASTNAME@DOMAINNAME":
+                    return p_strFirstName.Substring(0, 1) + "." + p_strLastName;
+                case "LASTNAME.FI@DOMAINNAME":
+                    return p_strLastName + "." + p_strFirstName.Substring(0, 1);
+                case "FIRSTNAME.LI@DOMAINNAME":
+                    return p_strFirstName + "." + p_strLastName.Substring(0, 1);
+                case "LI.FIRSTNAME@DOMAINNAME":
+                    return p_strLastName.Substring(0, 1) + "." + p_strFirstName;
+                default:
+                    return null;
+            }
         }
 
         /// <summary>True for "jane@acme.com" and "Jane Doe &lt;jane@acme.com&gt;"; false for Notes names ("Jane Doe/Acme@Acme").</summary>

@@ -19,8 +19,15 @@ namespace TORTEZA.SysMessagingItems
     /// </summary>
     public class AppointmentItem : GenericMessageItem
     {
+        #region Constructors
+        public AppointmentItem()
+        {
+            Appointment_ID = new AppointmentID();
+        }
+        #endregion
+
         #region Properties
-        public AppointmentID Appointment_ID { get; set; } = new AppointmentID();
+        public AppointmentID Appointment_ID { get; set; }
         public string FolderPath { get; set; }
         public string SenderName { get; set; }
         public DateTime ReceivedTime { get; set; }

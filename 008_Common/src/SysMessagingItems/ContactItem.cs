@@ -5,8 +5,15 @@ namespace TORTEZA.SysMessagingItems
     /// </summary>
     public class ContactItem : GenericMessageItem
     {
+        #region Constructors
+        public ContactItem()
+        {
+            Contact_ID = new ContactID();
+        }
+        #endregion
+
         #region Properties
-        public ContactID Contact_ID { get; set; } = new ContactID();
+        public ContactID Contact_ID { get; set; }
 
         /// <summary>Folder path of the contact inside its mailbox (the name is as the callers spell it).</summary>
         public string FoldePath { get; set; }

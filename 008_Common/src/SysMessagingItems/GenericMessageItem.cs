@@ -27,9 +27,17 @@ namespace TORTEZA.SysMessagingItems
         public Hashtable m_objCustomPropertiesHash = new Hashtable();
         #endregion
 
+        #region Constructors
+        public GenericMessageItem()
+        {
+            Attachments = new ArrayList();
+            Importance = (int)MailImportance.olImportanceNormal;
+        }
+        #endregion
+
         #region Properties
         /// <summary>Attachments of the item (<see cref="Attachment"/> objects).</summary>
-        public ArrayList Attachments { get; set; } = new ArrayList();
+        public ArrayList Attachments { get; set; }
 
         /// <summary>Subject (title) of the item.</summary>
         public string Subject { get; set; }
@@ -41,7 +49,7 @@ namespace TORTEZA.SysMessagingItems
         public string RTFBody { get; set; }
 
         /// <summary>Importance: 0 low, 1 normal, 2 high (see <see cref="MailImportance"/>).</summary>
-        public int Importance { get; set; } = (int)MailImportance.olImportanceNormal;
+        public int Importance { get; set; }
 
         /// <summary>
         /// Class name of the item as the writers compare it, e.g. "torteza.sysmessagingitems.appointmentitem".

@@ -27,6 +27,7 @@ namespace TORTEZA.SysMessagingItems
         public Mail()
         {
             m_objIPMClassType = IPMClassType.Mail;
+            InternetCodepage = -1;
         }
         #endregion
 
@@ -64,7 +65,7 @@ namespace TORTEZA.SysMessagingItems
         public int BodyFormat { get; set; }
 
         /// <summary>Code page of the body; -1 when not known.</summary>
-        public int InternetCodepage { get; set; } = -1;
+        public int InternetCodepage { get; set; }
 
         public string InternetMessageID { get; set; }
         public string TransportMessageHeader { get; set; }

@@ -14,10 +14,18 @@ namespace TORTEZA.SysMessagingItems
     /// </summary>
     public class ProgramSettings
     {
+        #region Constructors
+        public ProgramSettings()
+        {
+            ImageFileNamePattern = "Image{0}{1}";
+            ImageFormat = ImageFormat.Png;
+        }
+        #endregion
+
         /// <summary>File name pattern of an image: {0} is the image's number, {1} its extension.</summary>
-        public string ImageFileNamePattern { get; set; } = "Image{0}{1}";
+        public string ImageFileNamePattern { get; set; }
 
         /// <summary>Format the images are saved in.</summary>
-        public ImageFormat ImageFormat { get; set; } = ImageFormat.Png;
+        public ImageFormat ImageFormat { get; set; }
     }
 }

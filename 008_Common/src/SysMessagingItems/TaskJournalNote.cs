@@ -7,8 +7,15 @@ namespace TORTEZA.SysMessagingItems
     /// </summary>
     public class TaskItem : GenericMessageItem
     {
+        #region Constructors
+        public TaskItem()
+        {
+            Task_ID = new TaskID();
+        }
+        #endregion
+
         #region Properties
-        public TaskID Task_ID { get; set; } = new TaskID();
+        public TaskID Task_ID { get; set; }
         public string FolderPath { get; set; }
         public string SenderName { get; set; }
         public DateTime ReceivedTime { get; set; }
@@ -33,8 +40,15 @@ namespace TORTEZA.SysMessagingItems
     /// </summary>
     public class JournalItem : GenericMessageItem
     {
+        #region Constructors
+        public JournalItem()
+        {
+            Journal_ID = new JournalID();
+        }
+        #endregion
+
         #region Properties
-        public JournalID Journal_ID { get; set; } = new JournalID();
+        public JournalID Journal_ID { get; set; }
         public string FolderPath { get; set; }
         public string SenderName { get; set; }
         public DateTime ReceivedTime { get; set; }
@@ -50,8 +64,15 @@ namespace TORTEZA.SysMessagingItems
     /// </summary>
     public class NoteItem : GenericMessageItem
     {
+        #region Constructors
+        public NoteItem()
+        {
+            Note_ID = new NoteID();
+        }
+        #endregion
+
         #region Properties
-        public NoteID Note_ID { get; set; } = new NoteID();
+        public NoteID Note_ID { get; set; }
         public int Top { get; set; }
         public int Left { get; set; }
         public int Color { get; set; }

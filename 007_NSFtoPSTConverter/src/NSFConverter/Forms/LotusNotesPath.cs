@@ -36,10 +36,18 @@ namespace NSFConverter
         #region Event Handlers
         private void btnBrowse_Click(object sender, EventArgs e)
         {
-            using (FolderBrowserDialog objDialog = new FolderBrowserDialog())
+            try
             {
-                if (objDialog.ShowDialog() == DialogResult.OK)
-                    txtLotusNotesPath.Text = objDialog.SelectedPath;
+                using (FolderBrowserDialog objDialog = new FolderBrowserDialog())
+                {
+                    if (objDialog.ShowDialog() == DialogResult.OK)
+                        txtLotusNotesPath.Text = objDialog.SelectedPath;
+                }
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.Error("LotusNotesPath class : btnBrowse_Click() : " + ex.Message);
+                m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
 

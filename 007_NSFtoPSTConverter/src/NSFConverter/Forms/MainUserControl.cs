@@ -33,6 +33,10 @@ namespace NSFConverter
         private Button btnBrowseFile;
         private Button btnBrowseFolder;
         public DataGridView dtGridViewFiles;
+        private DataGridViewCheckBoxColumn colSelect;
+        private DataGridViewTextBoxColumn colFileName;
+        private DataGridViewTextBoxColumn colFilePath;
+        private DataGridViewTextBoxColumn colSize;
         public CheckBox m_Checkbox;
         private Button btnNext;
         #endregion Variables Declaration
@@ -156,6 +160,10 @@ namespace NSFConverter
             this.btnBrowseFile = new Button();
             this.btnBrowseFolder = new Button();
             this.dtGridViewFiles = new DataGridView();
+            this.colSelect = new DataGridViewCheckBoxColumn();
+            this.colFileName = new DataGridViewTextBoxColumn();
+            this.colFilePath = new DataGridViewTextBoxColumn();
+            this.colSize = new DataGridViewTextBoxColumn();
             this.m_Checkbox = new CheckBox();
             this.btnNext = new Button();
             ((System.ComponentModel.ISupportInitialize)(this.dtGridViewFiles)).BeginInit();
@@ -198,15 +206,38 @@ namespace NSFConverter
             this.btnBrowseFolder.Text = "Browse...";
             this.btnBrowseFolder.Click += new EventHandler(this.btnBrowseFolder_Click);
             // 
+            // colSelect
+            // 
+            this.colSelect.HeaderText = "Select";
+            this.colSelect.FillWeight = 15;
+            // 
+            // colFileName
+            // 
+            this.colFileName.HeaderText = "File Name";
+            this.colFileName.ReadOnly = true;
+            this.colFileName.FillWeight = 40;
+            // 
+            // colFilePath
+            // 
+            this.colFilePath.HeaderText = "File Path";
+            this.colFilePath.ReadOnly = true;
+            this.colFilePath.FillWeight = 100;
+            // 
+            // colSize
+            // 
+            this.colSize.HeaderText = "Size";
+            this.colSize.ReadOnly = true;
+            this.colSize.FillWeight = 25;
+            // 
             // dtGridViewFiles
             // 
             this.dtGridViewFiles.AllowUserToAddRows = false;
             this.dtGridViewFiles.AllowUserToDeleteRows = false;
             this.dtGridViewFiles.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-            this.dtGridViewFiles.Columns.Add(new DataGridViewCheckBoxColumn { HeaderText = "Select", FillWeight = 15 });
-            this.dtGridViewFiles.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "File Name", ReadOnly = true, FillWeight = 40 });
-            this.dtGridViewFiles.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "File Path", ReadOnly = true, FillWeight = 100 });
-            this.dtGridViewFiles.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Size", ReadOnly = true, FillWeight = 25 });
+            this.dtGridViewFiles.Columns.Add(this.colSelect);
+            this.dtGridViewFiles.Columns.Add(this.colFileName);
+            this.dtGridViewFiles.Columns.Add(this.colFilePath);
+            this.dtGridViewFiles.Columns.Add(this.colSize);
             this.dtGridViewFiles.ForeColor = SystemColors.ControlText;
             this.dtGridViewFiles.Location = new Point(12, 115);
             this.dtGridViewFiles.Name = "dtGridViewFiles";

@@ -137,11 +137,19 @@ namespace SysFramework.Tools
                 objForm.StartPosition = FormStartPosition.CenterParent;
                 objForm.MaximizeBox = objForm.MinimizeBox = objForm.ShowInTaskbar = false;
                 objForm.ClientSize = new Size(440, 170);
-                Label lblText = new Label { Name = "lblText", Text = p_strText, Location = new Point(15, 15), Size = new Size(410, 90) };
+                Label lblText = new Label();
+                lblText.Name = "lblText";
+                lblText.Text = p_strText;
+                lblText.Location = new Point(15, 15);
+                lblText.Size = new Size(410, 90);
                 objForm.Controls.Add(lblText);
                 if (!string.IsNullOrEmpty(p_strUrl))
                 {
-                    LinkLabel lnkUrl = new LinkLabel { Name = "lnkUrl", Text = p_strUrl, Location = new Point(15, 108), Size = new Size(410, 20) };
+                    LinkLabel lnkUrl = new LinkLabel();
+                    lnkUrl.Name = "lnkUrl";
+                    lnkUrl.Text = p_strUrl;
+                    lnkUrl.Location = new Point(15, 108);
+                    lnkUrl.Size = new Size(410, 20);
                     lnkUrl.LinkClicked += delegate
                     {
                         try { Process.Start("IExplore.exe", p_strUrl); }
@@ -149,7 +157,10 @@ namespace SysFramework.Tools
                     };
                     objForm.Controls.Add(lnkUrl);
                 }
-                Button btnOk = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(350, 135) };
+                Button btnOk = new Button();
+                btnOk.Text = "OK";
+                btnOk.DialogResult = DialogResult.OK;
+                btnOk.Location = new Point(350, 135);
                 objForm.Controls.Add(btnOk);
                 objForm.AcceptButton = btnOk;
                 objForm.ShowDialog();
