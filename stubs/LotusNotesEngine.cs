@@ -25,7 +25,6 @@ namespace LotusNotes
     public class NotesDatabase
     {
         #region Properties
-        public string FilePath { get; private set; }
         public string Title { get; private set; }
         public string ReplicaID { get; private set; }
 
@@ -47,7 +46,6 @@ namespace LotusNotes
 
             Dictionary<XElement, NotesDocument> dictDocuments = objRoot.Descendants("document").ToDictionary(e => e, e => new NotesDocument(e));
             NotesDatabase objDatabase = new NotesDatabase();
-            objDatabase.FilePath = p_strFilePath;
             objDatabase.Title = (string)objRoot.Attribute("title") ?? string.Empty;
             objDatabase.ReplicaID = (string)objRoot.Attribute("replicaid") ?? string.Empty;
             objDatabase.AllDocuments = dictDocuments.Values.ToList();

@@ -171,12 +171,6 @@ namespace Stubs
             return objMixed;
         }
         #endregion
-
-        /// <summary>The attachments followed by the related parts, as one list.</summary>
-        public List<MimeEntity> AllParts()
-        {
-            return m_lstAttachments.Concat(m_lstRelated).ToList();
-        }
     }
 
     /// <summary>Helpers over MimeKit, MsgKit and MsgReader that the stand-ins share.</summary>

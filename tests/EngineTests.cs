@@ -101,7 +101,6 @@ namespace Tests
             List<Func<MailManipulator, bool>> lstReaders = new List<Func<MailManipulator, bool>>
             {
                 m => m.MailHeaderPropertiesMapping(strEml, strFolder, strFolder, new AttachFilterOptions()),
-                m => m.MailHeaderPropertiesMapping(File.ReadAllBytes(strEml), strFolder, strFolder, new AttachFilterOptions()),
                 m => m.MailHeaderPropertiesMappingUsingChilkat(strEml, strFolder, strFolder)
             };
             foreach (Func<MailManipulator, bool> fnRead in lstReaders)

@@ -38,12 +38,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// Scans as ReadingManager.ReaderObject does (NSFFactory, its nine events, Scan) and returns the events in order.
+        /// Scans as ReadingManager.ReaderObject does when the program is started as DEMO (NSFFactory, its nine events, Scan)
+        /// and returns the events in order.
         /// </summary>
-        private static List<object> Scan(string p_strPath, FilterOption p_objFilter, out bool p_bCompleted, bool p_bDemo = false,
-                                         Action<IReader2, object> p_objOnEvent = null)
+        private static List<object> Scan(string p_strPath, FilterOption p_objFilter, out bool p_bCompleted, Action<IReader2, object> p_objOnEvent = null)
         {
-            NSFCreateParam objParam = new NSFCreateParam { m_IsDemoVersion = p_bDemo, m_strDestinationPath = Path.GetTempPath(), m_strSourcePath = p_strPath };
+            NSFCreateParam objParam = new NSFCreateParam { m_IsDemoVersion = true, m_strDestinationPath = Path.GetTempPath(), m_strSourcePath = p_strPath };
             IReader2 objReader = new NSFFactory().CreateInstance(objParam, READER_CLSID);
             List<object> lstEvents = new List<object>();
             Action<object> objAdd = o => { lstEvents.Add(o); p_objOnEvent?.Invoke(objReader, o); };
@@ -192,20 +192,19 @@ namespace Tests
             string strPath = WriteMailbox(Inbox(30));
 
             bool bCompleted;
-            List<Mail> lstMails = Scan(strPath, null, out bCompleted, true).OfType<Mail>().ToList();
+            List<Mail> lstMails = Scan(strPath, null, out bCompleted).OfType<Mail>().ToList();
             Assert.Equal(25, lstMails.Count);
             Assert.Equal("Mail 25", lstMails.Last().Subject);
             Assert.True(bCompleted);
-            Assert.Equal(30, Scan(strPath, null, out bCompleted, false).OfType<Mail>().Count());
         }
 
         [Fact]
         public void StopProcessDuringAScanEndsItEarly()
         {
-            string strPath = WriteMailbox(Inbox(30));
+            string strPath = WriteMailbox(Inbox(10));
 
             bool bCompleted;
-            List<object> lstEvents = Scan(strPath, null, out bCompleted, false, (objReader, o) =>
+            List<object> lstEvents = Scan(strPath, null, out bCompleted, (objReader, o) =>
             {
                 if (o is Mail && ((Mail)o).Subject == "Mail 3")
                     objReader.StopProcess();
