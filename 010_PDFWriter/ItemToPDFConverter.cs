@@ -105,11 +105,8 @@ namespace PDFWriter
             {
                 int res = Marshal.GetHRForException(ex) & 0xFFFF;
                 // Destination drive is full
-                if (res == 39 || res == 112)
-                {
-                    if (eDriveFullInfo != null)
-                        eDriveFullInfo();
-                }
+                if ((res == 39 || res == 112) && eDriveFullInfo != null)
+                    eDriveFullInfo();
                 MessageClass.ObjLogger.Error(GetType().Name + "->SaveItem :: " + ex.Message);
                 DeletePartFile(strPartFilePath);
             }

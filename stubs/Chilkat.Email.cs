@@ -241,7 +241,7 @@ namespace Chilkat
                 m_objMessage.From.Add(p_objFrom);
         }
 
-        /// <summary>Adds one recipient; a list separator (';' or ',') at the end of the name or address is not part of it.</summary>
+        /// <summary>Adds one recipient; a list separator (';' or ',') and spaces at the end of the name or address are not part of it.</summary>
         private bool AddOne(HeaderId p_enumId, string p_strName, string p_strAddress)
         {
             char[] arrSeparators = { ';', ',', ' ' };
