@@ -36,10 +36,9 @@ namespace Tests
         }
 
         /// <summary>
-        /// Starts the program, converts the NSF files of the folder with the choices made in step 2 and answers the
-        /// report's OK when the run is over; p_objWhileRunning acts on the report while it runs.
+        /// Starts the program, converts the folder's NSF files with step 2's choices and presses the report's OK at the end.
+        /// p_objWhileRunning acts on the running report; p_objInDialog in other dialogs (false: answered OK).
         /// </summary>
-        /// <param name="p_objInDialog">acts in the program's other dialogs; false leaves the dialog to be answered OK</param>
         internal static Run RunConversion(string p_strMailboxFolder, Action<FilterUserControl> p_objChoose, Action<Status_Report> p_objWhileRunning = null,
                                           Func<Form, bool> p_objInDialog = null)
         {
