@@ -179,8 +179,6 @@ namespace PDFWriter
             {
                 if (objItemID.m_objFolderID != null && objItemID.m_objFolderID.m_objMailboxId != null)
                     f_InfoObj.ReaderID = objItemID.m_objFolderID.m_objMailboxId.m_strReaderID;
-                else
-                    f_InfoObj.ReaderID = null;
                 f_InfoObj.ExportedEntryID = objItemID.GetUniqueID();
             }
 
