@@ -84,6 +84,12 @@ namespace Tests
         }
 
         [Fact]
+        public void TheLoaderCreatesTheWriterWhenAParameterIsNull()
+        {
+            Assert.IsAssignableFrom<IWriter>(new WriterManager().CreateInstance(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + "\\PDFWriter.dll", new object[] { null }));
+        }
+
+        [Fact]
         public void LaysOutPaperSizeAndMarginsAndLeavesOutWhatAShowFlagTurnsOff()
         {
             string strTemp = TempFolder();

@@ -140,7 +140,8 @@ namespace TORTEZA.WriterManager
                         m_LogFileObj.LogError("WriterManager", "Process", exp_1);
                     }
                 }
-                methodInfo = cls.GetMethod(p_MethodName, arrType);
+                // a null parameter has no type to match: the method is then found by its name alone
+                methodInfo = Array.IndexOf(arrType, null) < 0 ? cls.GetMethod(p_MethodName, arrType) : cls.GetMethod(p_MethodName);
                 if (methodInfo == null)
                 {
                     m_LogFileObj.LogError("WriterManager", "Process", "Method not found. MethodName:'" + p_MethodName + "'");
