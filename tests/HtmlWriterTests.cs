@@ -42,6 +42,19 @@ namespace Tests
             return strFolder;
         }
 
+        /// <summary>A mail, contact, appointment, task, journal entry and note named "subject kind", each with the attachment if one is named.</summary>
+        private static GenericMessageItem[] OneOfEachKind(string p_strSubject, string p_strAttachment)
+        {
+            GenericMessageItem[] arrItems = { new Mail(), new ContactItem(), new AppointmentItem(), new TaskItem(), new JournalItem(), new NoteItem() };
+            foreach (GenericMessageItem objItem in arrItems)
+            {
+                objItem.Subject = p_strSubject + " " + objItem.GetType().Name;
+                if (p_strAttachment != null)
+                    objItem.Attachments.Add(new Attachment { FileName = p_strAttachment, AsArray = Encoding.UTF8.GetBytes("x") });
+            }
+            return arrItems;
+        }
+
         [Fact]
         public void WritesOneItemOfEachKindAsHtmlFilesThroughTheLoader()
         {
@@ -97,6 +110,24 @@ namespace Tests
                                                 "<div>Hello Jane,<br/>see the file &amp; call me.</div>" })
                 Assert.Contains(strPart, strPage);
             Assert.Equal("figures", File.ReadAllText(Path.Combine(strFolder, "Re_ a _ b", "report.txt")));
+        }
+
+        [Fact]
+        public void PagesEncodeOutsideTextAndKeepAttachmentsInTheirFolder()
+        {
+            string strOut = TempFolder();
+            List<ItemInfo> lstExported = new List<ItemInfo>();
+            IWriter objWriter = CreateHtmlWriter(strOut, lstExported);
+            foreach (GenericMessageItem objItem in OneOfEachKind("Q1 <script> plan", "..\\..\\x.txt"))
+                Assert.True(Write(objWriter, strOut, objItem));
+
+            Assert.Equal(6, lstExported.Count);
+            foreach (ItemInfo objInfo in lstExported)
+            {
+                Assert.Contains("Q1 &lt;script&gt; plan", File.ReadAllText(objInfo.SavedFilePath));
+                Assert.DoesNotContain("<script>", File.ReadAllText(objInfo.SavedFilePath));
+            }
+            Assert.All(Directory.GetFiles(strOut, "*", SearchOption.AllDirectories), f => Assert.StartsWith(Path.Combine(strOut, "Box.nsf", "Inbox"), f));
         }
     }
 }

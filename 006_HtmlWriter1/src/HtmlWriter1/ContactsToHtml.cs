@@ -106,6 +106,7 @@ namespace HtmlWriter2
                 {
                     sanitisedNameSafe = sanitisedNameSafe.Replace(c, '_');
                 }
+                sanitisedNameSafe = sanitisedNameSafe.Replace('\\', '_'); // a separator under MONO_IOMAP, though Mono does not list it
 
             }
             catch (Exception ex)
@@ -157,7 +158,7 @@ namespace HtmlWriter2
                 p = contactItem.GetType().GetProperties();
 
                 html.Append("<html><font face=\"Courier New,Arial\" size=4>");
-                html.Append("<h1 align ='center'>" + contactItem.Subject + "</h1>");
+                html.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(contactItem.Subject) + "</h1>");
 
                 html.Append("<body><font face=\"Courier New,Arial\" size=4>");
                 html.Append("<table border ='1' align ='center'>");
@@ -248,7 +249,7 @@ namespace HtmlWriter2
         internal void AppendProperty(String p_PropertyName, ref StringBuilder p_objbuild, String p_item)
         {
             p_objbuild.Append("<tr><td style='vertical-align:top;'><b>" + p_PropertyName + ":</b> </td>");
-            p_objbuild.Append("<td><span style='word-wrap;'>" + p_item + "</span></td>");
+            p_objbuild.Append("<td><span style='word-wrap;'>" + System.Net.WebUtility.HtmlEncode(p_item) + "</span></td>");
             p_objbuild.Append("</tr>");
         }
 
@@ -419,7 +420,7 @@ namespace HtmlWriter2
                             m_isRaiseLongFilePath = false;
                             TempfilePath = p_Params.DestinationFolderPath.TrimEnd('\\');
                             TempfilePath = TempfilePath + @"\"
-                            + p_Params.DestinationFileNameWithoutExtension;
+                            + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
 
                             isShortFilePath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref TempfilePath);
                             TempfilePath = RemoveInvalidCharsFromFilePath(TempfilePath);
@@ -443,7 +444,7 @@ namespace HtmlWriter2
                                 //Removed the special characters from attachment names
 
                                 filePath = null;
-                                filePath = TempfilePath + @"\" + attachment.FileName;
+                                filePath = TempfilePath + @"\" + RemoveInvalidCharsFromFileName(attachment.FileName);
                                 filePath = RemoveInvalidCharsFromFilePath(filePath);
                                 isShortFilePath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref filePath);
                                 using (fs = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))

@@ -81,6 +81,7 @@ namespace HtmlWriter2
                 {
                     sanitisedNameforFileName = sanitisedNameforFileName.Replace(invalidChar, '_');
                 }
+                sanitisedNameforFileName = sanitisedNameforFileName.Replace('\\', '_'); // a separator under MONO_IOMAP, though Mono does not list it
             }
             catch (Exception ex)
             {
@@ -120,7 +121,7 @@ namespace HtmlWriter2
 
                 objSbExcel.Append("<html><font face=\"Courier New,Arial\" size=4>");
 
-                objSbExcel.Append("<h1 align ='center'>" + objAppoint.Subject + "</h1>");
+                objSbExcel.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objAppoint.Subject) + "</h1>");
 
                 objSbExcel.Append("<body><font face=\"Courier New,Arial\" size=4>");
 
@@ -232,7 +233,7 @@ namespace HtmlWriter2
 
             objSb.Append("<html><font face=\"Courier New,Arial\" size=4>");
 
-            objSb.Append("<h1 align ='center'>" + objAppoint.Subject + "</h1>");
+            objSb.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objAppoint.Subject) + "</h1>");
 
             objSb.Append("<body>");
 
@@ -252,7 +253,7 @@ namespace HtmlWriter2
                         if (!String.IsNullOrEmpty(CurrentProperty) && PropertyValue != null)
                         {
                             objSb.Append("<tr><td><b>" + CurrentProperty + ":</b> </td>");
-                            objSb.Append("<td>" + PropertyValue.ToString() + "</td>");
+                            objSb.Append("<td>" + System.Net.WebUtility.HtmlEncode(PropertyValue.ToString()) + "</td>");
                             objSb.Append("</tr>");
                         }
                     }
@@ -274,7 +275,7 @@ namespace HtmlWriter2
             //[IssueID:1005] Email body tidying when saving emails as a file type
             //i.e<span style='word-wrap;'> is used 
             p_objbuild.Append("<tr><td style='vertical-align:top;'><b>" + p_PropertyName + ":</b> </td>");
-            p_objbuild.Append("<td><span style='word-wrap;'>" + p_item + "</span></td>");
+            p_objbuild.Append("<td><span style='word-wrap;'>" + System.Net.WebUtility.HtmlEncode(p_item) + "</span></td>");
             p_objbuild.Append("</tr>");
         }
 
@@ -300,7 +301,7 @@ namespace HtmlWriter2
                             m_isRaiseLongFilePath = false;
 
                             AttchmentPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            AttchmentPath = AttchmentPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            AttchmentPath = AttchmentPath + "\\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             isShortFilePath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref AttchmentPath);
 
                             #region Added for CR-637
@@ -333,7 +334,7 @@ namespace HtmlWriter2
 
                                 m_isRaiseLongFilePath = false;
 
-                                CombinedFilePath = AttchmentPath + "\\" + objAttach.FileName;
+                                CombinedFilePath = AttchmentPath + "\\" + RemoveInvalidCharsFromFileName(objAttach.FileName);
 
                                 #region Added for CR-637
 

@@ -86,6 +86,7 @@ namespace HtmlWriter2
             {
                 foreach (char c in System.IO.Path.GetInvalidFileNameChars())
                     Dest_FileName = Dest_FileName.Replace(c, '_');
+                Dest_FileName = Dest_FileName.Replace('\\', '_'); // a separator under MONO_IOMAP, though Mono does not list it
             }
             catch (Exception e)
             {
@@ -140,7 +141,7 @@ namespace HtmlWriter2
                 objbuild.Append("<html><font face=\"Courier New,Arial\" size=4>");
 
                 //Append subject as heading
-                objbuild.Append("<h1 align ='center'>" + objNoteItem.Subject + "</h1>");
+                objbuild.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objNoteItem.Subject) + "</h1>");
 
                 //Append body start tags
                 objbuild.Append("<body><font face=\"Courier New,Arial\" size=4>");
@@ -409,7 +410,7 @@ namespace HtmlWriter2
         internal void AppendProperty(string p_PropertyName, ref StringBuilder p_objbuild, string p_item)
         {
             p_objbuild.Append("<tr><td style='vertical-align:top;'><b>" + p_PropertyName + ":</b> </td>");
-            p_objbuild.Append("<td><span style='word-wrap;'>" + p_item + "</span></td>");
+            p_objbuild.Append("<td><span style='word-wrap;'>" + System.Net.WebUtility.HtmlEncode(p_item) + "</span></td>");
             p_objbuild.Append("</tr>");
         }
 
@@ -442,7 +443,7 @@ namespace HtmlWriter2
 
                                 //Create attachment folder along with .html file.
                                 strAttachmentFilePath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                                strAttachmentFilePath = strAttachmentFilePath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                                strAttachmentFilePath = strAttachmentFilePath + "\\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
 
                                 //Shorten folder path if it exceeds the long path length.
                                 isFileNameChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strAttachmentFilePath);
@@ -469,7 +470,7 @@ namespace HtmlWriter2
                                     m_isRaiseLongFilePath = false;
                                     TempAttachPath = null;
                                     //Create file path.
-                                    TempAttachPath = strAttachmentFilePath + "\\" + t_ItemAttachment.FileName;
+                                    TempAttachPath = strAttachmentFilePath + "\\" + RemoveInvalidCharsFromFileName(t_ItemAttachment.FileName);
 
                                     //Remove invalid chars from file path.
                                     TempAttachPath = RemoveInvalidCharsFromFilePath(TempAttachPath);

@@ -87,6 +87,7 @@ namespace HtmlWriter2
                 {
                     p_strFile = p_strFile.Replace(i, '_');
                 }
+                p_strFile = p_strFile.Replace('\\', '_'); // a separator under MONO_IOMAP, though Mono does not list it
             }
             catch (Exception ex)
             {
@@ -124,7 +125,7 @@ namespace HtmlWriter2
                 PropertyInfo[] Properties = t.GetType().GetProperties();
 
                 builder.Append("<html><font face=\"Courier New,Arial\" size=4>");
-                builder.Append("<h1 align ='center'>" + t.Subject + "</h1>");
+                builder.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(t.Subject) + "</h1>");
                 builder.Append("<body><font face=\"Courier New,Arial\" size=4>");
                 builder.Append("<table border ='1' align ='center'>");
 
@@ -387,7 +388,7 @@ namespace HtmlWriter2
         internal void AppendProperty(string p_PropertyName, ref StringBuilder p_objbuild, string p_item)
         {
             p_objbuild.Append("<tr><td style='vertical-align:top;'><b>" + p_PropertyName + ":</b> </td>");
-            p_objbuild.Append("<td><span style='word-wrap;'>" + p_item + "</span></td>");
+            p_objbuild.Append("<td><span style='word-wrap;'>" + System.Net.WebUtility.HtmlEncode(p_item) + "</span></td>");
             p_objbuild.Append("</tr>");
         }
 
@@ -412,7 +413,7 @@ namespace HtmlWriter2
                         {
                             this.m_isRaiseLongFilePath = false;
                             strAttchFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            strAttchFolderPath = strAttchFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            strAttchFolderPath = strAttchFolderPath + "\\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             IsFileChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strAttchFolderPath);
 
                             strAttchFolderPath = RemoveInvalidCharsFromFilePath(strAttchFolderPath);
@@ -432,7 +433,7 @@ namespace HtmlWriter2
                             {
                                 this.m_isRaiseLongFilePath = false;
                                 DestAttachFile = null;
-                                DestAttachFile = strAttchFolderPath + "\\" + a.FileName;
+                                DestAttachFile = strAttchFolderPath + "\\" + RemoveInvalidCharsFromFileName(a.FileName);
                                 DestAttachFile = RemoveInvalidCharsFromFilePath(DestAttachFile);
                                 IsFileChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref DestAttachFile);
 

@@ -99,6 +99,7 @@ namespace HtmlWriter2
                 {
                     updatedFileName = updatedFileName.Replace(strInvaildChar, '_');
                 }
+                updatedFileName = updatedFileName.Replace('\\', '_'); // a separator under MONO_IOMAP, though Mono does not list it
             }
             catch (System.Exception ex)
             {
@@ -147,7 +148,7 @@ namespace HtmlWriter2
                 PropertyInfo[] myPropInfo = ((TORTEZA.SysMessagingItems.JournalItem)objJournal).GetType().GetProperties();
 
                 sbr.Append("<html><font face=\"Courier New,Arial\" size=4>");
-                sbr.Append("<h1 align ='center'>" + objJournal.Subject + "</h1>");
+                sbr.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objJournal.Subject) + "</h1>");
                 sbr.Append("<body><font face=\"Courier New,Arial\" size=4>");
                 sbr.Append("<table border ='1' align ='center'>");
 
@@ -258,7 +259,7 @@ namespace HtmlWriter2
         internal void AppendProperty(string p_PropertyName, ref StringBuilder p_objbuild, string p_item)
         {
             p_objbuild.Append("<tr><td style='vertical-align:top;'><b>" + p_PropertyName + ":</b> </td>");
-            p_objbuild.Append("<td><span style='word-wrap;'>" + p_item + "</span></td>");
+            p_objbuild.Append("<td><span style='word-wrap;'>" + System.Net.WebUtility.HtmlEncode(p_item) + "</span></td>");
             p_objbuild.Append("</tr>");
         }
 
@@ -451,7 +452,7 @@ namespace HtmlWriter2
                         {
                             m_isRaiseLongFilePath = false;
 
-                            destFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + p_Params.DestinationFileNameWithoutExtension;
+                            destFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             blnTruncate = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref destFilePath);
                             //Remvoe invalid chars from the complete path because of creation of sub folder for attachment case
                             destFilePath = RemoveInvalidCharsFromFilePath(destFilePath);
@@ -473,7 +474,7 @@ namespace HtmlWriter2
                             {
                                 m_isRaiseLongFilePath = false;
                                 savedAttchFilePath = null;
-                                savedAttchFilePath = destFilePath + @"\" + attch.FileName; // here no need of remove invalid filenames, already doing it in the RemoveInvalidCharsFromFilePath Method;
+                                savedAttchFilePath = destFilePath + @"\" + RemoveInvalidCharsFromFileName(attch.FileName); // the name alone: RemoveInvalidCharsFromFilePath keeps separators
                                 savedAttchFilePath = RemoveInvalidCharsFromFilePath(savedAttchFilePath);
                                 blnTruncate = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref savedAttchFilePath);
                                 using (fs = new FileStream(savedAttchFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
