@@ -129,5 +129,25 @@ namespace Tests
             }
             Assert.All(Directory.GetFiles(strOut, "*", SearchOption.AllDirectories), f => Assert.StartsWith(Path.Combine(strOut, "Box.nsf", "Inbox"), f));
         }
+
+        [Fact]
+        public void RenamedPagesAndFailedAttachmentSavesAreReported()
+        {
+            string strOut = TempFolder();
+            List<ItemInfo> lstExported = new List<ItemInfo>();
+            IWriter objWriter = CreateHtmlWriter(strOut, lstExported);
+            foreach (GenericMessageItem objItem in OneOfEachKind("Minutes", null))
+                Assert.True(Write(objWriter, strOut, objItem) && Write(objWriter, strOut, objItem));
+
+            Assert.Equal(Enumerable.Range(0, 12).Select(i => i % 2 == 1), lstExported.Select(i => i.FileNameChanged));
+            Assert.All(lstExported.Where(i => i.FileNameChanged), i => Assert.EndsWith("(1).html", i.SavedFilePath));
+
+            // a folder where an attachment is to be written makes its save fail, and so the item's
+            foreach (GenericMessageItem objItem in OneOfEachKind("Agenda", "a.txt"))
+            {
+                Directory.CreateDirectory(Path.Combine(strOut, "Box.nsf", "Inbox", objItem.Subject, "a.txt"));
+                Assert.False(Write(objWriter, strOut, objItem));
+            }
+        }
     }
 }

@@ -192,14 +192,16 @@ namespace HtmlWriter2
                 bytes = null;
 
                 counter = 0;
+                string strAskedFilePath = SavedFilePath;
                 isShortFilePath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = isShortFilePath || SavedFilePath != strAskedFilePath;
                 if (isShortFilePath)
                     counter = 0;
 
-                SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
+                bool isAttachmentSaved = SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
 
                 SavedFilePath = RemoveInvalidCharsFromFilePath(SavedFilePath);
-                while (f_diskFullInfo)
+                while (f_diskFullInfo && isAttachmentSaved)
                 {
                     try
                     {
@@ -234,6 +236,8 @@ namespace HtmlWriter2
             }
             finally
             {
+                if (fs != null)
+                    fs.Dispose();
                 if (File.Exists(TempfilePath))
                     File.Delete(TempfilePath);
 
@@ -459,6 +463,8 @@ namespace HtmlWriter2
                     }
                     catch (Exception ex)
                     {
+                        Message.ObjLogger.Error("ContactsToHtml->SaveAllAttachmentsToDestFolder :: ", ex);
+                        Message.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
                         if (ex.Message.Contains("There is not enough space on the disk"))
                         {
 

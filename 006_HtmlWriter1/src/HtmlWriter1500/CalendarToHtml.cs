@@ -158,10 +158,12 @@ namespace HtmlWriter2
                 fsFstreamSrc.Dispose();
                 fsFstreamSrc = null;
                 ReadBinaryData = null;
+                string strAskedFilePath = SavedFilePath;
                 isShortFilePathUsed = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref SavedFilePath);
-                SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
+                FileNameChanged = isShortFilePathUsed || SavedFilePath != strAskedFilePath;
+                bool isAttachmentSaved = SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
                 SavedFilePath = RemoveInvalidCharsFromFilePath(SavedFilePath);
-                while (f_diskFullInfo)
+                while (f_diskFullInfo && isAttachmentSaved)
                 {
                     try
                     {
@@ -199,6 +201,8 @@ namespace HtmlWriter2
 
                 #region Remove Random File
 
+                if (fsFstreamSrc != null)
+                    fsFstreamSrc.Dispose();
                 if (File.Exists(RandomFileName))
                     File.Delete(RandomFileName);
 
@@ -356,6 +360,8 @@ namespace HtmlWriter2
                     }
                     catch (Exception exp)
                     {
+                        Message.ObjLogger.Error("CalendarToHtml->SaveAllAttachmentsToDestFolder :: ", exp);
+                        Message.ObjLogger.Error(" StackTrace:: " + exp.StackTrace);
                         if (exp.Message.Contains("There is not enough space on the disk"))
                         {
                             raiseEvent();

@@ -111,7 +111,7 @@ namespace HtmlWriter2
 
         /// <summary>
         /// Saves the mail as DestinationFolderPath\DestinationFileNameWithoutExtension.html and its attachments
-        /// in the folder DestinationFolderPath\DestinationFileNameWithoutExtension.
+        /// in a folder of the page's name beside it; the page is not saved when an attachment cannot be.
         /// </summary>
         /// <param name="SavedFilePath">Path the page was saved to</param>
         /// <param name="FileNameChanged">True when it was saved under another name than asked for</param>
@@ -162,10 +162,10 @@ namespace HtmlWriter2
 
                 FileNameChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref SavedFilePath);
 
-                SaveAllAttachmentsToDestFolder(p_Params, f_diskFullInfo);
+                bool blAttachmentsSaved = SaveAllAttachmentsToDestFolder(p_Params, SavedFilePath, f_diskFullInfo);
 
                 #region Copy To Final Destination
-                while (f_diskFullInfo)
+                while (f_diskFullInfo && blAttachmentsSaved)
                 {
                     try
                     {
@@ -281,9 +281,9 @@ namespace HtmlWriter2
         }
 
         /// <summary>
-        /// Save attachments to the folder DestinationFolderPath\DestinationFileNameWithoutExtension.
+        /// Save attachments to the folder of the page's name (SavedFilePath without its extension).
         /// </summary>
-        private bool SaveAllAttachmentsToDestFolder(CreateParams p_Params, bool p_diskFullInfo)
+        private bool SaveAllAttachmentsToDestFolder(CreateParams p_Params, string SavedFilePath, bool p_diskFullInfo)
         {
             bool retVal = true;
             while (p_diskFullInfo)
@@ -292,7 +292,7 @@ namespace HtmlWriter2
                 {
                     if (p_Params.objGenericMsgItem.Attachments != null && p_Params.objGenericMsgItem.Attachments.Count > 0)
                     {
-                        string strAttchFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                        string strAttchFolderPath = SavedFilePath.Substring(0, SavedFilePath.Length - Message.FileExtension.Length);
                         if (!Directory.Exists(strAttchFolderPath))
                             Directory.CreateDirectory(strAttchFolderPath);
                         foreach (Attachment a in p_Params.objGenericMsgItem.Attachments)

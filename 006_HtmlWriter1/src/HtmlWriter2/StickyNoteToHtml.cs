@@ -189,15 +189,17 @@ namespace HtmlWriter2
                 bStyleSheet = null;
 
                 //Short HTML path based on the input...
+                string strAskedFilePath = SavedFilePath;
                 isFileNameChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath,ref SavedFilePath);
+                FileNameChanged = isFileNameChanged || SavedFilePath != strAskedFilePath;
 
                 //Save all attachments to destination folder.
-                SaveAllAttachmentsToDestFolder(p_Params,null, SavedFilePath,f_diskFullInfo);
+                bool isAttachmentSaved = SaveAllAttachmentsToDestFolder(p_Params,null, SavedFilePath,f_diskFullInfo);
 
                 //Remove invalid chars from file path.
                 SavedFilePath = RemoveInvalidCharsFromFilePath(SavedFilePath);
 
-                while(f_diskFullInfo)
+                while(f_diskFullInfo && isAttachmentSaved)
                 {
                     try
                     {
@@ -232,6 +234,8 @@ namespace HtmlWriter2
             finally
             {
                 //Delete file from temp location.
+                if (fs != null)
+                    fs.Dispose();
                 if (File.Exists(TempFileName))
                     File.Delete(TempFileName);
 
@@ -493,6 +497,8 @@ namespace HtmlWriter2
                         }
                         catch (Exception e)
                         {
+                            Message.ObjLogger.Error("StickyNoteToHtml->SaveAllAttachmentsToDestFolder :: ",e);
+                            Message.ObjLogger.Error(" StackTrace:: " + e.StackTrace);
                             if (e.Message.Contains("There is not enough space on the disk"))
                             {
                                 raiseEvent();

@@ -159,16 +159,18 @@ namespace HtmlWriter2
                 fs = null;
                 tempBuffer = null;
 
+                string strAskedFilePath = SavedFilePath;
                 isDestinationFilePathChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = isDestinationFilePathChanged || SavedFilePath != strAskedFilePath;
 
-                SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
+                bool isAttachmentSaved = SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
 
 
                 SavedFilePath = RemoveInvalidCharsFromFilePath(SavedFilePath);
 
                 #region Copy To Final Destination
 
-                while (f_diskFullInfo)
+                while (f_diskFullInfo && isAttachmentSaved)
                 {
                     try
                     {
@@ -205,6 +207,8 @@ namespace HtmlWriter2
             }
             finally
             {
+                if (fs != null)
+                    fs.Dispose();
                 if (File.Exists(tempFileName))
                     File.Delete(tempFileName);
 
@@ -449,6 +453,8 @@ namespace HtmlWriter2
                     }
                     catch (Exception ex)
                     {
+                        Message.ObjLogger.Error("TaskToHtml->SaveAllAttachmentsToDestFolder :: ", ex);
+                        Message.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
                         if (ex.Message.Contains("There is not enough space on the disk"))
                         {
                             raiseEvent();

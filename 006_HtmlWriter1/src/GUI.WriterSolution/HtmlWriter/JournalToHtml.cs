@@ -194,7 +194,9 @@ namespace HtmlWriter2
 
                 //Get the destination saved file path, based on whether the file path is exceeding the long file path. To handle 
                 //long path saving issues.
+                string strAskedFilePath = SavedFilePath;
                 blnTruncate = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = blnTruncate || SavedFilePath != strAskedFilePath;
 
                 //To save all attachments if any
                 bool blnAttach = SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
@@ -203,7 +205,7 @@ namespace HtmlWriter2
                 SavedFilePath = RemoveInvalidCharsFromFilePath(SavedFilePath);
 
 
-                while (f_diskFullInfo)
+                while (f_diskFullInfo && blnAttach)
                 {
                     try
                     {
@@ -240,6 +242,8 @@ namespace HtmlWriter2
             }
             finally
             {
+                if (fs != null)
+                    fs.Dispose();
                 if (System.IO.File.Exists(randomFilePath))
                     System.IO.File.Delete(randomFilePath);
                 sbr = null;
@@ -491,6 +495,8 @@ namespace HtmlWriter2
                     }
                     catch (System.Exception ex)
                     {
+                        Message.ObjLogger.Error("JournalToHtml->SaveAllAttachmentsToDestFolder :: ", ex);
+                        Message.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
                         if (ex.Message.Contains("There is not enough space on the disk"))
                         {
                             raiseEvent();
