@@ -143,7 +143,7 @@ namespace HtmlWriter2
                             
                             string DestPath = m_DestinationFolderPath; 
                             DestPath = DestPath.TrimEnd('\\');
-                            string[] temPath = m_DestinationFolderPath.Split('\\');
+                            string[] temPath = DestPath.Split('\\');
 
                             if (temPath.Length == 1)
                                 DestPath = DestPath + Path.DirectorySeparatorChar;
@@ -193,7 +193,8 @@ namespace HtmlWriter2
             
             try
             {
-                Add(p_objParams, ref ItemCreated, ref Created, ref InfoObj);
+                if (p_objParams != null && p_objParams.objGenericMsgItem != null)
+                    Add(p_objParams, ref ItemCreated, ref Created, ref InfoObj);
                 if (ItemCreated)
                 {
                     RaiseOnExportSuccess(InfoObj);
