@@ -86,6 +86,7 @@ namespace HtmlWriter2
             {
                 foreach (char c in System.IO.Path.GetInvalidFileNameChars())
                     Dest_FileName = Dest_FileName.Replace(c, '_');
+                Dest_FileName = Dest_FileName.Replace('\\', '_'); // a separator under MONO_IOMAP, though Mono does not list it
             }
             catch (Exception e)
             {
@@ -140,7 +141,7 @@ namespace HtmlWriter2
                 objbuild.Append("<html><font face=\"Courier New,Arial\" size=4>");
 
                 //Append subject as heading
-                objbuild.Append("<h1 align ='center'>" + objNoteItem.Subject + "</h1>");
+                objbuild.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objNoteItem.Subject) + "</h1>");
 
                 //Append body start tags
                 objbuild.Append("<body><font face=\"Courier New,Arial\" size=4>");
@@ -188,15 +189,17 @@ namespace HtmlWriter2
                 bStyleSheet = null;
 
                 //Short HTML path based on the input...
+                string strAskedFilePath = SavedFilePath;
                 isFileNameChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath,ref SavedFilePath);
+                FileNameChanged = isFileNameChanged || SavedFilePath != strAskedFilePath;
 
                 //Save all attachments to destination folder.
-                SaveAllAttachmentsToDestFolder(p_Params,null, SavedFilePath,f_diskFullInfo);
+                bool isAttachmentSaved = SaveAllAttachmentsToDestFolder(p_Params,null, SavedFilePath,f_diskFullInfo);
 
                 //Remove invalid chars from file path.
                 SavedFilePath = RemoveInvalidCharsFromFilePath(SavedFilePath);
 
-                while(f_diskFullInfo)
+                while(f_diskFullInfo && isAttachmentSaved)
                 {
                     try
                     {
@@ -231,6 +234,8 @@ namespace HtmlWriter2
             finally
             {
                 //Delete file from temp location.
+                if (fs != null)
+                    fs.Dispose();
                 if (File.Exists(TempFileName))
                     File.Delete(TempFileName);
 
@@ -409,7 +414,7 @@ namespace HtmlWriter2
         internal void AppendProperty(string p_PropertyName, ref StringBuilder p_objbuild, string p_item)
         {
             p_objbuild.Append("<tr><td style='vertical-align:top;'><b>" + p_PropertyName + ":</b> </td>");
-            p_objbuild.Append("<td><span style='word-wrap;'>" + p_item + "</span></td>");
+            p_objbuild.Append("<td><span style='word-wrap;'>" + System.Net.WebUtility.HtmlEncode(p_item) + "</span></td>");
             p_objbuild.Append("</tr>");
         }
 
@@ -442,7 +447,7 @@ namespace HtmlWriter2
 
                                 //Create attachment folder along with .html file.
                                 strAttachmentFilePath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                                strAttachmentFilePath = strAttachmentFilePath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                                strAttachmentFilePath = strAttachmentFilePath + "\\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
 
                                 //Shorten folder path if it exceeds the long path length.
                                 isFileNameChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strAttachmentFilePath);
@@ -469,7 +474,7 @@ namespace HtmlWriter2
                                     m_isRaiseLongFilePath = false;
                                     TempAttachPath = null;
                                     //Create file path.
-                                    TempAttachPath = strAttachmentFilePath + "\\" + t_ItemAttachment.FileName;
+                                    TempAttachPath = strAttachmentFilePath + "\\" + RemoveInvalidCharsFromFileName(t_ItemAttachment.FileName);
 
                                     //Remove invalid chars from file path.
                                     TempAttachPath = RemoveInvalidCharsFromFilePath(TempAttachPath);
@@ -492,6 +497,8 @@ namespace HtmlWriter2
                         }
                         catch (Exception e)
                         {
+                            Message.ObjLogger.Error("StickyNoteToHtml->SaveAllAttachmentsToDestFolder :: ",e);
+                            Message.ObjLogger.Error(" StackTrace:: " + e.StackTrace);
                             if (e.Message.Contains("There is not enough space on the disk"))
                             {
                                 raiseEvent();

@@ -87,6 +87,7 @@ namespace HtmlWriter2
                 {
                     p_strFile = p_strFile.Replace(i, '_');
                 }
+                p_strFile = p_strFile.Replace('\\', '_'); // a separator under MONO_IOMAP, though Mono does not list it
             }
             catch (Exception ex)
             {
@@ -124,7 +125,7 @@ namespace HtmlWriter2
                 PropertyInfo[] Properties = t.GetType().GetProperties();
 
                 builder.Append("<html><font face=\"Courier New,Arial\" size=4>");
-                builder.Append("<h1 align ='center'>" + t.Subject + "</h1>");
+                builder.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(t.Subject) + "</h1>");
                 builder.Append("<body><font face=\"Courier New,Arial\" size=4>");
                 builder.Append("<table border ='1' align ='center'>");
 
@@ -158,16 +159,18 @@ namespace HtmlWriter2
                 fs = null;
                 tempBuffer = null;
 
+                string strAskedFilePath = SavedFilePath;
                 isDestinationFilePathChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = isDestinationFilePathChanged || SavedFilePath != strAskedFilePath;
 
-                SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
+                bool isAttachmentSaved = SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
 
 
                 SavedFilePath = RemoveInvalidCharsFromFilePath(SavedFilePath);
 
                 #region Copy To Final Destination
 
-                while (f_diskFullInfo)
+                while (f_diskFullInfo && isAttachmentSaved)
                 {
                     try
                     {
@@ -204,6 +207,8 @@ namespace HtmlWriter2
             }
             finally
             {
+                if (fs != null)
+                    fs.Dispose();
                 if (File.Exists(tempFileName))
                     File.Delete(tempFileName);
 
@@ -387,7 +392,7 @@ namespace HtmlWriter2
         internal void AppendProperty(string p_PropertyName, ref StringBuilder p_objbuild, string p_item)
         {
             p_objbuild.Append("<tr><td style='vertical-align:top;'><b>" + p_PropertyName + ":</b> </td>");
-            p_objbuild.Append("<td><span style='word-wrap;'>" + p_item + "</span></td>");
+            p_objbuild.Append("<td><span style='word-wrap;'>" + System.Net.WebUtility.HtmlEncode(p_item) + "</span></td>");
             p_objbuild.Append("</tr>");
         }
 
@@ -412,7 +417,7 @@ namespace HtmlWriter2
                         {
                             this.m_isRaiseLongFilePath = false;
                             strAttchFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            strAttchFolderPath = strAttchFolderPath + "\\" + p_Params.DestinationFileNameWithoutExtension;
+                            strAttchFolderPath = strAttchFolderPath + "\\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             IsFileChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strAttchFolderPath);
 
                             strAttchFolderPath = RemoveInvalidCharsFromFilePath(strAttchFolderPath);
@@ -432,7 +437,7 @@ namespace HtmlWriter2
                             {
                                 this.m_isRaiseLongFilePath = false;
                                 DestAttachFile = null;
-                                DestAttachFile = strAttchFolderPath + "\\" + a.FileName;
+                                DestAttachFile = strAttchFolderPath + "\\" + RemoveInvalidCharsFromFileName(a.FileName);
                                 DestAttachFile = RemoveInvalidCharsFromFilePath(DestAttachFile);
                                 IsFileChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref DestAttachFile);
 
@@ -448,6 +453,8 @@ namespace HtmlWriter2
                     }
                     catch (Exception ex)
                     {
+                        Message.ObjLogger.Error("TaskToHtml->SaveAllAttachmentsToDestFolder :: ", ex);
+                        Message.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
                         if (ex.Message.Contains("There is not enough space on the disk"))
                         {
                             raiseEvent();

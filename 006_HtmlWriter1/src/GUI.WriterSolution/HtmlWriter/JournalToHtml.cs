@@ -99,6 +99,7 @@ namespace HtmlWriter2
                 {
                     updatedFileName = updatedFileName.Replace(strInvaildChar, '_');
                 }
+                updatedFileName = updatedFileName.Replace('\\', '_'); // a separator under MONO_IOMAP, though Mono does not list it
             }
             catch (System.Exception ex)
             {
@@ -147,7 +148,7 @@ namespace HtmlWriter2
                 PropertyInfo[] myPropInfo = ((TORTEZA.SysMessagingItems.JournalItem)objJournal).GetType().GetProperties();
 
                 sbr.Append("<html><font face=\"Courier New,Arial\" size=4>");
-                sbr.Append("<h1 align ='center'>" + objJournal.Subject + "</h1>");
+                sbr.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objJournal.Subject) + "</h1>");
                 sbr.Append("<body><font face=\"Courier New,Arial\" size=4>");
                 sbr.Append("<table border ='1' align ='center'>");
 
@@ -193,7 +194,9 @@ namespace HtmlWriter2
 
                 //Get the destination saved file path, based on whether the file path is exceeding the long file path. To handle 
                 //long path saving issues.
+                string strAskedFilePath = SavedFilePath;
                 blnTruncate = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref SavedFilePath);
+                FileNameChanged = blnTruncate || SavedFilePath != strAskedFilePath;
 
                 //To save all attachments if any
                 bool blnAttach = SaveAllAttachmentsToDestFolder(p_Params, null, SavedFilePath, f_diskFullInfo);
@@ -202,7 +205,7 @@ namespace HtmlWriter2
                 SavedFilePath = RemoveInvalidCharsFromFilePath(SavedFilePath);
 
 
-                while (f_diskFullInfo)
+                while (f_diskFullInfo && blnAttach)
                 {
                     try
                     {
@@ -239,6 +242,8 @@ namespace HtmlWriter2
             }
             finally
             {
+                if (fs != null)
+                    fs.Dispose();
                 if (System.IO.File.Exists(randomFilePath))
                     System.IO.File.Delete(randomFilePath);
                 sbr = null;
@@ -258,7 +263,7 @@ namespace HtmlWriter2
         internal void AppendProperty(string p_PropertyName, ref StringBuilder p_objbuild, string p_item)
         {
             p_objbuild.Append("<tr><td style='vertical-align:top;'><b>" + p_PropertyName + ":</b> </td>");
-            p_objbuild.Append("<td><span style='word-wrap;'>" + p_item + "</span></td>");
+            p_objbuild.Append("<td><span style='word-wrap;'>" + System.Net.WebUtility.HtmlEncode(p_item) + "</span></td>");
             p_objbuild.Append("</tr>");
         }
 
@@ -451,7 +456,7 @@ namespace HtmlWriter2
                         {
                             m_isRaiseLongFilePath = false;
 
-                            destFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + p_Params.DestinationFileNameWithoutExtension;
+                            destFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                             blnTruncate = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref destFilePath);
                             //Remvoe invalid chars from the complete path because of creation of sub folder for attachment case
                             destFilePath = RemoveInvalidCharsFromFilePath(destFilePath);
@@ -473,7 +478,7 @@ namespace HtmlWriter2
                             {
                                 m_isRaiseLongFilePath = false;
                                 savedAttchFilePath = null;
-                                savedAttchFilePath = destFilePath + @"\" + attch.FileName; // here no need of remove invalid filenames, already doing it in the RemoveInvalidCharsFromFilePath Method;
+                                savedAttchFilePath = destFilePath + @"\" + RemoveInvalidCharsFromFileName(attch.FileName); // the name alone: RemoveInvalidCharsFromFilePath keeps separators
                                 savedAttchFilePath = RemoveInvalidCharsFromFilePath(savedAttchFilePath);
                                 blnTruncate = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref savedAttchFilePath);
                                 using (fs = new FileStream(savedAttchFilePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
@@ -490,6 +495,8 @@ namespace HtmlWriter2
                     }
                     catch (System.Exception ex)
                     {
+                        Message.ObjLogger.Error("JournalToHtml->SaveAllAttachmentsToDestFolder :: ", ex);
+                        Message.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
                         if (ex.Message.Contains("There is not enough space on the disk"))
                         {
                             raiseEvent();
