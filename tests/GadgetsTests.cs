@@ -53,6 +53,29 @@ namespace Tests
         }
 
         [Fact]
+        public void PagingControlGoWithAnEmptyBoxKeepsPagingAndHideAllControlsFalseKeepsTheSearchShown()
+        {
+            DataTable objMails = new DataTable();
+            objMails.Columns.Add("Subject", typeof(string));
+            for (int i = 0; i < 150; i++)
+                objMails.Rows.Add("Mail " + i);
+            using (Form objForm = new Form())
+            {
+                PagingControl objPaging = new PagingControl(objMails, 100);
+                objForm.Controls.Add(objPaging);
+                objForm.Show();
+                Button btnGo = objPaging.TopBar.Controls.OfType<Button>().Single();
+                btnGo.PerformClick();
+                Raise(objPaging.DataGrid, "OnMouseWheel", new MouseEventArgs(MouseButtons.None, 0, 10, 10, -120));
+                Assert.Equal(150, objPaging.DataGrid.Rows.Count);
+
+                objPaging.HideAllControls = false;
+                Assert.True(btnGo.Visible);
+                Assert.True(objPaging.TopBar.Controls.OfType<TextBox>().Single().Visible);
+            }
+        }
+
+        [Fact]
         public void CheatSheetBuildsOnePanelPerHelpEntryThatCollapsesAndExpands()
         {
             string strXmlPath = Path.Combine(Path.GetTempPath(), "GadgetsTestsHelp.xml");

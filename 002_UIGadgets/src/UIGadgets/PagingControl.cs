@@ -72,7 +72,7 @@ namespace PrinoVex.Gadgets
 			set
 			{
 				this.m_HideAllControl = value;
-				if (this.m_SearchPanel)
+				if (this.m_HideAllControl && this.m_SearchPanel)
 				{
 					this.SearchPanel = false;
 					this.txtSearch.Visible = false;
@@ -323,12 +323,12 @@ namespace PrinoVex.Gadgets
 			try
 			{
 				string str = null;
-				this.m_objSearchTable = new DataTable();
-				this.m_bIsSearch = true;
 				if (this.txtSearch.Text == null || this.txtSearch.Text == "")
 				{
 					return;
 				}
+				this.m_objSearchTable = new DataTable();
+				this.m_bIsSearch = true;
 				foreach (DataColumn column in this.m_RecordsTable.Columns)
 				{
 					if (column.DataType == typeof(string))
@@ -369,8 +369,9 @@ namespace PrinoVex.Gadgets
 					this.lblCount.Text = this.m_strFolderName.ToUpper() + "(" + this.m_objSearchTable.Rows.Count + ")";
 				}
 			}
-			catch
+			catch (Exception ex)
 			{
+				Util.ShowAlert("PagingControl->btnGo_Click", ex.Message);
 			}
 		}
 
