@@ -27,6 +27,7 @@ namespace PrinoVex.Gadgets
 		{
 			set
 			{
+				this.tableLayoutPanel1.Dispose();
 				this.Controls.Clear();
 				InitializeComponent();
 				this.Dock = DockStyle.Fill;
@@ -245,6 +246,8 @@ namespace PrinoVex.Gadgets
 					webBrowser1.Dock = System.Windows.Forms.DockStyle.Fill;
 
 					webBrowser1.ScrollBarsEnabled = false;
+					while (helpPanel.helpContentPanel.Controls.Count > 0)
+						helpPanel.helpContentPanel.Controls[0].Dispose();
 					helpPanel.helpContentPanel.Controls.Clear();
 					helpPanel.helpContentPanel.Controls.Add(webBrowser1);
 				}
