@@ -129,6 +129,55 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void EmlReadersKeep8BitTextAndReadTheMailer()
+        {
+            byte[] arrMime = Encoding.UTF8.GetBytes("From: Alice <alice@example.com>\r\nTo: bob@example.com\r\nSubject: Caf\u00e9\r\nMessage-ID: <m2@example.com>\r\n" +
+                "Date: Wed, 04 Mar 2020 05:06:07 +0000\r\nX-Mailer: Lotus Notes\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Transfer-Encoding: 8bit\r\n\r\nCaf\u00e9 au lait\r\n");
+            string strFolder = NewFolder(), strEml = Path.Combine(strFolder, "mail.eml");
+            File.WriteAllBytes(strEml, arrMime);
+            foreach (Func<MailManipulator, bool> fnRead in new Func<MailManipulator, bool>[] {
+                m => m.MailHeaderPropertiesMapping(strEml, strFolder, strFolder, new AttachFilterOptions()),
+                m => m.MailHeaderPropertiesMapping(arrMime, strFolder, strFolder, new AttachFilterOptions()),
+                m => m.MailHeaderPropertiesMappingUsingChilkat(arrMime, strFolder, strFolder) })
+            {
+                MailManipulator objManipulator = new MailManipulator();
+                Assert.True(fnRead(objManipulator));
+                Assert.Equal("Caf\u00e9", objManipulator.m_objMail.Subject);
+                Assert.Equal("Caf\u00e9 au lait", objManipulator.m_objMail.Body.TrimEnd());
+                Assert.Equal("Lotus Notes", objManipulator.m_objMail.XMailer);
+            }
+        }
+
+        [Fact]
+        public void AttachmentsOfAnEmbeddedMailGetIdsOfTheirOwn()
+        {
+            Mail objMail = MakeMail();
+            ((Mail)((TORTEZA.SysMessagingItems.Attachment)objMail.Attachments[2]).EmbeddedMessage).Attachments.Add(
+                new TORTEZA.SysMessagingItems.Attachment { FileName = "inner.pdf", Extension = ".pdf", AsArray = Pdf });
+            string strFolder = NewFolder(), strEml = Path.Combine(strFolder, "mail.eml");
+            Assert.True(new MailManipulator().convertEmailItemToEml(ref objMail, strEml, strEml, 0));
+
+            MailManipulator objManipulator = new MailManipulator();
+            List<string> lstIds = new List<string>();
+            objManipulator.eGetAttachment += a => lstIds.Add(a.Attachment_ID.m_strAttachmentID);
+            Assert.True(objManipulator.MailHeaderPropertiesMapping(strEml, strFolder, strFolder, new AttachFilterOptions()));
+            Assert.Equal(4, lstIds.Count);
+            Assert.Equal(lstIds.Distinct(), lstIds);
+        }
+
+        [Fact]
+        public void FailedLoadsReturnFalse()
+        {
+            string strFolder = NewFolder(), strEmpty = Path.Combine(strFolder, "empty.eml");
+            File.WriteAllBytes(strEmpty, new byte[0]);
+            MailManipulator objManipulator = new MailManipulator();
+            Assert.False(objManipulator.MailHeaderPropertiesMappingUsingChilkat(Path.Combine(strFolder, "missing.eml"), strFolder, strFolder));
+            Assert.False(objManipulator.MailHeaderPropertiesMappingUsingChilkat(strEmpty, strFolder, strFolder));
+            Assert.False(objManipulator.MailHeaderPropertiesMappingUsingChilkat(new byte[0], strFolder, strFolder));
+            Assert.False(objManipulator.MailHeaderPropertiesMapping(new byte[0], strFolder, strFolder, new AttachFilterOptions()));
+        }
+
         private static string WriteMsg()
         {
             Mail objMail = MakeMail();
@@ -175,6 +224,21 @@ namespace Tests
             TORTEZA.SysMessagingItems.Attachment[] arrAttachments = objRead.Attachments.Cast<TORTEZA.SysMessagingItems.Attachment>().ToArray();
             Assert.Equal(Pdf, arrAttachments.Single(a => a.FileName == "report.pdf").AsArray);
             Assert.True(arrAttachments.Single(a => a.FileName == "logo.png").Hidden);
+            Assert.Equal("Inner", ((Mail)arrAttachments.Single(a => a.IsEmbeded).EmbeddedMessage).Subject);
+        }
+
+        [Fact]
+        public void MsgAttachmentsWithOnlyALongFileNameAreRead()
+        {
+            string strMsg = WriteMsg();
+            using (OpenMcdf.RootStorage objRoot = OpenMcdf.RootStorage.Open(strMsg, FileMode.Open, OpenMcdf.StorageModeFlags.None))
+                foreach (OpenMcdf.EntryInfo objEntry in objRoot.EnumerateEntries().Where(e => e.Name.StartsWith("__attach")).ToList())
+                    using (OpenMcdf.CfbStream objShortName = objRoot.OpenStorage(objEntry.Name).OpenStream("__substg1.0_3704001F"))
+                        objShortName.SetLength(0);
+            Mail objRead = null;
+            Assert.True(new MailManipulator().MailHeaderPropertyMapping_MSG(strMsg, Path.GetDirectoryName(strMsg), Path.GetDirectoryName(strMsg), new AttachFilterOptions(), ref objRead));
+            TORTEZA.SysMessagingItems.Attachment[] arrAttachments = objRead.Attachments.Cast<TORTEZA.SysMessagingItems.Attachment>().ToArray();
+            Assert.Equal(Pdf, arrAttachments.Single(a => a.FileName == "report.pdf").AsArray);
             Assert.Equal("Inner", ((Mail)arrAttachments.Single(a => a.IsEmbeded).EmbeddedMessage).Subject);
         }
 

@@ -494,11 +494,13 @@ namespace TORTEZA.MessagingHelper
                     catch (Exception exp)
                     {
                         m_objLogFile.Error(exp.Message + "\n" + exp.StackTrace);
+                        return false;
                     }
                 }
                 else
                 {
                     m_objLogFile.Info("File does not Exists.");
+                    return false;
                 }
 
                 return true;
@@ -517,7 +519,7 @@ namespace TORTEZA.MessagingHelper
             {
                 try
                 {
-                    strMimeContent = Encoding.ASCII.GetString(p_mimeContent);
+                    strMimeContent = Encoding.UTF8.GetString(p_mimeContent);
                     bool success = objMail.SetFromMimeText(strMimeContent);
                     if (!success)
                     {
@@ -529,6 +531,7 @@ namespace TORTEZA.MessagingHelper
                 catch (Exception exp)
                 {
                     m_objLogFile.Error("MailHeaderPropertiesMappingUsingChilkat:: " + exp.Message + "\n" + exp.StackTrace);
+                    return false;
                 }
                 finally
                 {
@@ -930,6 +933,7 @@ namespace TORTEZA.MessagingHelper
                 catch (Exception exp)
                 {
                     m_objLogFile.Error(exp.Message + "\n" + exp.StackTrace);
+                    return false;
                 }
                 return true;
             }

@@ -133,7 +133,7 @@ namespace TORTEZA.MessagingHelper
                         objAttach.Attachment_ID = new AttachmentID();
                         objAttach.Attachment_ID.m_objItemID = p_mailId;
                         objAttach.Attachment_ID.m_objItemID.m_strGenericID = p_mailId.m_strMailID;
-                        objAttach.Attachment_ID.m_strAttachmentID = MakeAttachmentID("Attachment", i.ToString());
+                        objAttach.Attachment_ID.m_strAttachmentID = MakeAttachmentID(p_strAttachmentID, MakeAttachmentID("Attachment", i.ToString()));
                     }
                     
                     catch(Exception p_objException)
@@ -192,7 +192,7 @@ namespace TORTEZA.MessagingHelper
                                     }
                                 }
                                 Mail objEmbeMessage = null;
-                                if (GetEmbededMailProperties_(objEmail, out objEmbeMessage, MakeAttachmentID("EmbededAttachment", i.ToString()), p_strFolderPath, ref objListOfAttachments, p_strTempPath,p_mailId,p_bReadData) == true)
+                                if (GetEmbededMailProperties_(objEmail, out objEmbeMessage, MakeAttachmentID(p_strAttachmentID, MakeAttachmentID("EmbededAttachment", i.ToString())), p_strFolderPath, ref objListOfAttachments, p_strTempPath,p_mailId,p_bReadData) == true)
                                 {
                                     objEmbeMessage.Size = objEmail.Size;
                                     try
@@ -200,7 +200,7 @@ namespace TORTEZA.MessagingHelper
                                         objEmbeMessage.Attachment_ID = new AttachmentID();
                                         objEmbeMessage.Attachment_ID.m_objItemID = p_mailId;
                                         objEmbeMessage.Attachment_ID.m_objItemID.m_strGenericID = p_mailId.m_strMailID;
-                                        objEmbeMessage.Attachment_ID.m_strAttachmentID = MakeAttachmentID("EmbededAttachment", i.ToString());
+                                        objEmbeMessage.Attachment_ID.m_strAttachmentID = MakeAttachmentID(p_strAttachmentID, MakeAttachmentID("EmbededAttachment", i.ToString()));
                                     }
                                     catch (Exception p_objException)
                                     {
@@ -354,7 +354,7 @@ namespace TORTEZA.MessagingHelper
                         objAttach.Attachment_ID = new AttachmentID();
                         objAttach.Attachment_ID.m_objItemID = p_mailId;
                         objAttach.Attachment_ID.m_objItemID.m_strGenericID = p_mailId.m_strMailID;
-                        objAttach.Attachment_ID.m_strAttachmentID = MakeAttachmentID("Attachment", i.ToString());
+                        objAttach.Attachment_ID.m_strAttachmentID = MakeAttachmentID(p_strAttachmentID, MakeAttachmentID("Attachment", i.ToString()));
                     }
 
                     catch (Exception p_objException)
@@ -414,7 +414,7 @@ namespace TORTEZA.MessagingHelper
                                     }
                                 }
                                 Mail objEmbeMessage = null;
-                                if (GetEmbededMailProperties(objEmail, out objEmbeMessage, MakeAttachmentID("EmbededAttachment", i.ToString()), p_strFolderPath, p_strTempPath, p_mailId, p_bReadData) == true)
+                                if (GetEmbededMailProperties(objEmail, out objEmbeMessage, MakeAttachmentID(p_strAttachmentID, MakeAttachmentID("EmbededAttachment", i.ToString())), p_strFolderPath, p_strTempPath, p_mailId, p_bReadData) == true)
                                 {
                                     objEmbeMessage.Size = objEmail.Size;
                                     try
@@ -422,7 +422,7 @@ namespace TORTEZA.MessagingHelper
                                         objEmbeMessage.Attachment_ID = new AttachmentID();
                                         objEmbeMessage.Attachment_ID.m_objItemID = p_mailId;
                                         objEmbeMessage.Attachment_ID.m_objItemID.m_strGenericID = p_mailId.m_strMailID;
-                                        objEmbeMessage.Attachment_ID.m_strAttachmentID = MakeAttachmentID("EmbededAttachment", i.ToString());
+                                        objEmbeMessage.Attachment_ID.m_strAttachmentID = MakeAttachmentID(p_strAttachmentID, MakeAttachmentID("EmbededAttachment", i.ToString()));
                                     }
                                     catch (Exception p_objException)
                                     {

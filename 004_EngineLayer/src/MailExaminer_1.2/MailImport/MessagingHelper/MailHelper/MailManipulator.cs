@@ -23,6 +23,7 @@ namespace TORTEZA.MessagingHelper
         public bool MailHeaderPropertiesMapping(String p_strEMLFilePath, String p_strFolderPath, String p_strTempPath, AttachFilterOptions p_oAttachmentFilter)
         {
             MailMessage mMail = null;
+            bool bSuccess = false;
             if (string.IsNullOrEmpty(p_strEMLFilePath))
                 return false;
 
@@ -40,6 +41,7 @@ namespace TORTEZA.MessagingHelper
                         return MailHeaderPropertiesMappingUsingChilkat(p_strEMLFilePath, p_strFolderPath, p_strTempPath);
                     }
                     CreateSysMailUsingMailBee(p_strFolderPath, p_strTempPath, p_oAttachmentFilter, mMail);
+                    bSuccess = true;
                 }
                 catch (Exception exp)
                 {
@@ -54,7 +56,7 @@ namespace TORTEZA.MessagingHelper
             {
                 m_objLogFile.Info("File does not Exists.");
             }
-            return true;
+            return bSuccess;
         }
         #endregion
 
@@ -209,7 +211,7 @@ namespace TORTEZA.MessagingHelper
                                                                                        m_objMail.m_objMail_ID.m_objFolderID.m_strFolderID,
                                                                                        m_objMail.m_objMail_ID.m_strMailID, intAttachmentNo.ToString());
 
-                                    objAttachment.Attachment_Path = Path.Combine(p_strTempPath, GetLeafFileName(att.FileName));
+                                    objAttachment.Attachment_Path = Path.Combine(p_strTempPath, GetLeafFileName(objAttachment.FileName));
 
                                     att.Save(objAttachment.Attachment_Path);
                                     objAttachment.FileSize = (int)(new FileInfo(objAttachment.Attachment_Path)).Length;
@@ -258,7 +260,7 @@ namespace TORTEZA.MessagingHelper
                                                                                             m_objMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strMailboxID,
                                                                                             m_objMail.m_objMail_ID.m_objFolderID.m_strFolderID,
                                                                                             m_objMail.m_objMail_ID.m_strMailID, intAttachmentNo.ToString());
-                                    objAttachment.Attachment_Path = Path.Combine(p_strTempPath, GetLeafFileName(att.FileName));
+                                    objAttachment.Attachment_Path = Path.Combine(p_strTempPath, GetLeafFileName(objAttachment.FileName));
                                     att.Save(objAttachment.Attachment_Path);
 
                                     if (IsInlineAttachment(att, p_asposeMailObj.BodyType))
@@ -542,7 +544,7 @@ namespace TORTEZA.MessagingHelper
                 catch (Exception exp) { }
                 try
                 {
-                    m_objMail.XMailer = f_objMail.Headers["X-MSMail-Priority"];
+                    m_objMail.XMailer = f_objMail.Headers["X-Mailer"];
                 }
                 catch (Exception exp) { }
                 objAttachment = null;
