@@ -243,6 +243,16 @@ namespace Tests
         }
 
         [Fact]
+        public void RtfOnlyMailToMsgKeepsTheTextTheConverterCannotRead()
+        {
+            Mail objMail = new Mail { Subject = "Rtf", SenderEmailAddress = "alice@example.com", To = "bob@example.com", RTFBody = @"{\rtf1 Plain words" };
+            string strMsg = Path.Combine(NewFolder(), "mail.msg");
+            Assert.True(new MailManipulator().convertEmailItemToMsg(ref objMail, strMsg, Path.GetDirectoryName(strMsg), 0));
+            using (MsgReader.Outlook.Storage.Message objMsg = new MsgReader.Outlook.Storage.Message(strMsg))
+                Assert.Equal("Plain words", objMsg.BodyText.Trim());
+        }
+
+        [Fact]
         public void HashesAreTheSameForTheSameItemAndDifferForAChangedMail()
         {
             MailManipulator objManipulator = new MailManipulator();

@@ -537,6 +537,10 @@ namespace TORTEZA.MessagingHelper
                 {
                     createMSG.Body = p_emailItem.Body;
                 }
+                else if (!string.IsNullOrEmpty(strOriBodyText))
+                {
+                    createMSG.Body = strOriBodyText;
+                }
                 else if (!string.IsNullOrEmpty(p_emailItem.BodyPrefix))
                 {
                     createMSG.Body = p_emailItem.BodyPrefix;
@@ -559,10 +563,6 @@ namespace TORTEZA.MessagingHelper
                 else
                     blnRetVal = false;
 
-                if (createMSG != null) { createMSG.Dispose(); createMSG = null; }
-                if (writeMsg != null) { writeMsg.Dispose(); writeMsg = null; }
-                if (attchment != null) { attchment.Dispose(); attchment = null; }
-
 
             }
             catch (Exception exe)
@@ -571,6 +571,9 @@ namespace TORTEZA.MessagingHelper
             }
             finally
             {
+                if (createMSG != null) { createMSG.Dispose(); createMSG = null; }
+                if (writeMsg != null) { writeMsg.Dispose(); writeMsg = null; }
+                if (attchment != null) { attchment.Dispose(); attchment = null; }
                 if (isRecursive == 0)
                 {
                     if (m_tempPathAttachment != null)

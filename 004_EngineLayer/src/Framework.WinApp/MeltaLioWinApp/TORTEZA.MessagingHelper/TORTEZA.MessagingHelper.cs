@@ -140,7 +140,8 @@ namespace TORTEZA.MessagingHelper
                         {
                             Aspose.Email.Outlook.MapiMessage msg = new Aspose.Email.Outlook.MapiMessage();
                             msg.SetBodyContent(p_emailItem.RTFBody, Aspose.Email.Outlook.BodyContentType.Rtf);
-                            p_emailItem.HTMLBody = msg.BodyHtml;
+                            strConvertedHTML = msg.BodyHtml;
+                            p_emailItem.HTMLBody = strConvertedHTML;
                             msg.Dispose();
                         }
                     }
@@ -590,12 +591,6 @@ namespace TORTEZA.MessagingHelper
                 }
                 else
                     p_bStatus = false;
-
-                if (p_objCKEmail != null)
-                {
-                    p_objCKEmail.Dispose();
-                    p_objCKEmail = null;
-                }
             }
 
 
@@ -607,6 +602,11 @@ namespace TORTEZA.MessagingHelper
             }
             finally
             {
+                if (p_objCKEmail != null)
+                {
+                    p_objCKEmail.Dispose();
+                    p_objCKEmail = null;
+                }
                 if (isRecursive == 0)
                 {
                     if (m_tempPathAttachment != null)
