@@ -145,20 +145,25 @@ namespace Tests
             Assert.True(Directory.Exists(Path.Combine(strTemp, "mailbox", "Inbox", "Projects")));
         }
 
-        [Fact]
-        public void AddFolderItemsWritesEachItem()
+        [Theory]
+        [InlineData(WriterSubTypes.Default)]
+        [InlineData((WriterSubTypes)2)]
+        public void AddFolderItemsWritesEachItemAndReportsALaterEmptyOneAsFailed(WriterSubTypes p_objSubType)
         {
             string strTemp = TempFolder(), strOut = strTemp + "\\Out";
-            List<ItemInfo> lstExported = new List<ItemInfo>();
-            IWriter objWriter = CreateMSGWriter(strTemp, lstExported, new List<ItemInfo>());
+            List<ItemInfo> lstExported = new List<ItemInfo>(), lstFailed = new List<ItemInfo>();
+            IWriter objWriter = CreateMSGWriter(strTemp, lstExported, lstFailed, p_objSubType);
+            CreateParams objEmpty = MsgParams(new NoteItem(), strOut, "Empty", strTemp);
+            objEmpty.objGenericMsgItem = null;
 
             Assert.True(objWriter.AddFolderItems(new Folder(), new[]
             {
                 MsgParams(new NoteItem { Subject = "Buy milk" }, strOut, "Buy milk", strTemp),
-                MsgParams(new JournalItem { Subject = "Call with Bob" }, strOut, "Call with Bob", strTemp)
+                MsgParams(new JournalItem { Subject = "Call with Bob" }, strOut, "Call with Bob", strTemp), objEmpty
             }));
 
             Assert.Equal(new[] { "Buy milk", "Call with Bob" }, lstExported.Select(i => i.Subject).ToArray());
+            Assert.Single(lstFailed);
             Assert.True(File.Exists(Path.Combine(strTemp, "Out", "Call with Bob.msg")));
         }
 

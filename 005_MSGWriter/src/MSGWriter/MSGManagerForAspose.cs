@@ -268,6 +268,7 @@ namespace MSGWriter
                     try
                     {
                         objInfo = new TORTEZA.Writer.ItemInfo();
+                        Added = false;
                         if (p_objParams[i].objGenericMsgItem == null)
                         {
                             MessageClass.ObjLogger.Error("MSGManagerForAspose->" + strFunctionName + " :: " + MessageClass.ErrMsg_GenericItemObj_Is_Null);

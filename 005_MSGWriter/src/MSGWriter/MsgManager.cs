@@ -284,6 +284,7 @@ namespace MSGWriter
                     try
                     {
                         f_InfoObj = new ItemInfo();
+                        itemCreated = false;
                         if (p_Params[i].objGenericMsgItem != null)
                         {
                             Add(p_Params[i], ref itemCreated, ref blStatus,ref f_InfoObj);
