@@ -144,12 +144,14 @@ namespace MSGWriter
                         this.eDriveFullInfo();
                     System.Threading.Thread.Sleep(30000);
 
-                    this.convertMailToMSG_2(ObjParams, out SavedFilePath, out FileNameChanged, out OriginalPath);
+                    blnResult = this.convertMailToMSG_2(ObjParams, out SavedFilePath, out FileNameChanged, out OriginalPath);
                     Throwexception = false;
                 }
 
-                if (!Throwexception)
+                if (!Throwexception && !blnResult)
                     blnResult = RetryIfIOError(strDestinationFilePath, (Mail)ObjParams.objGenericMsgItem, out SavedFilePath);
+                else if (Throwexception)
+                    MessageClass.ObjLogger.Error("MailToMSGConverter->convertMailToMSG_2 :: ", ex);
             }
             catch (Exception ex)
             {
@@ -172,6 +174,7 @@ namespace MSGWriter
             {
                 //Convert Email to MSG
                 Aspose.Email.Mail.MailMessage mailMsg = Aspose.Email.Mail.MailMessage.Load(pGenericMsgItem.m_strEMLFilePath, new Aspose.Email.Mail.EmlLoadOptions());
+                SetProperties(ref mailMsg, pGenericMsgItem);
 
                 //Retry for 10 times incase of any error
                 for (int i = 0; i < 10; i++)
@@ -201,6 +204,7 @@ namespace MSGWriter
                 {
                     MessageClass.ObjLogger.Error("*** Failed Export : Mail***** " + DestinationFilePath);
                 }
+                mailMsg.Dispose();
                 
             }
             catch (Exception ex)
