@@ -74,7 +74,8 @@ namespace Tests
             GenericMessageItem[] arrItems =
             {
                 NewMail(strTemp), objContact,
-                new AppointmentItem { Subject = "Review", Location = "Room 4", Start = new DateTime(2024, 3, 5, 10, 0, 0), End = new DateTime(2024, 3, 5, 11, 0, 0) },
+                new AppointmentItem { Subject = "Review", Location = "Room 4", Start = new DateTime(2024, 3, 5, 10, 0, 0), End = new DateTime(2024, 3, 5, 11, 0, 0),
+                                      BusyStatus = 1, RecurrenceType = 1, RecurrenceObject = new Recurrence { WeeklyRecurrence = new Weekly { Interval = 1 } } },
                 new TaskItem { Subject = "Send figures", SenderName = "Ann Lee", Body = "By Friday" },
                 new JournalItem { Subject = "Call with Bob", SenderName = "Ann Lee", Body = "Talked about Q2" },
                 new NoteItem { Subject = "Buy milk", Body = "Two litres" }
@@ -100,7 +101,9 @@ namespace Tests
             string strContact = BodyOf(Path.Combine(strTemp, "Out", "Dan Ray.msg"));
             foreach (string strPart in new[] { "<h1 align=center>Dan Ray</h1>", "<B>Company</B></td><td>Acme Ltd</td>", "dan@acme.com", "card.txt" })
                 Assert.Contains(strPart, strContact);
-            Assert.Contains("<B>Location</B></td><td>Room 4</td>", BodyOf(Path.Combine(strTemp, "Out", "Review.msg")));
+            string strReview = BodyOf(Path.Combine(strTemp, "Out", "Review.msg"));
+            foreach (string strPart in new[] { "<B>Location</B></td><td>Room 4</td>", "<B>Show time as</B></td><td>Busy</td>", "<B>Recurrence</B></td><td>Weekly</td>" })
+                Assert.Contains(strPart, strReview);
             Assert.Contains("<B>Owner</B></td><td>Ann Lee</td>", BodyOf(Path.Combine(strTemp, "Out", "Send figures.msg")));
             Assert.Contains("Talked about Q2", BodyOf(Path.Combine(strTemp, "Out", "Call with Bob.msg")));
             Assert.Contains("<B>Note</B></td><td>Two litres</td>", BodyOf(Path.Combine(strTemp, "Out", "Buy milk.msg")));
@@ -165,6 +168,25 @@ namespace Tests
             Assert.Equal(new[] { "Buy milk", "Call with Bob" }, lstExported.Select(i => i.Subject).ToArray());
             Assert.Single(lstFailed);
             Assert.True(File.Exists(Path.Combine(strTemp, "Out", "Call with Bob.msg")));
+        }
+
+        [Fact]
+        public void AnEmlAttachmentKeepsTheOtherAttachmentsAndTheNumberedNameIsReported()
+        {
+            string strTemp = TempFolder(), strOut = strTemp + "\\Out";
+            List<ItemInfo> lstExported = new List<ItemInfo>();
+            IWriter objWriter = CreateMSGWriter(strTemp, lstExported, new List<ItemInfo>());
+            File.WriteAllText(Path.Combine(strTemp, "Out", "Send figures.msg"), "taken");
+            TaskItem objTask = new TaskItem { Subject = "Send figures" };
+            foreach (string strName in new[] { "fwd.eml", "a.txt", "b.csv" })
+                objTask.Attachments.Add(new Attachment { FileName = strName, Extension = Path.GetExtension(strName),
+                    AsArray = System.Text.Encoding.ASCII.GetBytes("From: ann@acme.com\r\nSubject: Inner\r\n\r\nText\r\n") });
+
+            Assert.True(objWriter.AddItem(new Folder(), MsgParams(objTask, strOut, "Send figures", strTemp)));
+
+            Assert.Equal("Send figures(1).msg", Path.GetFileName(lstExported.Single().SavedFilePath.Replace('\\', '/')));
+            using (Storage.Message objMsg = new Storage.Message(Path.Combine(strTemp, "Out", "Send figures(1).msg")))
+                Assert.Equal(new[] { "a.txt", "b.csv", "fwd.eml" }, objMsg.Attachments.Cast<Storage.Attachment>().Select(a => a.FileName).OrderBy(n => n).ToArray());
         }
 
         [Fact]

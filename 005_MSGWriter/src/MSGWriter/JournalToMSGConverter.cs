@@ -138,7 +138,7 @@ namespace MSGWriter
                     return status;
                 }
 
-                status = objMethods.CheckEmbededAttachment(tempEmlFile, ObjParams.TempStorageFolderPath, strAltFileName, this.m_diskFullInfo);
+                status = objMethods.CheckEmbededAttachment(tempEmlFile, ObjParams.TempStorageFolderPath, ref strAltFileName, this.m_diskFullInfo);
                 if (!status)
                     status = objMethods.ConvertMailToMSG(ObjParams, out SavedFilePath, tempEmlFile, this.m_diskFullInfo);
                 objMethods.DeleteFile(tempEmlFile);

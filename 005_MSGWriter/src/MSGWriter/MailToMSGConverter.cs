@@ -387,7 +387,7 @@ namespace MSGWriter
 
                 //Check whether Attachment Is Embdeded In EML
                 blnResult = objMethods.CheckEmbededAttachment(((Mail)ObjParams.objGenericMsgItem).m_strEMLFilePath, ObjParams.TempStorageFolderPath,
-                                                                strDestinationFilePath, m_diskFullInfo);
+                                                                ref strDestinationFilePath, m_diskFullInfo);
                 
                 //Convert email to msg
 
@@ -407,7 +407,7 @@ namespace MSGWriter
                         FileNameChanged = isDestNameChanged;
                         //Check whether Attachment Is Embdeded In EML
                         blnResult = objMethods.CheckEmbededAttachment(((Mail)ObjParams.objGenericMsgItem).m_strEMLFilePath, ObjParams.TempStorageFolderPath,
-                                                                    strDestinationFilePath, m_diskFullInfo);
+                                                                    ref strDestinationFilePath, m_diskFullInfo);
 
                         if (!blnResult)
                             blnResult = objMethods.ConvertEmlToMSG(((Mail)ObjParams.objGenericMsgItem).m_strEMLFilePath, ref strDestinationFilePath, m_diskFullInfo);

@@ -126,7 +126,7 @@ namespace MSGWriter
                 }
 
                 // Check whether any attachments are embeded on the email body.
-                funcStatus = objMethods.CheckEmbededAttachment(tempEmlFilePath, ObjParams.TempStorageFolderPath, attachmentNames, m_DiskFullInfo);
+                funcStatus = objMethods.CheckEmbededAttachment(tempEmlFilePath, ObjParams.TempStorageFolderPath, ref attachmentNames, m_DiskFullInfo);
                 // Convert eml file to msg file
                 if (funcStatus == false)
                     funcStatus = objMethods.ConvertMailToMSG(ObjParams, out SavedFilePath, tempEmlFilePath, m_DiskFullInfo);
@@ -160,7 +160,7 @@ namespace MSGWriter
             {
                 objMethods.AddHtmlHeaderDetails(CSSFilePath, ref htmlBuilder);
 
-                htmlBuilder.Append("<h1 align=center>" + objTaskItem.Subject + "</h1>");
+                htmlBuilder.Append("<h1 align=center>" + System.Net.WebUtility.HtmlEncode(objTaskItem.Subject) + "</h1>");
                 htmlBuilder.Append("<table border=1 align=center>");
 
                 if (m_dictPropertyDetails != null && m_dictPropertyDetails.Count > 0)

@@ -466,7 +466,7 @@ namespace MSGWriter
                 DirPath = fileName;
                 strLongPath = fileName;
 
-                if (fileExt.ToLower() == ".html")
+                if (fileExt.ToLower() == ".html" || fileExt.ToLower() == ".htm")
                 {
                     destFilePath = filePath + "\\" + strFileName + "\\" + fileName;
                 }
@@ -550,7 +550,7 @@ namespace MSGWriter
         /// <param name="p_strTempFilePath"></param>
         /// <param name="p_strDestinationPath"></param>
         /// <param name="p_DiskFullInfo"></param>
-        internal bool CheckEmbededAttachment(string p_strEmlFilePath, string p_strTempFilePath, string p_strDestinationPath, bool p_DiskFullInfo)
+        internal bool CheckEmbededAttachment(string p_strEmlFilePath, string p_strTempFilePath, ref string p_strDestinationPath, bool p_DiskFullInfo)
         {
             MailMessage objMail = null;
             MsgConvert objMsgConvert = null;
@@ -634,15 +634,13 @@ namespace MSGWriter
                     if (arrListIndex.Count > 0)
                     {
                         int totalAttachmentCount = objMail.Attachments.Count;
-                        for (int i = 0; i < totalAttachmentCount; i++)
+                        for (int i = totalAttachmentCount - 1; i >= 0; i--)
                         {
                             try
                             {
                                 if (arrListIndex.Contains(i))
                                 {
                                     objMail.Attachments.RemoveAt(i);
-                                    i = -1;
-                                    totalAttachmentCount = objMail.Attachments.Count;
                                 }
                             }
                             catch (Exception ex)
@@ -708,6 +706,7 @@ namespace MSGWriter
                                 {
                                     objMsgConvert.MailMessageToMsg(objMail, destFilePath);
                                     isSuccessful = true;
+                                    p_strDestinationPath = destFilePath;
                                     break;
                                 }
                                 catch (Exception ex)
@@ -1094,7 +1093,7 @@ namespace MSGWriter
                 ObjParams.DestinationFileNameWithoutExtension = RemoveInvalidCharsFromFileName(ObjParams.DestinationFileNameWithoutExtension);
                 LongPath = false;
                 destFile = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out LongPath);
-                success = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, destFile, p_TakDiaskFull);
+                success = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, ref destFile, p_TakDiaskFull);
                 if (!success)
                 {
                     success = ConvertEmlToMSG(EmlFilePath, ref destFile, p_TakDiaskFull);
@@ -1105,7 +1104,7 @@ namespace MSGWriter
                     {
                         LongPath = false;
                         destFile = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, true, out LongPath);
-                        success = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, destFile, p_TakDiaskFull);
+                        success = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, ref destFile, p_TakDiaskFull);
                         if (!success)
                         {
                             success = ConvertEmlToMSG(EmlFilePath, ref destFile, p_TakDiaskFull);
@@ -1377,6 +1376,8 @@ namespace MSGWriter
                     catch { }
 
                 }
+                else
+                    objEmail.Attachments.Add(objAttachment.AsArray, RemoveInvalidCharsFromFileName(GetFileNameWithoutExtension(objAttachment.FileName)) + RemoveInvalidCharsFromFileName(objAttachment.Extension), objAttachment.ContentID, null, null, NewAttachmentOptions.None, MailTransferEncoding.Base64);
             }
             catch (Exception ex)
             {

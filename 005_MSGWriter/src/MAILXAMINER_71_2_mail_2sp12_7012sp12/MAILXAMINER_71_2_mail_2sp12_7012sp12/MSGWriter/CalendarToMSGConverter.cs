@@ -139,11 +139,11 @@ namespace MSGWriter
                     return isSuccess;
                 }
 
-                isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, shortEmlPath, m_DiskFullInfo);
+                isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, ref shortEmlPath, m_DiskFullInfo);
                 if (!isSuccess)
                 {
                     bool isValidDestination = objMethods.ValidateParameters(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension, ObjParams.objGenericMsgItem);
-                    if (!isValidParams)
+                    if (!isValidDestination)
                     {
                         return isSuccess;
                     }
@@ -262,7 +262,7 @@ namespace MSGWriter
                         break;
                     case "busystatus":
                         strValue = objMethods.GetBusyString(objAppointmentItem.BusyStatus);
-                        isStringValue = false;
+                        isStringValue = true;
                         break;
                     case "importance":
                         strValue = objMethods.GetImportanceString(objAppointmentItem.Importance);
@@ -274,6 +274,7 @@ namespace MSGWriter
                         break;
                     case "recurrencetype":
                         strValue = objMethods.GetRecurrenceTypeString(objAppointmentItem.RecurrenceType);
+                        isStringValue = objAppointmentItem.RecurrenceObject != null;
                         break;
                     case "recurrenceobject":
                         isStringValue = false;

@@ -141,7 +141,7 @@ namespace MSGWriter
                     return isSuccess;
                 }
 
-                 isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, shortEmlPath, m_DiskFullInfo);
+                 isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, ref shortEmlPath, m_DiskFullInfo);
                 if(!isSuccess)							
 				 isSuccess = objMethods.ConvertContactToMSG(ObjParams, out SavedFilePath, path, m_DiskFullInfo);
                 objMethods.DeleteFile(path);
