@@ -181,6 +181,8 @@ namespace Tests
             int iWritten = Directory.GetFiles(objRun.Folder, "*.EML", SearchOption.AllDirectories).Length;
             Assert.InRange(iWritten, 1, 499);
             Assert.Equal(new[] { "Stopped", iWritten.ToString() }, new[] { objRun.ReportRows.Single()[9], objRun.ReportRows.Single()[12] });
+            Assert.True(objRun.Dialogs.Saw("Export Stopped."));
+            Assert.False(objRun.Dialogs.Saw("Export Completed Successfully."));
         }
     }
 }

@@ -23,6 +23,8 @@ namespace NSFConverter.Manager
         private TORTEZA.MailExaminerCommon.ScanParams m_objGetScanParams = null;
         public CreateParam obj_param = null;
         private bool m_isDemover = false;
+        /// <summary>Set when an NSF file of the list could not be read.</summary>
+        public bool m_IsReadFailed = false;
         #endregion
 
         #region Delegates
@@ -205,9 +207,9 @@ namespace NSFConverter.Manager
                 // Setting date filter
                 SetDateFilter(p_objFilterOption, ref m_objGetScanParams);
                 // Start reading all the mail item one by one 
-                try
+                foreach (string arrNsfFile in FilterControl.arrFileList)
                 {
-                    foreach (string arrNsfFile in FilterControl.arrFileList)
+                    try
                     {
                         //for NSF files
                         objNSFFact = new NSFFactory();
@@ -248,17 +250,21 @@ namespace NSFConverter.Manager
 
                                 }
                             }
+                            else
+                                m_IsReadFailed = true;
                         }
                     }
-                }
-                catch (Exception ex)
-                {
-                    m_objLogFile.Error("ReadingManager class : ReaderObject() : " + ex.Message);
-                    m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
+                    catch (Exception ex)
+                    {
+                        m_IsReadFailed = true;
+                        m_objLogFile.Error("ReadingManager class : ReaderObject() : " + ex.Message);
+                        m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
+                    }
                 }
             }
             catch (Exception ex)
             {
+                m_IsReadFailed = true;
                 m_objLogFile.Error("ReadingManager class : CreateFactoryObject() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }

@@ -65,7 +65,10 @@ namespace NSFConverter.Classes
 
         private void m_ObjManager_ChkScan()
         {
-            m_ObjManager_eve_UpdateStatus(m_MailboxName, m_Status);
+            if (m_ObjStatus.InvokeRequired)
+                m_ObjStatus.Invoke(new NSFConverterManager.CheckScanning(m_ObjManager_ChkScan));
+            else
+                m_ObjManager_eve_UpdateStatus(m_MailboxName, m_Status);
         }
 
         private void m_ObjStatus_EnablePanel()
@@ -186,11 +189,16 @@ namespace NSFConverter.Classes
             {
             m_MailboxName = FilterControl.MailBoxName;
             m_ObjStatus = m_FilerUserControl.StatusReportObj;
+            if (m_ObjStatus.InvokeRequired)
+            {
+                m_ObjStatus.Invoke(new NSFConverterManager.UpdateCount(m_ObjManager_eve_UpdateCount), p_ObjINfo, p_Count, p_MailBoxName);
+                return;
+            }
             int i = p_MailBoxName.LastIndexOf('.');
             if (i != -1)
                 p_MailBoxName = p_MailBoxName.Remove(i, 4);
             DataGridViewRow drow = null;
-            if (m_ObjStatus.InvokeRequired)
+            if (!m_ObjStatus.InvokeRequired)
             {
                 foreach (DataGridViewRow dr in m_ObjStatus.grdvwCurrent.Rows)
                 {

@@ -157,9 +157,16 @@ namespace NSFConverter.Manager
                 if (onCompleteProgress != null)
                     onCompleteProgress();
 
-                SysUtil.ShowAlert(MessageClass.ProductName, " Export Completed Successfully. ", Choice.OK, IconType.Information);
+                if (FilterControl.Stopflag)
+                    SysUtil.ShowAlert(MessageClass.ProductName, " Export Stopped. ", Choice.OK, IconType.Warning);
+                else if (m_ReadingManager.m_IsReadFailed)
+                    SysUtil.ShowAlert(MessageClass.ProductName, " Export Failed: one or more NSF files could not be read. ", Choice.OK, IconType.Warning);
+                else
+                {
+                    SysUtil.ShowAlert(MessageClass.ProductName, " Export Completed Successfully. ", Choice.OK, IconType.Information);
 
-                m_objLogFile.Error("NSFConverterManager: Export Completed Successfully: ");
+                    m_objLogFile.Error("NSFConverterManager: Export Completed Successfully: ");
+                }
 
                 FilterControl.arrFileList.Clear();
 
