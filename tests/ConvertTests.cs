@@ -27,7 +27,8 @@ namespace Tests
                 ReaderTests.Memo("Lunch", "20180201T080000,00", "<item name='From'><text>ann@example.com</text></item><item name='Body'><richtext><par>At noon.</par></richtext></item>") +
                 "</folder><folder name='Planning'>" +
                 "<document form='Person'><item name='FirstName'><text>Ann</text></item><item name='LastName'><text>Lee</text></item>" +
-                "<item name='FullName'><text>Ann Lee</text></item><item name='InternetAddress'><text>ann.lee@acme.com</text></item></document>" +
+                "<item name='FullName'><text>Ann Lee</text></item><item name='InternetAddress'><text>ann.lee@acme.com</text></item>" +
+                "<item name='CompanyName'><text>Acme</text></item><item name='JobTitle'><text>Engineer</text></item><item name='Department'><text>Sales</text></item></document>" +
                 "<document form='Appointment'><item name='Subject'><text>Budget review</text></item>" +
                 "<item name='StartDateTime'><datetime>20180205T140000,00</datetime></item><item name='EndDateTime'><datetime>20180205T150000,00</datetime></item></document>" +
                 "<document form='Task'><item name='Subject'><text>Send figures</text></item><item name='DueDateTime'><datetime>20180207T120000,00</datetime></item></document>" +
@@ -118,6 +119,18 @@ namespace Tests
             string strCard = File.ReadAllText(Path.Combine(strOut, "Ann Lee.vcf"));
             Assert.Contains("FN;ENCODING=QUOTED-PRINTABLE:Ann Lee", strCard);
             Assert.Contains("ann.lee@acme.com", strCard);
+            Assert.Contains("ORG;ENCODING=QUOTED-PRINTABLE:Acme;Sales", strCard);
+        }
+
+        [Fact]
+        public void ContactWithoutFullNameGetsItsVcard()
+        {
+            // a reader may hand on a contact with no full name: its card is named by the first name
+            string strFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            TORTEZA.SysMessagingItems.ContactItem objContact = new TORTEZA.SysMessagingItems.ContactItem();
+            objContact.FirstName = "Ann";
+            new NSFConverter.Manager.WritingManger().SaveSingleVCard(strFolder, "BEGIN:VCARD", "Ann", objContact);
+            Assert.True(File.Exists(Path.Combine(strFolder, "Ann.vcf")));
         }
 
         [Fact]

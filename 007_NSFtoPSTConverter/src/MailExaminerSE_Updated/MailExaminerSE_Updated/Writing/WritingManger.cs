@@ -1914,7 +1914,7 @@ namespace NSFConverter.Manager
                         #region DEPARTMENT
                         if (dRow["Department"].ToString() != "")
                         {
-                            strData = strData + ";" + dRow["Department"].ToString().TrimEnd(new char[] { '\0' });
+                            strData = dRow["Company"].ToString().TrimEnd(new char[] { '\0' }) + ";" + dRow["Department"].ToString().TrimEnd(new char[] { '\0' });
                             #region to write department
                             strVCardData += Environment.NewLine + "ORG;ENCODING=QUOTED-PRINTABLE:" + strData;
                             #endregion
@@ -2392,7 +2392,7 @@ namespace NSFConverter.Manager
                 #region To get Destination vcf file path
                 string tempPath = null;
                 string invalidvcFileName = p_sVCardName;
-                string fName = p_objectContact.FullName;
+                string fName = p_objectContact.FullName ?? string.Empty;
                 char[] InvalidPathcharlist = Path.GetInvalidFileNameChars();
                 foreach (char c in InvalidPathcharlist)
                 {
@@ -4116,6 +4116,8 @@ namespace NSFConverter.Manager
                     if (eveStopReader != null)
                         eveStopReader();
                 }
+                else if (!File.Exists(p_DestMsgPath))
+                    FailureReport(objMail.FolderPath, destFileName, p_DestMsgPath);
             }
          }
  
