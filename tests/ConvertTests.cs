@@ -38,10 +38,10 @@ namespace Tests
 
         /// <summary>
         /// Starts the program, converts the folder's NSF files with step 2's choices and presses the report's OK at the end.
-        /// p_objWhileRunning acts on the running report; p_objInDialog in other dialogs (false: answered OK).
+        /// p_objWhileRunning acts on the running report, p_objAtEnd on the finished one; p_objInDialog in other dialogs (false: answered OK).
         /// </summary>
         internal static Run RunConversion(string p_strMailboxFolder, Action<FilterUserControl> p_objChoose, Action<Status_Report> p_objWhileRunning = null,
-                                          Func<Form, bool> p_objInDialog = null)
+                                          Func<Form, bool> p_objInDialog = null, Action<Status_Report> p_objAtEnd = null)
         {
             Run objRun = new Run();
             string strDestination = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
@@ -58,6 +58,7 @@ namespace Tests
                 else
                 {
                     objRun.ReportRows = objReport.grdvwCurrent.Rows.Cast<DataGridViewRow>().Select(r => r.Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)).ToArray()).ToList();
+                    p_objAtEnd?.Invoke(objReport);
                     objReport.btnOk.PerformClick();
                 }
             };
@@ -174,11 +175,36 @@ namespace Tests
         {
             string strFolder = Path.GetDirectoryName(WriteFullMailbox());
             File.WriteAllText(Path.Combine(strFolder, "asmith.nsf"), "<database title='A Smith'><folder name='Inbox'>" + ReaderTests.Memo("Hello", "20180110T090000,00") + "</folder></database>");
+            File.WriteAllText(Path.Combine(strFolder, "broken.nsf"), "not a mailbox");
 
-            List<string[]> lstRows = RunConversion(strFolder, AllItems).ReportRows;
+            // Save Report to a folder without write rights
+            Run objRun = RunConversion(strFolder, AllItems, null, SaveReportTo("/proc/report.csv"), p => p.btnSaveReport.PerformClick());
             // file name, status, contacts, calendar, mails, journals, tasks
-            Assert.Equal(new[] { "asmith", "Completed", "0", "0", "1", "0", "0" }, lstRows.Single(r => r[8] == "asmith").Skip(8));
-            Assert.Equal(new[] { "jdoe", "Completed", "1", "1", "2", "0", "0" }, lstRows.Single(r => r[8] == "jdoe").Skip(8));
+            Assert.Equal(new[] { "asmith", "Completed", "0", "0", "1", "0", "0" }, objRun.ReportRows.Single(r => r[8] == "asmith").Skip(8));
+            Assert.Equal(new[] { "jdoe", "Completed", "1", "1", "2", "0", "0" }, objRun.ReportRows.Single(r => r[8] == "jdoe").Skip(8));
+            Assert.True(objRun.Dialogs.Saw("Export Failed: one or more NSF files could not be read."));
+            Assert.False(objRun.Dialogs.Saw("Export Completed Successfully."));
+            Assert.True(objRun.Dialogs.Saw("The report could not be saved"));
+        }
+
+        /// <summary>Answers Save Report's file dialog with the path.</summary>
+        private static Func<Form, bool> SaveReportTo(string p_strPath)
+        {
+            return delegate (Form p_objDialog)
+            {
+                List<Control> lstControls = AllControls(p_objDialog).ToList();
+                ComboBox objName = lstControls.OfType<ComboBox>().FirstOrDefault(c => c.Text == "NSF Converter Report.csv");
+                if (objName == null)
+                    return false;
+                objName.Text = p_strPath;
+                lstControls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                return true;
+            };
+        }
+
+        private static IEnumerable<Control> AllControls(Control p_objParent)
+        {
+            return p_objParent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
         }
 
         [Fact]

@@ -75,6 +75,7 @@ namespace Tests
         public void RegisterLotusComStoresTheFolderAndCancelLeavesIt()
         {
             string strLotusFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            string strChosen = strLotusFolder;
             string strPath = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", StandIns.Folder + ":" + strPath);
             try
@@ -83,9 +84,21 @@ namespace Tests
                 {
                     LotusNotesPath objDialog = p_objDialog as LotusNotesPath;
                     if (objDialog == null) { p_objDialog.DialogResult = DialogResult.OK; return; }
-                    objDialog.txtLotusNotesPath.Text = strLotusFolder;
+                    objDialog.txtLotusNotesPath.Text = strChosen;
                     objDialog.btnSave.PerformClick();
+                    // not saved: the dialog is still open
+                    if (FilterControl.CloseFlag)
+                        objDialog.btnCancel.PerformClick();
                 };
+                // the folder has no Lotus COM DLL to register
+                using (DialogWatcher objWatcher = new DialogWatcher(DialogResult.OK, objSave))
+                using (MainForm objForm = StartProgram())
+                {
+                    Click(objForm, "registerLotusCOMToolStripMenuItem");
+                    Assert.True(objWatcher.Saw("Lotus COM could not be registered."));
+                    Assert.False(objWatcher.Saw("Lotus COM registered successfully."));
+                }
+                File.WriteAllText(Path.Combine(strLotusFolder, "PrinoVexInternal.dll"), "");
                 using (DialogWatcher objWatcher = new DialogWatcher(DialogResult.OK, objSave))
                 using (MainForm objForm = StartProgram())
                 {
@@ -99,6 +112,24 @@ namespace Tests
                     Click(objForm, "registerLotusCOMToolStripMenuItem");
                     Assert.True(FilterControl.CloseFlag);
                     Assert.Equal(strLotusFolder, ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["LNPath"].Value);
+                }
+                // the settings file held open by another program cannot be written
+                string strConfig = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+                string strSettings = File.ReadAllText(strConfig);
+                strChosen = Path.GetTempPath();
+                try
+                {
+                    using (new FileStream(strConfig, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    using (DialogWatcher objWatcher = new DialogWatcher(DialogResult.OK, objSave))
+                    using (MainForm objForm = StartProgram())
+                    {
+                        Click(objForm, "registerLotusCOMToolStripMenuItem");
+                        Assert.True(objWatcher.Saw("The Lotus Notes folder could not be saved"));
+                    }
+                }
+                finally
+                {
+                    File.WriteAllText(strConfig, strSettings);
                 }
             }
             finally

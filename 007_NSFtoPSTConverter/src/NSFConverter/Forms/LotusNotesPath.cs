@@ -72,6 +72,7 @@ namespace NSFConverter
             {
                 m_objLogFile.Error("LotusNotesPath class : btnSave_Click() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
+                SysUtil.ShowAlert(MessageClass.ProductName, "The Lotus Notes folder could not be saved: " + ex.Message, Choice.OK, IconType.Warning);
             }
         }
 

@@ -76,6 +76,7 @@ namespace NSFConverter
             {
                 m_objLogFile.Error("Status_Report class : btnSaveReport_Click() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
+                SysUtil.ShowAlert(MessageClass.ProductName, "The report could not be saved: " + ex.Message, Choice.OK, IconType.Warning);
             }
         }
 

@@ -755,6 +755,8 @@ namespace NSFConverter
                             SysUtil.ShowAlert(MessageClass.ProductName, "Lotus COM registered successfully.", Choice.Message, IconType.Information);
                             Application.DoEvents();
                         }
+                        else
+                            SysUtil.ShowAlert(MessageClass.ProductName, "Lotus COM could not be registered.", Choice.OK, IconType.Warning);
                     }
                 }
 
@@ -859,11 +861,12 @@ namespace NSFConverter
                     //Start here
                     process.Start();
                     process.WaitForExit();
+                    bSuccessLNCOM = (process.ExitCode == 0);
 
                     process.Close();
 
-                    bSuccessLNCOM = true;
-                    m_objLogFile.Error("MainForm ->RegisterLNCOM(): \"PrinoVexInternal.dll\" registered successfully.");
+                    if (bSuccessLNCOM)
+                        m_objLogFile.Error("MainForm ->RegisterLNCOM(): \"PrinoVexInternal.dll\" registered successfully.");
                 }
                 catch (Exception ex)
                 {
