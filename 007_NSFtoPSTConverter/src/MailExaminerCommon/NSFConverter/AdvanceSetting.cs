@@ -151,7 +151,7 @@ namespace NSFConverter
             {
                 StreamReader objStreamReader = new StreamReader(p_strFilePath);
                 string strLine = objStreamReader.ReadLine();
-                string[] sArr = strLine.Split(',');
+                string[] sArr = (strLine ?? string.Empty).Split(',');
                 try
                 {
                     if (sArr.Length == 2)

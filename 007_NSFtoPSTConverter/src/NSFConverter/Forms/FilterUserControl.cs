@@ -114,11 +114,13 @@ namespace NSFConverter
                 m_objPresenter = new MainFormPresenter(this);
                 m_objPresenter.IniTailizeReader(objFilterOption);
                 StatusReportObj.ShowDialog(this);
+                StatusReportObj.Dispose();
             }
             catch (Exception ex)
             {
                 m_objLogFile.Error("FilterUserControl class : btnConvert_Click() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
+                SysUtil.ShowAlert(MessageClass.ProductName, "The conversion could not be started: " + ex.Message, Choice.OK, IconType.Warning);
             }
         }
         /// <summary>

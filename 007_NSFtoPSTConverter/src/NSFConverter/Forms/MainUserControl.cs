@@ -134,11 +134,11 @@ namespace NSFConverter
         /// </summary>
         internal void ListNSFFiles(string p_strPath)
         {
-            m_SourcePath = p_strPath;
             bool bIsFolder = Directory.Exists(p_strPath);
+            string[] arrFiles = bIsFolder ? Directory.GetFiles(p_strPath, "*.nsf") : new string[] { p_strPath };
+            m_SourcePath = p_strPath;
             txt_SelectFile.Text = bIsFolder ? "" : p_strPath;
             txt_ForFolder.Text = bIsFolder ? p_strPath : "";
-            string[] arrFiles = bIsFolder ? Directory.GetFiles(p_strPath, "*.nsf") : new string[] { p_strPath };
             dtGridViewFiles.Rows.Clear();
             foreach (string strFile in arrFiles)
                 dtGridViewFiles.Rows.Add(true, Path.GetFileName(strFile), strFile, (new FileInfo(strFile).Length / 1024) + " KB");
