@@ -27,7 +27,8 @@ namespace Tests
                 ReaderTests.Memo("Lunch", "20180201T080000,00", "<item name='From'><text>ann@example.com</text></item><item name='Body'><richtext><par>At noon.</par></richtext></item>") +
                 "</folder><folder name='Planning'>" +
                 "<document form='Person'><item name='FirstName'><text>Ann</text></item><item name='LastName'><text>Lee</text></item>" +
-                "<item name='FullName'><text>Ann Lee</text></item><item name='InternetAddress'><text>ann.lee@acme.com</text></item></document>" +
+                "<item name='FullName'><text>Ann Lee</text></item><item name='InternetAddress'><text>ann.lee@acme.com</text></item>" +
+                "<item name='CompanyName'><text>Acme</text></item><item name='JobTitle'><text>Engineer</text></item><item name='Department'><text>Sales</text></item></document>" +
                 "<document form='Appointment'><item name='Subject'><text>Budget review</text></item>" +
                 "<item name='StartDateTime'><datetime>20180205T140000,00</datetime></item><item name='EndDateTime'><datetime>20180205T150000,00</datetime></item></document>" +
                 "<document form='Task'><item name='Subject'><text>Send figures</text></item><item name='DueDateTime'><datetime>20180207T120000,00</datetime></item></document>" +
@@ -37,10 +38,10 @@ namespace Tests
 
         /// <summary>
         /// Starts the program, converts the folder's NSF files with step 2's choices and presses the report's OK at the end.
-        /// p_objWhileRunning acts on the running report; p_objInDialog in other dialogs (false: answered OK).
+        /// p_objWhileRunning acts on the running report, p_objAtEnd on the finished one; p_objInDialog in other dialogs (false: answered OK).
         /// </summary>
         internal static Run RunConversion(string p_strMailboxFolder, Action<FilterUserControl> p_objChoose, Action<Status_Report> p_objWhileRunning = null,
-                                          Func<Form, bool> p_objInDialog = null)
+                                          Func<Form, bool> p_objInDialog = null, Action<Status_Report> p_objAtEnd = null)
         {
             Run objRun = new Run();
             string strDestination = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
@@ -57,6 +58,7 @@ namespace Tests
                 else
                 {
                     objRun.ReportRows = objReport.grdvwCurrent.Rows.Cast<DataGridViewRow>().Select(r => r.Cells.Cast<DataGridViewCell>().Select(c => Convert.ToString(c.Value)).ToArray()).ToList();
+                    p_objAtEnd?.Invoke(objReport);
                     objReport.btnOk.PerformClick();
                 }
             };
@@ -118,6 +120,18 @@ namespace Tests
             string strCard = File.ReadAllText(Path.Combine(strOut, "Ann Lee.vcf"));
             Assert.Contains("FN;ENCODING=QUOTED-PRINTABLE:Ann Lee", strCard);
             Assert.Contains("ann.lee@acme.com", strCard);
+            Assert.Contains("ORG;ENCODING=QUOTED-PRINTABLE:Acme;Sales", strCard);
+        }
+
+        [Fact]
+        public void ContactWithoutFullNameGetsItsVcard()
+        {
+            // a reader may hand on a contact with no full name: its card is named by the first name
+            string strFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            TORTEZA.SysMessagingItems.ContactItem objContact = new TORTEZA.SysMessagingItems.ContactItem();
+            objContact.FirstName = "Ann";
+            new NSFConverter.Manager.WritingManger().SaveSingleVCard(strFolder, "BEGIN:VCARD", "Ann", objContact);
+            Assert.True(File.Exists(Path.Combine(strFolder, "Ann.vcf")));
         }
 
         [Fact]
@@ -161,11 +175,36 @@ namespace Tests
         {
             string strFolder = Path.GetDirectoryName(WriteFullMailbox());
             File.WriteAllText(Path.Combine(strFolder, "asmith.nsf"), "<database title='A Smith'><folder name='Inbox'>" + ReaderTests.Memo("Hello", "20180110T090000,00") + "</folder></database>");
+            File.WriteAllText(Path.Combine(strFolder, "broken.nsf"), "not a mailbox");
 
-            List<string[]> lstRows = RunConversion(strFolder, AllItems).ReportRows;
+            // Save Report to a folder without write rights
+            Run objRun = RunConversion(strFolder, AllItems, null, SaveReportTo("/proc/report.csv"), p => p.btnSaveReport.PerformClick());
             // file name, status, contacts, calendar, mails, journals, tasks
-            Assert.Equal(new[] { "asmith", "Completed", "0", "0", "1", "0", "0" }, lstRows.Single(r => r[8] == "asmith").Skip(8));
-            Assert.Equal(new[] { "jdoe", "Completed", "1", "1", "2", "0", "0" }, lstRows.Single(r => r[8] == "jdoe").Skip(8));
+            Assert.Equal(new[] { "asmith", "Completed", "0", "0", "1", "0", "0" }, objRun.ReportRows.Single(r => r[8] == "asmith").Skip(8));
+            Assert.Equal(new[] { "jdoe", "Completed", "1", "1", "2", "0", "0" }, objRun.ReportRows.Single(r => r[8] == "jdoe").Skip(8));
+            Assert.True(objRun.Dialogs.Saw("Export Failed: one or more NSF files could not be read."));
+            Assert.False(objRun.Dialogs.Saw("Export Completed Successfully."));
+            Assert.True(objRun.Dialogs.Saw("The report could not be saved"));
+        }
+
+        /// <summary>Answers Save Report's file dialog with the path.</summary>
+        private static Func<Form, bool> SaveReportTo(string p_strPath)
+        {
+            return delegate (Form p_objDialog)
+            {
+                List<Control> lstControls = AllControls(p_objDialog).ToList();
+                ComboBox objName = lstControls.OfType<ComboBox>().FirstOrDefault(c => c.Text == "NSF Converter Report.csv");
+                if (objName == null)
+                    return false;
+                objName.Text = p_strPath;
+                lstControls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+                return true;
+            };
+        }
+
+        private static IEnumerable<Control> AllControls(Control p_objParent)
+        {
+            return p_objParent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
         }
 
         [Fact]
@@ -181,6 +220,8 @@ namespace Tests
             int iWritten = Directory.GetFiles(objRun.Folder, "*.EML", SearchOption.AllDirectories).Length;
             Assert.InRange(iWritten, 1, 499);
             Assert.Equal(new[] { "Stopped", iWritten.ToString() }, new[] { objRun.ReportRows.Single()[9], objRun.ReportRows.Single()[12] });
+            Assert.True(objRun.Dialogs.Saw("Export Stopped."));
+            Assert.False(objRun.Dialogs.Saw("Export Completed Successfully."));
         }
     }
 }
