@@ -422,9 +422,7 @@ namespace HtmlWriter2
                                 && p_Params.objGenericMsgItem.Attachments.Count > 0)
                         {
                             m_isRaiseLongFilePath = false;
-                            TempfilePath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            TempfilePath = TempfilePath + @"\"
-                            + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                            TempfilePath = SavedFilePath.Substring(0, SavedFilePath.Length - Message.FileExtension.Length); // the saved page's name
 
                             isShortFilePath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref TempfilePath);
                             TempfilePath = RemoveInvalidCharsFromFilePath(TempfilePath);

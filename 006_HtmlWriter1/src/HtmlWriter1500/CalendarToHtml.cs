@@ -304,8 +304,7 @@ namespace HtmlWriter2
                         {
                             m_isRaiseLongFilePath = false;
 
-                            AttchmentPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            AttchmentPath = AttchmentPath + "\\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                            AttchmentPath = SavedFilePath.Substring(0, SavedFilePath.Length - Message.FileExtension.Length); // the saved page's name
                             isShortFilePath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref AttchmentPath);
 
                             #region Added for CR-637

@@ -446,8 +446,7 @@ namespace HtmlWriter2
                                 m_isRaiseLongFilePath = false;
 
                                 //Create attachment folder along with .html file.
-                                strAttachmentFilePath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                                strAttachmentFilePath = strAttachmentFilePath + "\\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                                strAttachmentFilePath = SavedFilePath.Substring(0, SavedFilePath.Length - Message.FileExtension.Length); // the saved page's name
 
                                 //Shorten folder path if it exceeds the long path length.
                                 isFileNameChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strAttachmentFilePath);

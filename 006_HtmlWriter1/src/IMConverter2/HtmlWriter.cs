@@ -416,8 +416,7 @@ namespace HtmlWriter2
                         if (p_Params.objGenericMsgItem.Attachments != null && p_Params.objGenericMsgItem.Attachments.Count > 0)
                         {
                             this.m_isRaiseLongFilePath = false;
-                            strAttchFolderPath = p_Params.DestinationFolderPath.TrimEnd('\\');
-                            strAttchFolderPath = strAttchFolderPath + "\\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                            strAttchFolderPath = SavedFilePath.Substring(0, SavedFilePath.Length - Message.FileExtension.Length); // the saved page's name
                             IsFileChanged = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref strAttchFolderPath);
 
                             strAttchFolderPath = RemoveInvalidCharsFromFilePath(strAttchFolderPath);

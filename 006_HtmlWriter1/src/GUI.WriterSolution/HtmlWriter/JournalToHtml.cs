@@ -456,7 +456,7 @@ namespace HtmlWriter2
                         {
                             m_isRaiseLongFilePath = false;
 
-                            destFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                            destFilePath = SavedFilePath.Substring(0, SavedFilePath.Length - Message.FileExtension.Length); // the saved page's name
                             blnTruncate = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref destFilePath);
                             //Remvoe invalid chars from the complete path because of creation of sub folder for attachment case
                             destFilePath = RemoveInvalidCharsFromFilePath(destFilePath);
