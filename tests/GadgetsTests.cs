@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The PrinoVex.Gadgets controls (002): the paging grid and the help panels built from a help XML file.
+    /// The PrinoVex.Gadgets controls: the paging grid and the help panels built from a help XML file.
     /// </summary>
     public class GadgetsTests
     {
