@@ -194,8 +194,7 @@ namespace PrinoVex.Gadgets
 		{
 			try
 			{
-				int delta = e.Delta;
-				if (delta < 0)
+				if (e.Delta < 0)
 				{
 					this.m_CurrentPage++;
 					if (this.m_CurrentPage <= this.m_TotalPage)
@@ -250,20 +249,20 @@ namespace PrinoVex.Gadgets
 		{
 			try
 			{
-				int num = 0;
-				int num1 = 0;
+				int firstRow = 0;
+				int endRow = 0;
 				if (this.m_RecordCount > 0)
 				{
-					num = this.m_PagingSize * this.m_CurrentPage;
+					firstRow = this.m_PagingSize * this.m_CurrentPage;
 					if (this.m_CurrentPage >= this.m_TotalPage - 1)
 					{
-						num1 = num + (this.m_RecordCount - num);
+						endRow = firstRow + (this.m_RecordCount - firstRow);
 					}
 					else
 					{
-						num1 = num + this.m_PagingSize;
+						endRow = firstRow + this.m_PagingSize;
 					}
-					for (int i = num; i < num1; i++)
+					for (int i = firstRow; i < endRow; i++)
 					{
 						this.m_PageTable.ImportRow(p_RecordTable.Rows[i]);
 					}
@@ -322,7 +321,7 @@ namespace PrinoVex.Gadgets
 		{
 			try
 			{
-				string str = null;
+				string filter = null;
 				if (this.txtSearch.Text == null || this.txtSearch.Text == "")
 				{
 					return;
@@ -333,17 +332,15 @@ namespace PrinoVex.Gadgets
 				{
 					if (column.DataType == typeof(string))
 					{
-						string str1 = str;
-						string[] strArrays = new string[] { str1, " ([", column.ColumnName, "] LIKE '%", EscapeLikeValue(this.txtSearch.Text.Trim()), "%') OR" };
-						str = string.Concat(strArrays);
+						filter = string.Concat(new string[] { filter, " ([", column.ColumnName, "] LIKE '%", EscapeLikeValue(this.txtSearch.Text.Trim()), "%') OR" });
 					}
 					this.m_objSearchTable.Columns.Add(column.ColumnName, column.DataType);
 				}
-				if (!string.IsNullOrEmpty(str))
+				if (!string.IsNullOrEmpty(filter))
 				{
-					str = str.Substring(0, str.Length - 2);
+					filter = filter.Substring(0, filter.Length - 2);
 				}
-				DataRow[] dataRowArray = this.m_RecordsTable.Select(str);
+				DataRow[] dataRowArray = this.m_RecordsTable.Select(filter);
 				for (int i = 0; i < dataRowArray.Length; i++)
 				{
 					this.m_objSearchTable.ImportRow(dataRowArray[i]);
