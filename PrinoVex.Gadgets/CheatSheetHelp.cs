@@ -11,7 +11,7 @@ namespace PrinoVex.Gadgets
 	public class CheatSheetHelp : UserControl
 	{
 		CollapsablePanel helpPanel;
-		CollapsablePanel suppportPanel;
+		CollapsablePanel supportPanel;
 		private System.ComponentModel.IContainer components;
 		private TableLayoutPanel tableLayoutPanel1;
 		private Panel pnl_Help;
@@ -145,20 +145,20 @@ namespace PrinoVex.Gadgets
 
 		private void addSupportPanel()
 		{
-			suppportPanel = new CollapsablePanel();
-			suppportPanel.Animation_Rate = 7;
-			suppportPanel.ContentPane = null;
-			suppportPanel.Dock = System.Windows.Forms.DockStyle.Fill;
-			suppportPanel.Font = new System.Drawing.Font("Verdana", 12, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-			suppportPanel.Location = new System.Drawing.Point(0, 0);
-			suppportPanel.Name = "suppportPanel";
-			suppportPanel.Size = new System.Drawing.Size(10, 10);
-			suppportPanel.HeaderLabel = "24X7 Online Support";
-			suppportPanel.ContentPane_HEIGHT = 200;
+			supportPanel = new CollapsablePanel();
+			supportPanel.Animation_Rate = 7;
+			supportPanel.ContentPane = null;
+			supportPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+			supportPanel.Font = new System.Drawing.Font("Verdana", 12, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+			supportPanel.Location = new System.Drawing.Point(0, 0);
+			supportPanel.Name = "supportPanel";
+			supportPanel.Size = new System.Drawing.Size(10, 10);
+			supportPanel.HeaderLabel = "24X7 Online Support";
+			supportPanel.ContentPane_HEIGHT = 200;
 
 			//Hide control
-			suppportPanel.pictureBox_plusMinusImage.Hide();
-			suppportPanel.headerLabel.Location = suppportPanel.pictureBox_plusMinusImage.Location;
+			supportPanel.pictureBox_plusMinusImage.Hide();
+			supportPanel.headerLabel.Location = supportPanel.pictureBox_plusMinusImage.Location;
 
 			System.Windows.Forms.WebBrowser webBrowser2 = new WebBrowser();
 			webBrowser2.Location = new System.Drawing.Point(0, 0);
@@ -176,13 +176,13 @@ namespace PrinoVex.Gadgets
 			webBrowser2.Dock = System.Windows.Forms.DockStyle.Fill;
 			webBrowser2.ScrollBarsEnabled = false;
 
-			suppportPanel.helpContentPanel.AutoScroll = false;
-			suppportPanel.AutoScroll = false;
+			supportPanel.helpContentPanel.AutoScroll = false;
+			supportPanel.AutoScroll = false;
 
-			suppportPanel.helpContentPanel.Dock = DockStyle.Fill;
-			suppportPanel.helpContentPanel.Controls.Add(webBrowser2);
+			supportPanel.helpContentPanel.Dock = DockStyle.Fill;
+			supportPanel.helpContentPanel.Controls.Add(webBrowser2);
 
-			pnl_support.Controls.Add(suppportPanel);
+			pnl_support.Controls.Add(supportPanel);
 			this.Refresh();
 		}
 
