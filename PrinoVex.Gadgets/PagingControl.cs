@@ -249,20 +249,20 @@ namespace PrinoVex.Gadgets
 		{
 			try
 			{
-				int firstRow = 0;
-				int endRow = 0;
+				int intFirstRow = 0;
+				int intEndRow = 0;
 				if (this.m_RecordCount > 0)
 				{
-					firstRow = this.m_PagingSize * this.m_CurrentPage;
+					intFirstRow = this.m_PagingSize * this.m_CurrentPage;
 					if (this.m_CurrentPage >= this.m_TotalPage - 1)
 					{
-						endRow = firstRow + (this.m_RecordCount - firstRow);
+						intEndRow = intFirstRow + (this.m_RecordCount - intFirstRow);
 					}
 					else
 					{
-						endRow = firstRow + this.m_PagingSize;
+						intEndRow = intFirstRow + this.m_PagingSize;
 					}
-					for (int i = firstRow; i < endRow; i++)
+					for (int i = intFirstRow; i < intEndRow; i++)
 					{
 						this.m_PageTable.ImportRow(p_RecordTable.Rows[i]);
 					}
@@ -321,7 +321,7 @@ namespace PrinoVex.Gadgets
 		{
 			try
 			{
-				string filter = null;
+				string strFilter = null;
 				if (this.txtSearch.Text == null || this.txtSearch.Text == "")
 				{
 					return;
@@ -332,15 +332,15 @@ namespace PrinoVex.Gadgets
 				{
 					if (column.DataType == typeof(string))
 					{
-						filter = string.Concat(new string[] { filter, " ([", column.ColumnName, "] LIKE '%", EscapeLikeValue(this.txtSearch.Text.Trim()), "%') OR" });
+						strFilter = string.Concat(new string[] { strFilter, " ([", column.ColumnName, "] LIKE '%", EscapeLikeValue(this.txtSearch.Text.Trim()), "%') OR" });
 					}
 					this.m_objSearchTable.Columns.Add(column.ColumnName, column.DataType);
 				}
-				if (!string.IsNullOrEmpty(filter))
+				if (!string.IsNullOrEmpty(strFilter))
 				{
-					filter = filter.Substring(0, filter.Length - 2);
+					strFilter = strFilter.Substring(0, strFilter.Length - 2);
 				}
-				DataRow[] dataRowArray = this.m_RecordsTable.Select(filter);
+				DataRow[] dataRowArray = this.m_RecordsTable.Select(strFilter);
 				for (int i = 0; i < dataRowArray.Length; i++)
 				{
 					this.m_objSearchTable.ImportRow(dataRowArray[i]);
