@@ -23,8 +23,8 @@ namespace MSGWriter
                 do
                 {
                     success = eptsuccess;
-                    ExportSuccess success3 = (ExportSuccess)Delegate.Combine(success, value);
-                    eptsuccess = Interlocked.CompareExchange<ExportSuccess>(ref this.OnExportSuccessEvent, success3, success);
+                    ExportSuccess newSuccess = (ExportSuccess)Delegate.Combine(success, value);
+                    eptsuccess = Interlocked.CompareExchange<ExportSuccess>(ref this.OnExportSuccessEvent, newSuccess, success);
                 }
                 while (eptsuccess != success);
             }
@@ -35,8 +35,8 @@ namespace MSGWriter
                 do
                 {
                     success = eptsuccess;
-                    ExportSuccess success3 = (ExportSuccess)Delegate.Remove(success, value);
-                    eptsuccess = Interlocked.CompareExchange<ExportSuccess>(ref this.OnExportSuccessEvent, success3, success);
+                    ExportSuccess newSuccess = (ExportSuccess)Delegate.Remove(success, value);
+                    eptsuccess = Interlocked.CompareExchange<ExportSuccess>(ref this.OnExportSuccessEvent, newSuccess, success);
                 }
                 while (eptsuccess != success);
             }
@@ -51,8 +51,8 @@ namespace MSGWriter
                 do
                 {
                     failure = eptFailure;
-                    ExportFailure failure3 = (ExportFailure)Delegate.Combine(failure, value);
-                    eptFailure = Interlocked.CompareExchange<ExportFailure>(ref this.OnExportFailureEvent, failure3, failure);
+                    ExportFailure newFailure = (ExportFailure)Delegate.Combine(failure, value);
+                    eptFailure = Interlocked.CompareExchange<ExportFailure>(ref this.OnExportFailureEvent, newFailure, failure);
                 }
                 while (eptFailure != failure);
             }
@@ -63,8 +63,8 @@ namespace MSGWriter
                 do
                 {
                     failure = eptFailure;
-                    ExportFailure failure3 = (ExportFailure)Delegate.Remove(failure, value);
-                    eptFailure = Interlocked.CompareExchange<ExportFailure>(ref this.OnExportFailureEvent, failure3, failure);
+                    ExportFailure newFailure = (ExportFailure)Delegate.Remove(failure, value);
+                    eptFailure = Interlocked.CompareExchange<ExportFailure>(ref this.OnExportFailureEvent, newFailure, failure);
                 }
                 while (eptFailure != failure);
             }
@@ -79,8 +79,8 @@ namespace MSGWriter
                 do
                 {
                     full = eptDriveFull;
-                    ExportDriveFull full3 = (ExportDriveFull)Delegate.Combine(full, value);
-                    eptDriveFull = Interlocked.CompareExchange<ExportDriveFull>(ref this.OnExportDriveFullEvent, full3, full);
+                    ExportDriveFull newDriveFull = (ExportDriveFull)Delegate.Combine(full, value);
+                    eptDriveFull = Interlocked.CompareExchange<ExportDriveFull>(ref this.OnExportDriveFullEvent, newDriveFull, full);
                 }
                 while (eptDriveFull != full);
             }
@@ -91,8 +91,8 @@ namespace MSGWriter
                 do
                 {
                     full = eptDriveFull;
-                    ExportDriveFull full3 = (ExportDriveFull)Delegate.Remove(full, value);
-                    eptDriveFull = Interlocked.CompareExchange<ExportDriveFull>(ref this.OnExportDriveFullEvent, full3, full);
+                    ExportDriveFull newDriveFull = (ExportDriveFull)Delegate.Remove(full, value);
+                    eptDriveFull = Interlocked.CompareExchange<ExportDriveFull>(ref this.OnExportDriveFullEvent, newDriveFull, full);
                 }
                 while (eptDriveFull != full);
             }
@@ -107,8 +107,8 @@ namespace MSGWriter
                 do
                 {
                     changed = eptonExportFileNameChanged;
-                    ExportFileNameChanged changed3 = (ExportFileNameChanged)Delegate.Combine(changed, value);
-                    eptonExportFileNameChanged = Interlocked.CompareExchange<ExportFileNameChanged>(ref this.OnExportFileNameChangedEvent, changed3, changed);
+                    ExportFileNameChanged newChanged = (ExportFileNameChanged)Delegate.Combine(changed, value);
+                    eptonExportFileNameChanged = Interlocked.CompareExchange<ExportFileNameChanged>(ref this.OnExportFileNameChangedEvent, newChanged, changed);
                 }
                 while (eptonExportFileNameChanged != changed);
             }
@@ -119,8 +119,8 @@ namespace MSGWriter
                 do
                 {
                     changed = eptonExportFileNameChanged;
-                    ExportFileNameChanged changed3 = (ExportFileNameChanged)Delegate.Remove(changed, value);
-                    eptonExportFileNameChanged = Interlocked.CompareExchange<ExportFileNameChanged>(ref this.OnExportFileNameChangedEvent, changed3, changed);
+                    ExportFileNameChanged newChanged = (ExportFileNameChanged)Delegate.Remove(changed, value);
+                    eptonExportFileNameChanged = Interlocked.CompareExchange<ExportFileNameChanged>(ref this.OnExportFileNameChangedEvent, newChanged, changed);
                 }
                 while (eptonExportFileNameChanged != changed);
             }

@@ -71,7 +71,7 @@ namespace MSGWriter
             OriginalPath = null;
             try
             {
-                status = convertMailToMSG_2(ObjParams, out SavedFilePath, out FileNameChanged, out OriginalPath);
+                status = convertMailToMSGUsingAspose(ObjParams, out SavedFilePath, out FileNameChanged, out OriginalPath);
             }
             catch (Exception ex)
             {
@@ -81,7 +81,7 @@ namespace MSGWriter
             return status;
         }
                 
-        private bool convertMailToMSG_2(CreateParams ObjParams, out string SavedFilePath, out bool FileNameChanged, out string OriginalPath)
+        private bool convertMailToMSGUsingAspose(CreateParams ObjParams, out string SavedFilePath, out bool FileNameChanged, out string OriginalPath)
         {
             bool blnResult = false;
             string strDestinationFilePath = null;
@@ -144,18 +144,18 @@ namespace MSGWriter
                         this.eDriveFullInfo();
                     System.Threading.Thread.Sleep(30000);
 
-                    blnResult = this.convertMailToMSG_2(ObjParams, out SavedFilePath, out FileNameChanged, out OriginalPath);
+                    blnResult = this.convertMailToMSGUsingAspose(ObjParams, out SavedFilePath, out FileNameChanged, out OriginalPath);
                     Throwexception = false;
                 }
 
                 if (!Throwexception && !blnResult)
                     blnResult = RetryIfIOError(strDestinationFilePath, (Mail)ObjParams.objGenericMsgItem, out SavedFilePath);
                 else if (Throwexception)
-                    MessageClass.ObjLogger.Error("MailToMSGConverter->convertMailToMSG_2 :: ", ex);
+                    MessageClass.ObjLogger.Error("MailToMSGConverter->convertMailToMSGUsingAspose :: ", ex);
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("MailToMSGConverter->convertMailToMSG_2 :: ", ex);
+                MessageClass.ObjLogger.Error("MailToMSGConverter->convertMailToMSGUsingAspose :: ", ex);
                 MessageClass.ObjLogger.Error("Stack Strace :: " + ex.StackTrace);
             }
             finally

@@ -858,7 +858,7 @@ namespace MSGWriter
                 if (!string.IsNullOrEmpty(FileName))
                 {
                     string ext = FileName.Substring(FileName.LastIndexOf('.'));
-                    string demirestoffilename = FileName.Substring(0, FileName.LastIndexOf('\\'));
+                    string strFolderPath = FileName.Substring(0, FileName.LastIndexOf('\\'));
                     retfileName = retfileName.Substring(0, (retfileName.Length - NumOfCharsToTrim));
                     
                 }
@@ -1076,7 +1076,7 @@ namespace MSGWriter
             }
             return FileName;
         }
-        internal bool ConvertMailToMSG(TORTEZA.Writer.CreateParams ObjParams, out string SavedFilePath, string EmlFilePath, Boolean p_TakDiaskFull)
+        internal bool ConvertMailToMSG(TORTEZA.Writer.CreateParams ObjParams, out string SavedFilePath, string EmlFilePath, Boolean p_DiskFullInfo)
         {
             bool success = false;
             string destFile = null;
@@ -1093,10 +1093,10 @@ namespace MSGWriter
                 ObjParams.DestinationFileNameWithoutExtension = RemoveInvalidCharsFromFileName(ObjParams.DestinationFileNameWithoutExtension);
                 LongPath = false;
                 destFile = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out LongPath);
-                success = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, ref destFile, p_TakDiaskFull);
+                success = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, ref destFile, p_DiskFullInfo);
                 if (!success)
                 {
-                    success = ConvertEmlToMSG(EmlFilePath, ref destFile, p_TakDiaskFull);
+                    success = ConvertEmlToMSG(EmlFilePath, ref destFile, p_DiskFullInfo);
                 }
                 if (!success)
                 {
@@ -1104,10 +1104,10 @@ namespace MSGWriter
                     {
                         LongPath = false;
                         destFile = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, true, out LongPath);
-                        success = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, ref destFile, p_TakDiaskFull);
+                        success = CheckEmbededAttachment(EmlFilePath, ObjParams.TempStorageFolderPath, ref destFile, p_DiskFullInfo);
                         if (!success)
                         {
-                            success = ConvertEmlToMSG(EmlFilePath, ref destFile, p_TakDiaskFull);
+                            success = ConvertEmlToMSG(EmlFilePath, ref destFile, p_DiskFullInfo);
                         }
                     }
                 }
@@ -1132,10 +1132,10 @@ namespace MSGWriter
         /// <param name="SavedFilePath"> output for msg</param>
         /// <param name="EmlFilePath"> eml file containing the contact data</param>
         /// <returns></returns>
-        internal bool ConvertContactToMSG(TORTEZA.Writer.CreateParams ObjParams, out string SavedFilePath, string EmlFilePath, Boolean p_DIskFullInfo)
+        internal bool ConvertContactToMSG(TORTEZA.Writer.CreateParams ObjParams, out string SavedFilePath, string EmlFilePath, Boolean p_DiskFullInfo)
         {
             bool success = false;
-            Boolean blnDiskFull = p_DIskFullInfo;
+            Boolean blnDiskFull = p_DiskFullInfo;
             string destFile = null;
             SavedFilePath = null;
             bool LongPath = false;
@@ -2323,11 +2323,11 @@ namespace MSGWriter
                 if (File.Exists(Path))
                 {
                     FileProtection filePro = new FileProtection();
-                    string strMessingString = filePro.DecryptXMLFile(XmlFilePath);
-                    if (!string.IsNullOrEmpty(strMessingString))
+                    string strDecryptedXml = filePro.DecryptXMLFile(XmlFilePath);
+                    if (!string.IsNullOrEmpty(strDecryptedXml))
                     {
                         objXmlDoc = new XmlDocument();
-                        objXmlDoc.LoadXml(strMessingString);
+                        objXmlDoc.LoadXml(strDecryptedXml);
                         XmlNodeList childList = objXmlDoc.GetElementsByTagName("Property");
                         if (childList != null && childList.Count > 0)
                         {
