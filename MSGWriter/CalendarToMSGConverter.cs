@@ -95,7 +95,7 @@ namespace MSGWriter
             bool isEmlCreated = false;
             string path = null;
 
-            string shortEmlPath = null;
+            string shortMsgPath = null;
             SavedFilePath = null;
             try
             {
@@ -139,7 +139,7 @@ namespace MSGWriter
                     return isSuccess;
                 }
 
-                isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, ref shortEmlPath, m_DiskFullInfo);
+                isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, ref shortMsgPath, m_DiskFullInfo);
                 if (!isSuccess)
                 {
                     bool isValidDestination = objMethods.ValidateParameters(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension, ObjParams.objGenericMsgItem);
@@ -150,11 +150,11 @@ namespace MSGWriter
 
                     ObjParams.DestinationFileNameWithoutExtension = objMethods.RemoveInvalidCharsFromFileName(ObjParams.DestinationFileNameWithoutExtension);
                     bool IsShortFilePath = false;
-                    shortEmlPath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out IsShortFilePath);
+                    shortMsgPath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out IsShortFilePath);
 
-                    isSuccess = objMethods.ConvertEmlToMSG(path, ref shortEmlPath, m_DiskFullInfo);
+                    isSuccess = objMethods.ConvertEmlToMSG(path, ref shortMsgPath, m_DiskFullInfo);
 
-                    SavedFilePath = shortEmlPath;
+                    SavedFilePath = shortMsgPath;
 
                 }
                 objMethods.DeleteFile(path);
@@ -171,7 +171,7 @@ namespace MSGWriter
                 strHtmlContent = null;
                 emlFolderPath = null;
                 path = null;
-                shortEmlPath = null;
+                shortMsgPath = null;
             }
 
             return isSuccess;

@@ -96,7 +96,7 @@ namespace MSGWriter
             bool isEmlFolderCreated = false;
             bool isEmlCreated = false;
             string path = null;
-            string shortEmlPath = null;
+            string shortMsgPath = null;
             SavedFilePath = null;
             try
             {
@@ -141,7 +141,7 @@ namespace MSGWriter
                     return isSuccess;
                 }
 
-                 isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, ref shortEmlPath, m_DiskFullInfo);
+                 isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, ref shortMsgPath, m_DiskFullInfo);
                 if(!isSuccess)							
 				 isSuccess = objMethods.ConvertContactToMSG(ObjParams, out SavedFilePath, path, m_DiskFullInfo);
                 objMethods.DeleteFile(path);
@@ -154,7 +154,7 @@ namespace MSGWriter
             finally
             {
                 ObjParams = null;
-                shortEmlPath = null;
+                shortMsgPath = null;
             }
 
             return isSuccess;

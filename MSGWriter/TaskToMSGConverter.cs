@@ -80,7 +80,7 @@ namespace MSGWriter
             string destEmlFolderPath = null;
             string tempEmlFilePath = null;
             bool IsEmlFileCreated = false;
-            string attachmentNames = null;
+            string msgFilePath = null;
             SavedFilePath = null;
 
             try
@@ -126,7 +126,7 @@ namespace MSGWriter
                 }
 
                 // Check whether any attachments are embeded on the email body.
-                funcStatus = objMethods.CheckEmbededAttachment(tempEmlFilePath, ObjParams.TempStorageFolderPath, ref attachmentNames, m_DiskFullInfo);
+                funcStatus = objMethods.CheckEmbededAttachment(tempEmlFilePath, ObjParams.TempStorageFolderPath, ref msgFilePath, m_DiskFullInfo);
                 // Convert eml file to msg file
                 if (funcStatus == false)
                     funcStatus = objMethods.ConvertMailToMSG(ObjParams, out SavedFilePath, tempEmlFilePath, m_DiskFullInfo);
@@ -144,7 +144,7 @@ namespace MSGWriter
                 emlFileContent = null;
                 destEmlFolderPath = null;
                 tempEmlFilePath = null;
-                attachmentNames = null;
+                msgFilePath = null;
             }
 
             return funcStatus;
