@@ -257,7 +257,7 @@ namespace MSGWriter
                         isStringValue = true;
                         break;
                     case "attachments":
-                        strValue = objMethods.GetAttachmentNames(((GenericMessageItem)objAppointmentItem).Attachments);
+                        strValue = objMethods.GetAttachmentNames(objAppointmentItem.Attachments);
                         isStringValue = true;
                         break;
                     case "busystatus":
@@ -269,7 +269,7 @@ namespace MSGWriter
                         isStringValue = true;
                         break;
                     case "ipmclass":
-                        strValue = objMethods.GetIPMClassString(((GenericMessageItem)objAppointmentItem).IPMClass);
+                        strValue = objMethods.GetIPMClassString(objAppointmentItem.IPMClass);
                         isStringValue = true;
                         break;
                     case "recurrencetype":

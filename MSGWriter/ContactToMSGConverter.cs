@@ -30,7 +30,7 @@ namespace MSGWriter
                 log4net.Config.XmlConfigurator.Configure();
                 objMethods = new Methods();
                 objMethods.eDriveFullInfo += new Methods.ExportDriveFullInfo(objMethods_eDriveFullInfo);
-                m_dictPropertyDetails = m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + @"\XML\" + MessageClass.ContactPropertiesXmlFileName);
+                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + @"\XML\" + MessageClass.ContactPropertiesXmlFileName);
             }
             catch (Exception Ex)
             {
@@ -246,7 +246,7 @@ namespace MSGWriter
                 switch (objPropDetails.Name.ToLower())
                 {
                     case "attachments":
-                        strValue = objMethods.GetAttachmentNames(((GenericMessageItem)objContactItem).Attachments);
+                        strValue = objMethods.GetAttachmentNames(objContactItem.Attachments);
                         isStringValue = true;
                         break;
                     case "importance":
@@ -254,12 +254,12 @@ namespace MSGWriter
                         isStringValue = true;
                         break;
                     case "ipmclass":
-                        strValue = objMethods.GetIPMClassString(((GenericMessageItem)objContactItem).IPMClass);
+                        strValue = objMethods.GetIPMClassString(objContactItem.IPMClass);
                         isStringValue = true;
                         break;
                     case "m_objcustompropertieshash":
                         isStringValue = false;
-                        objMethods.AppendCustomProperties(((GenericMessageItem)objContactItem).m_objCustomPropertiesHash, ref sb);
+                        objMethods.AppendCustomProperties(objContactItem.m_objCustomPropertiesHash, ref sb);
                         break;
                     case "rtfbody":
                         isStringValue = true;

@@ -282,7 +282,6 @@ namespace MSGWriter
             string FileNameWithoutExtension = null;
             string DirectoryPath = ShortFolderPath;
             string FileExtension = null;
-            string OriginalFilePath=null;
             try
             {
                 if (!string.IsNullOrEmpty(strFilePath))
@@ -336,8 +335,7 @@ namespace MSGWriter
                 MessageClass.ObjLogger.Error("Methods->GetShortFilePathIfExceedsLongPath :: " + ex.Message);
                 MessageClass.ObjLogger.Error("Stack Strace :: " + ex.StackTrace);
             }
-            OriginalFilePath = DestinationFilePath;
-            return OriginalFilePath;
+            return DestinationFilePath;
         }
            /// <summary>
         /// checks whether the folder of the file path exists
@@ -1135,7 +1133,6 @@ namespace MSGWriter
         internal bool ConvertContactToMSG(TORTEZA.Writer.CreateParams ObjParams, out string SavedFilePath, string EmlFilePath, Boolean p_DiskFullInfo)
         {
             bool success = false;
-            Boolean blnDiskFull = p_DiskFullInfo;
             string destFile = null;
             SavedFilePath = null;
             bool LongPath = false;
@@ -1148,13 +1145,13 @@ namespace MSGWriter
                 }
                 LongPath = false;
                 destFile = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out LongPath);
-                success = ConvertEmlToMSG(EmlFilePath, ref destFile, blnDiskFull);
+                success = ConvertEmlToMSG(EmlFilePath, ref destFile, p_DiskFullInfo);
 
                 if (!success)
                 {
                     LongPath = false;
                     destFile = GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, true, out LongPath);
-                    success = ConvertEmlToMSG(EmlFilePath, ref destFile, blnDiskFull);
+                    success = ConvertEmlToMSG(EmlFilePath, ref destFile, p_DiskFullInfo);
                 }
                 SavedFilePath = destFile;
             }
@@ -2111,7 +2108,7 @@ namespace MSGWriter
         {
             try
             {
-                if (objPropertyValue != null && !string.IsNullOrEmpty(Convert.ToString(objPropertyValue.ToString())))
+                if (objPropertyValue != null && !string.IsNullOrEmpty(objPropertyValue.ToString()))
                 {
                     string strProperty = null;
                     if (objPropertyValue != null)
@@ -2121,9 +2118,9 @@ namespace MSGWriter
                             objPropertyValue = GetDateTimeValue((DateTime)objPropertyValue);
                         }
                     }
-                    if (objPropertyValue != null && !string.IsNullOrEmpty(Convert.ToString(objPropertyValue.ToString())))
+                    if (objPropertyValue != null && !string.IsNullOrEmpty(objPropertyValue.ToString()))
                     {
-                        strProperty = Convert.ToString(objPropertyValue.ToString());
+                        strProperty = objPropertyValue.ToString();
                     }
                     if (!string.IsNullOrEmpty(strProperty))
                     {

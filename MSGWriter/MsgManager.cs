@@ -195,7 +195,7 @@ namespace MSGWriter
                                 try
                                 {
                                     f_FolderName = m_objMethods.RemoveInvalidCharsFromFileName(f_Array[f_Ifr]);
-                                    f_strDestination = (String)this.m_objMethods.CreateFolder(f_strDestination, f_FolderName, out blStatus);
+                                    f_strDestination = this.m_objMethods.CreateFolder(f_strDestination, f_FolderName, out blStatus);
                                 }
                                 catch (Exception ex)
                                 {

@@ -263,13 +263,13 @@ namespace MSGWriter
                     case "attachments":
                         {
                             bIsCalculatedProp = true;
-                            propval = objMethods.GetAttachmentNames(((GenericMessageItem)objNoteItem).Attachments);
+                            propval = objMethods.GetAttachmentNames(objNoteItem.Attachments);
                             break;
                         }
                     case "m_objcustompropertieshash":
                         {
                             bIsCalculatedProp = false;
-                            objMethods.AppendCustomProperties(((GenericMessageItem)objNoteItem).m_objCustomPropertiesHash, ref sb);
+                            objMethods.AppendCustomProperties(objNoteItem.m_objCustomPropertiesHash, ref sb);
                             break;
                         }
                     case "importance":
@@ -280,7 +280,7 @@ namespace MSGWriter
                         }
                     case "ipmclass":
                         {
-                            propval = objMethods.GetIPMClassString(((GenericMessageItem)objNoteItem).IPMClass);
+                            propval = objMethods.GetIPMClassString(objNoteItem.IPMClass);
                             bIsCalculatedProp = true;
                             break;
                         }

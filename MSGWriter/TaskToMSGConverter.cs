@@ -310,7 +310,7 @@ namespace MSGWriter
                     case "attachments":
                         {
                             bIsCalculatedProp = true;
-                            propval = objMethods.GetAttachmentNames(((GenericMessageItem)objTaskItem).Attachments);
+                            propval = objMethods.GetAttachmentNames(objTaskItem.Attachments);
                             break;
                         }
                     case "importance":
@@ -322,13 +322,13 @@ namespace MSGWriter
                     case "ipmclass":
                         {
                             bIsCalculatedProp = true;
-                            propval = objMethods.GetIPMClassString(((GenericMessageItem)objTaskItem).IPMClass);
+                            propval = objMethods.GetIPMClassString(objTaskItem.IPMClass);
                             break;
                         }
                     case "m_objcustompropertieshash":
                         {
                             bIsCalculatedProp = false;
-                            objMethods.AppendCustomProperties(((GenericMessageItem)objTaskItem).m_objCustomPropertiesHash, ref sb);
+                            objMethods.AppendCustomProperties(objTaskItem.m_objCustomPropertiesHash, ref sb);
                             break;
                         }
                     case "rtfbody":
