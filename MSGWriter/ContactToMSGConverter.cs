@@ -7,12 +7,11 @@ using TORTEZA.SysMessagingItems;
 using System.IO;
 using System.Diagnostics;
 using Aspose.Email.Mail;
-using System.Collections;
 using System.Windows.Forms;
 
 namespace MSGWriter
 {
-    internal class CalendarToMSGConverter
+    internal class ContactToMSGConverter
     {
         public delegate void ExportDriveFullInfo();
         public event ExportDriveFullInfo eDriveFullInfo;
@@ -21,7 +20,7 @@ namespace MSGWriter
         private Methods objMethods = null;
         private Dictionary<string, PropertyDetails> m_dictPropertyDetails = null;
 
-        public CalendarToMSGConverter()
+        public ContactToMSGConverter()
         {
             m_DiskFullInfo = false;
             objMethods = null;
@@ -31,12 +30,11 @@ namespace MSGWriter
                 log4net.Config.XmlConfigurator.Configure();
                 objMethods = new Methods();
                 objMethods.eDriveFullInfo += new Methods.ExportDriveFullInfo(objMethods_eDriveFullInfo);
-                m_dictPropertyDetails = new Dictionary<string, PropertyDetails>();
-                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + @"\XML\" + MessageClass.CalendarPropertiesXmlFileName);
+                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + @"\XML\" + MessageClass.ContactPropertiesXmlFileName);
             }
             catch (Exception Ex)
             {
-                MessageClass.ObjLogger.Error("CalendarToMSGConverter->CalendarToMSGConverter :: ", Ex);
+                MessageClass.ObjLogger.Error("ContactToMSGConverter->ContactToMSGConverter :: ", Ex);
                 MessageClass.ObjLogger.Error(" StackTrace:: " + Ex.StackTrace);
             }
         }
@@ -50,30 +48,30 @@ namespace MSGWriter
             }
             catch (Exception Ex)
             {
-                MessageClass.ObjLogger.Error("CalendarToMSGConverter->objMethods_eDriveFullInfo :: ", Ex);
-                MessageClass.ObjLogger.Error(" StackTrace:: " + Ex.StackTrace);
+                MessageClass.ObjLogger.Error("ContactToMSGConverter->objMethods_eDriveFullInfo :: " + Ex.Message);
+                MessageClass.ObjLogger.Error("StackTrace :: " + Ex.StackTrace);
             }
         }
         
         /// <summary>
-        /// Function that creates an MSG File from a calendar item.
+        /// Function that creates an MSG File from a contact item.
         /// </summary>
         /// <param name="ObjParams"></param>
         /// <param name="SavedFilePath"></param>
         /// <param name="p_DiskFullInfo"></param>
         /// <returns>true if successfull, false otherwise</returns>
-        internal bool SaveCalendar(TORTEZA.Writer.CreateParams ObjParams, out string SavedFilePath, bool p_DiskFullInfo)
+        internal bool SaveContact(TORTEZA.Writer.CreateParams ObjParams, out string SavedFilePath, bool p_DiskFullInfo)
         {
             bool isSuccess = false;
-            m_DiskFullInfo = p_DiskFullInfo;
             SavedFilePath = null;
+            m_DiskFullInfo = p_DiskFullInfo;
             try
             {
-                isSuccess = convertCalToMSG(ObjParams, out SavedFilePath);
+                 isSuccess = convertContactToMSG(ObjParams, out SavedFilePath);
             }
             catch (Exception Ex)
             {
-                MessageClass.ObjLogger.Error("CalendarToMSGConverter->SaveCalendar :: ", Ex);
+                MessageClass.ObjLogger.Error("ContactToMSGConverter->SaveContact :: ", Ex);
                 MessageClass.ObjLogger.Error(" StackTrace:: " + Ex.StackTrace);
             }
             finally
@@ -84,18 +82,21 @@ namespace MSGWriter
             return isSuccess;
         }
 
-        private bool convertCalToMSG(TORTEZA.Writer.CreateParams ObjParams, out string SavedFilePath)
+       
+        /// <summary>
+        /// This method convert contact to msg format
+        /// </summary>
+        /// <param name="ObjParams"></param>
+        /// <returns></returns>
+        private bool convertContactToMSG(TORTEZA.Writer.CreateParams ObjParams, out string SavedFilePath)
         {
             bool isSuccess = false;
-
-            bool isCreated = false;
             string strHtmlContent = null;
             string emlFolderPath = null;
             bool isEmlFolderCreated = false;
             bool isEmlCreated = false;
             string path = null;
-
-            string shortEmlPath = null;
+            string shortMsgPath = null;
             SavedFilePath = null;
             try
             {
@@ -107,77 +108,67 @@ namespace MSGWriter
                 }
 
                 ObjParams.DestinationFileNameWithoutExtension = objMethods.RemoveInvalidCharsFromFileName(ObjParams.DestinationFileNameWithoutExtension);
-                strHtmlContent = GetPropertiesInHtmlFormat((AppointmentItem)ObjParams.objGenericMsgItem, ObjParams.CssStyleSheetFilePath);
+
+                strHtmlContent = GetPropertiesInHtmlFormat((ContactItem)ObjParams.objGenericMsgItem, ObjParams.CssStyleSheetFilePath);
                 if (String.IsNullOrEmpty(strHtmlContent))
                 {
-                    MessageClass.ObjLogger.Error("CalendarToMSGConverter->convertCalToMSG :: " + MessageClass.ErrMsg_HtmlFormat_Is_Null);
+                    MessageClass.ObjLogger.Error("ContactToMSGConverter->convertContactToMSG :: " + MessageClass.ErrMsg_HtmlFormat_Is_Null);
                     return isSuccess;
                 }
 
                 emlFolderPath = objMethods.CreateFolderForTempStoringEmlFiles(ObjParams.TempStorageFolderPath, out isEmlFolderCreated);
                 if (!isEmlFolderCreated)
                 {
-                    MessageClass.ObjLogger.Error("CalendarToMSGConverter->convertCalToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFolder + "Eml Folder Path: '" + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "'");
+                    MessageClass.ObjLogger.Error("ContactToMSGConverter->convertContactToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFolder + "Eml Folder Path: '" + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "'");
                     return isSuccess;
                 }
 
                 try
                 {
-                    path = objMethods.CreateTemporaryEmlFileWithHtmlBody(strHtmlContent, ((AppointmentItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, emlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out isEmlCreated);
+                    path = objMethods.CreateTemporaryEmlFileWithHtmlBody(strHtmlContent, ((ContactItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, emlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out isEmlCreated);
                 }
                 catch
                 {
                     if (!isEmlCreated)
                     {
-                        path = objMethods.CreateTemporaryEmlFileWithHtmlBody(strHtmlContent, ((AppointmentItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, emlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out isEmlCreated, false);
+                        path = objMethods.CreateTemporaryEmlFileWithHtmlBody(strHtmlContent, ((ContactItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, emlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out isEmlCreated, false);
                     }
                 }
 
                 if (!isEmlCreated)
                 {
-                    MessageClass.ObjLogger.Error("CalendarToMSGConverter->convertCalToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFile + "Eml File Path: " + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "\\" + ObjParams.DestinationFileNameWithoutExtension + ".eml");
+                    MessageClass.ObjLogger.Error("ContactToMSGConverter->convertContactToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFile + "Eml File Path: " + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "\\" + ObjParams.DestinationFileNameWithoutExtension + ".eml");
                     return isSuccess;
                 }
 
-                isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, ref shortEmlPath, m_DiskFullInfo);
-                if (!isSuccess)
-                {
-                    bool isValidDestination = objMethods.ValidateParameters(ObjParams.DestinationFolderPath, ObjParams.DestinationFileNameWithoutExtension, ObjParams.objGenericMsgItem);
-                    if (!isValidDestination)
-                    {
-                        return isSuccess;
-                    }
-
-                    ObjParams.DestinationFileNameWithoutExtension = objMethods.RemoveInvalidCharsFromFileName(ObjParams.DestinationFileNameWithoutExtension);
-                    bool IsShortFilePath = false;
-                    shortEmlPath = objMethods.GetShortFilePathIfExceedsLongPath(ObjParams.ShortFolderPath, ObjParams.DestinationFolderPath.TrimEnd('\\') + "\\" + ObjParams.DestinationFileNameWithoutExtension + MessageClass.FileExtension, false, out IsShortFilePath);
-
-                    isSuccess = objMethods.ConvertEmlToMSG(path, ref shortEmlPath, m_DiskFullInfo);
-
-                    SavedFilePath = shortEmlPath;
-
-                }
+                 isSuccess = objMethods.CheckEmbededAttachment(path, ObjParams.TempStorageFolderPath, ref shortMsgPath, m_DiskFullInfo);
+                if(!isSuccess)							
+				 isSuccess = objMethods.ConvertContactToMSG(ObjParams, out SavedFilePath, path, m_DiskFullInfo);
                 objMethods.DeleteFile(path);
-
             }
             catch (Exception Ex)
             {
-                MessageClass.ObjLogger.Error("CalendarToMSGConverter->convertCalToMSG :: ", Ex);
-                MessageClass.ObjLogger.Error("Stack Strace :: " + Ex.StackTrace);
+                MessageClass.ObjLogger.Error("ContactToMSGConverter->convertContactToMSG :: ", Ex);
+                MessageClass.ObjLogger.Error(" StackTrace:: " + Ex.StackTrace);
             }
             finally
             {
                 ObjParams = null;
-                strHtmlContent = null;
-                emlFolderPath = null;
-                path = null;
-                shortEmlPath = null;
+                shortMsgPath = null;
             }
 
             return isSuccess;
         }
 
-        private string GetPropertiesInHtmlFormat(AppointmentItem objAppointItem, string CSSFilePath)
+        /// <summary>
+        /// Function to append properties into a StringBuilder.
+        /// The loaded property details list all the properties that have to be displayed in MSG.
+        /// This function loops through them and appends the property names and values of the contact into the StringBuilder as HTML tags.
+        /// </summary>
+        /// <param name="objContactItem"></param>
+        /// <param name="CSSFilePath"></param>
+        /// <returns></returns>
+        private string GetPropertiesInHtmlFormat(ContactItem objContactItem, string CSSFilePath)
         {
             StringBuilder sb = new StringBuilder();
             StringReader sr = null;
@@ -186,7 +177,10 @@ namespace MSGWriter
             {
                 objMethods.AddHtmlHeaderDetails(CSSFilePath, ref sb);
 
-                sb.Append("<h1 align=center>" + System.Net.WebUtility.HtmlEncode(objAppointItem.Subject) + "</h1>");
+                //Add contact name
+                sb.Append("<h1 align=center>" + System.Net.WebUtility.HtmlEncode(objContactItem.Subject) + "</h1>");
+
+                //Begin the PropertyName-PropertyValue table
                 sb.Append("<table border=1 align=center>");
 
                 if (m_dictPropertyDetails != null && m_dictPropertyDetails.Count > 0)
@@ -195,7 +189,7 @@ namespace MSGWriter
                     {
                         if (kvp.Value.ShowInMSG)
                         {
-                            AppendPropertyNameAndValueInHtmlFormat(objAppointItem, kvp.Value, ref sb);
+                            AppendPropertyNameAndValueInHtmlFormat(objContactItem, kvp.Value, ref sb);
                         }
                     }
                 }
@@ -213,18 +207,18 @@ namespace MSGWriter
                     strLine = sr.ReadLine();
                     sw.Write(strLine + "<br>");
                 }
-                   return sw.GetStringBuilder().ToString();
+                    return sw.GetStringBuilder().ToString();
             }
             catch (Exception Ex)
             {
-                MessageClass.ObjLogger.Error("CalendarToMSGConverter->GetPropertiesInHtmlFormat :: ", Ex);
+                MessageClass.ObjLogger.Error("ContactToMSGConverter->GetPropertiesInHtmlFormat :: ", Ex);
                 MessageClass.ObjLogger.Error("StackTrace :: " + Ex.StackTrace);
             }
             finally
             {
                 //Dispose all the resources held by Objects
                 sb = null;
-                objAppointItem = null;
+                objContactItem = null;
 
                 if (sr != null)
                 {
@@ -242,59 +236,46 @@ namespace MSGWriter
             return null;
         }
 
-        private void AppendPropertyNameAndValueInHtmlFormat(AppointmentItem objAppointmentItem, PropertyDetails objPropDetails, ref StringBuilder sb)
+        private void AppendPropertyNameAndValueInHtmlFormat(ContactItem objContactItem, PropertyDetails objPropDetails, ref StringBuilder sb)
         {
             string strValue = null;
             bool isStringValue = false;
             object objValue = null;
-
             try
             {
                 switch (objPropDetails.Name.ToLower())
                 {
-                    case "appoinmenttype":
-                        strValue = objMethods.GetAppointmentString(objAppointmentItem.AppoinmentType);
-                        isStringValue = true;
-                        break;
                     case "attachments":
-                        strValue = objMethods.GetAttachmentNames(((GenericMessageItem)objAppointmentItem).Attachments);
-                        isStringValue = true;
-                        break;
-                    case "busystatus":
-                        strValue = objMethods.GetBusyString(objAppointmentItem.BusyStatus);
+                        strValue = objMethods.GetAttachmentNames(objContactItem.Attachments);
                         isStringValue = true;
                         break;
                     case "importance":
-                        strValue = objMethods.GetImportanceString(objAppointmentItem.Importance);
+                        strValue = objMethods.GetImportanceString(objContactItem.Importance);
                         isStringValue = true;
                         break;
                     case "ipmclass":
-                        strValue = objMethods.GetIPMClassString(((GenericMessageItem)objAppointmentItem).IPMClass);
+                        strValue = objMethods.GetIPMClassString(objContactItem.IPMClass);
                         isStringValue = true;
                         break;
-                    case "recurrencetype":
-                        strValue = objMethods.GetRecurrenceTypeString(objAppointmentItem.RecurrenceType);
-                        isStringValue = objAppointmentItem.RecurrenceObject != null;
-                        break;
-                    case "recurrenceobject":
+                    case "m_objcustompropertieshash":
                         isStringValue = false;
-                        objMethods.AppendRecurrenceProperties(objAppointmentItem.RecurrenceObject, ref sb, m_dictPropertyDetails);
-                        break;
-                    case "rtfscript":
-                        isStringValue = true;
-                        strValue = objAppointmentItem.RTFBody;
+                        objMethods.AppendCustomProperties(objContactItem.m_objCustomPropertiesHash, ref sb);
                         break;
                     case "rtfbody":
                         isStringValue = true;
-                        strValue = objMethods.ConvertRtfToHtml(objAppointmentItem.RTFBody);
+                        strValue = objMethods.ConvertRtfToHtml(objContactItem.RTFBody);
                         if (string.IsNullOrEmpty(strValue))
                         {
-                            strValue = objMethods.GetPlainTextFromRtfScript(objAppointmentItem.RTFBody);
+                            strValue = objMethods.GetPlainTextFromRtfScript(objContactItem.RTFBody);
                         }
+                        break;
+                    case "rtfscript":
+                        isStringValue = true;
+                        strValue = objContactItem.RTFBody;
                         break;
                     default:
                         isStringValue = false;
-                        objValue = objMethods.GetFieldValue(objAppointmentItem, objPropDetails.Name);
+                        objValue = objMethods.GetFieldValue(objContactItem, objPropDetails.Name);
                         if (objValue != null)
                         {
                             objMethods.AppendPropertyNameAndValue(objPropDetails.DisplayName, objValue, ref sb);
@@ -308,14 +289,13 @@ namespace MSGWriter
             }
             catch (Exception Ex)
             {
-                MessageClass.ObjLogger.Error("CalendarToMSGConverter->AppendPropertyNameAndValueInHtmlFormat :: ", Ex);
+                MessageClass.ObjLogger.Error("ContactToMSGConverter->AppendPropertyNameAndValueInHtmlFormat :: ", Ex);
             }
             finally
             {
-                objAppointmentItem = null;
+                objContactItem = null;
                 objPropDetails = null;
             }
         }
-
     }
 }

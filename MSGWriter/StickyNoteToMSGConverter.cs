@@ -8,16 +8,17 @@ using log4net;
 
 namespace MSGWriter
 {
-    internal class TaskToMSGConverter
+    internal class StickyNoteToMSGConverter
     {
         bool m_DiskFullInfo = false;
         public delegate void ExportDriveFullInfo();
         public event ExportDriveFullInfo eDriveFullInfo;
+
         Methods objMethods = null;
 
         Dictionary<string, PropertyDetails> m_dictPropertyDetails;
 
-        public TaskToMSGConverter()
+        public StickyNoteToMSGConverter()
         {
             try
             {
@@ -26,11 +27,11 @@ namespace MSGWriter
                 objMethods.eDriveFullInfo += new Methods.ExportDriveFullInfo(objMethods_eDriveFullInfo);
 
                 m_dictPropertyDetails = new Dictionary<string, PropertyDetails>();
-                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + "\\XML\\" + MessageClass.TaskPropertiesXmlFileName);
+                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + "\\XML\\" + MessageClass.StickyNotePropertiesXmlFileName);
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("TaskToMSGConverter->TaskToMSGConverter :: ", ex);
+                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->StickyNoteToMSGConverter :: ", ex);
                 MessageClass.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
             }
         }
@@ -44,12 +45,12 @@ namespace MSGWriter
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("TaskToMSGConverter->objMethods_eDriveFullInfo :: " + ex.Message);
-                MessageClass.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
+                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->objMethods_eDriveFullInfo :: ", ex);
+                MessageClass.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
             }
         }
 
-        internal bool SaveTask(CreateParams ObjParams, out string SavedFilePath, bool p_DiskFullInfo)
+        internal bool SaveStickyNotes(CreateParams ObjParams, out string SavedFilePath, bool p_DiskFullInfo)
         {
             bool funcStatus = false;
 
@@ -58,11 +59,11 @@ namespace MSGWriter
             SavedFilePath = null;
             try
             {
-                funcStatus = convertTaskToMSG(ObjParams, out SavedFilePath);
+                funcStatus = convertStickyNoteToMSG(ObjParams, out SavedFilePath);
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("TaskToMSGConverter->SaveTask :: ", ex);
+                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->SaveStickyNotes :: ", ex);
                 MessageClass.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
             }
             finally
@@ -72,7 +73,7 @@ namespace MSGWriter
             return funcStatus;
         }
 
-        private bool convertTaskToMSG(CreateParams ObjParams, out string SavedFilePath)
+        private bool convertStickyNoteToMSG(CreateParams ObjParams, out string SavedFilePath)
         {
             bool funcStatus = false;
             string emlFileContent = null;
@@ -80,7 +81,8 @@ namespace MSGWriter
             string destEmlFolderPath = null;
             string tempEmlFilePath = null;
             bool IsEmlFileCreated = false;
-            string attachmentNames = null;
+            string msgFilePath = null;
+
             SavedFilePath = null;
 
             try
@@ -94,39 +96,40 @@ namespace MSGWriter
 
                 ObjParams.DestinationFileNameWithoutExtension = objMethods.RemoveInvalidCharsFromFileName(ObjParams.DestinationFileNameWithoutExtension);
 
-                emlFileContent = GetPropertiesInHtmlFormat((TaskItem)ObjParams.objGenericMsgItem, ObjParams.CssStyleSheetFilePath);
+                emlFileContent = GetPropertiesInHtmlFormat((NoteItem)ObjParams.objGenericMsgItem, ObjParams.CssStyleSheetFilePath);
                 if (string.IsNullOrEmpty(emlFileContent))
                 {
-                    MessageClass.ObjLogger.Error("TaskToMSGConverter->convertTaskToMSG :: " + MessageClass.ErrMsg_HtmlFormat_Is_Null);
+                    MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->convertStickyNoteToMSG :: " + MessageClass.ErrMsg_HtmlFormat_Is_Null);
                     return funcStatus;
                 }
-                
+
+
                 // Creating folder for temporarily storing eml files.
                 destEmlFolderPath = objMethods.CreateFolderForTempStoringEmlFiles(ObjParams.TempStorageFolderPath, out result);
                 if (result == false)
                 {
-                    MessageClass.ObjLogger.Error("TaskToMSGConverter->convertTaskToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFolder + "Eml Folder Path: '" + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "'");
+                    MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->convertStickyNoteToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFolder + "Eml Folder Path: '" + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "'");
                     return funcStatus;
                 }
 
                 try
                 {
-                    tempEmlFilePath = objMethods.CreateTemporaryEmlFileWithHtmlBody(emlFileContent, ((TaskItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, destEmlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated);
+                    tempEmlFilePath = objMethods.CreateTemporaryEmlFileWithHtmlBody(emlFileContent, ((NoteItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, destEmlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated);
                 }
                 catch
                 {
                     if (!IsEmlFileCreated) // If failed to create eml
-                        tempEmlFilePath = objMethods.CreateTemporaryEmlFileWithHtmlBody(emlFileContent, ((TaskItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, destEmlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated, false);
+                        tempEmlFilePath = objMethods.CreateTemporaryEmlFileWithHtmlBody(emlFileContent, ((NoteItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, destEmlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated, false);
                 }
 
                 if (!IsEmlFileCreated)
                 {
-                    MessageClass.ObjLogger.Error("TaskToMSGConverter->convertTaskToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFile + "Eml File Path: " + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "\\" + ObjParams.DestinationFileNameWithoutExtension + ".eml");
+                    MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->convertStickyNoteToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFile + "Eml File Path: " + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "\\" + ObjParams.DestinationFileNameWithoutExtension + ".eml");
                     return funcStatus;
                 }
 
                 // Check whether any attachments are embeded on the email body.
-                funcStatus = objMethods.CheckEmbededAttachment(tempEmlFilePath, ObjParams.TempStorageFolderPath, ref attachmentNames, m_DiskFullInfo);
+                funcStatus = objMethods.CheckEmbededAttachment(tempEmlFilePath, ObjParams.TempStorageFolderPath, ref msgFilePath, m_DiskFullInfo);
                 // Convert eml file to msg file
                 if (funcStatus == false)
                     funcStatus = objMethods.ConvertMailToMSG(ObjParams, out SavedFilePath, tempEmlFilePath, m_DiskFullInfo);
@@ -135,7 +138,7 @@ namespace MSGWriter
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("TaskToMSGConverter->convertTaskToMSG :: ", ex);
+                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->convertStickyNoteToMSG :: ", ex);
                 MessageClass.ObjLogger.Error("Stack Strace :: " + ex.StackTrace);
             }
             finally
@@ -144,13 +147,13 @@ namespace MSGWriter
                 emlFileContent = null;
                 destEmlFolderPath = null;
                 tempEmlFilePath = null;
-                attachmentNames = null;
+                msgFilePath = null;
             }
 
             return funcStatus;
         }
 
-        private string GetPropertiesInHtmlFormat(TaskItem objTaskItem, string CSSFilePath)
+        private string GetPropertiesInHtmlFormat(NoteItem objNoteItem, string CSSFilePath)
         {
             StringBuilder htmlBuilder = new StringBuilder();
             StringReader sr = null;
@@ -160,7 +163,7 @@ namespace MSGWriter
             {
                 objMethods.AddHtmlHeaderDetails(CSSFilePath, ref htmlBuilder);
 
-                htmlBuilder.Append("<h1 align=center>" + System.Net.WebUtility.HtmlEncode(objTaskItem.Subject) + "</h1>");
+                htmlBuilder.Append("<h1 align=center>" + System.Net.WebUtility.HtmlEncode(objNoteItem.Subject) + "</h1>");
                 htmlBuilder.Append("<table border=1 align=center>");
 
                 if (m_dictPropertyDetails != null && m_dictPropertyDetails.Count > 0)
@@ -170,7 +173,7 @@ namespace MSGWriter
                     {
                         if (pair.Value.ShowInMSG)
                         {
-                            AppendPropertyNameAndValueInHtmlFormat(objTaskItem, pair.Value, ref htmlBuilder);
+                            AppendPropertyNameAndValueInHtmlFormat(objNoteItem, pair.Value, ref htmlBuilder);
                         }
                     }
                 }
@@ -190,13 +193,13 @@ namespace MSGWriter
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("TaskToMSGConverter->GetPropertiesInHtmlFormat :: ", ex);
+                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->GetPropertiesInHtmlFormat :: ", ex);
                 MessageClass.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
             }
             finally
             {
                 htmlBuilder = null;
-                objTaskItem = null;
+                objNoteItem = null;
                 if (sr != null)
                 {
                     sr.Close();
@@ -211,7 +214,7 @@ namespace MSGWriter
             return null;
         }
 
-        private void AppendPropertyNameAndValueInHtmlFormat(TaskItem objTaskItem, PropertyDetails objPropDetails, ref StringBuilder sb)
+        private void AppendPropertyNameAndValueInHtmlFormat(NoteItem objNoteItem, PropertyDetails objPropDetails, ref StringBuilder sb)
         {
             string propval = null;
             bool bIsCalculatedProp = false;
@@ -221,138 +224,87 @@ namespace MSGWriter
             {
                 switch (objPropDetails.Name.ToLower())
                 {
-                    case "actualwork":
+                    case "top":
                         {
                             bIsCalculatedProp = true;
-                            propval = objTaskItem.ActualWork.ToString();
+                            propval = objNoteItem.Top.ToString();
                             break;
                         }
-                    case "bodyformat":
+                    case "taskmode":
                         {
                             bIsCalculatedProp = true;
-                            propval = objTaskItem.BodyFormat.ToString();
-                            break;
-                        }
-                    case "delegationstate":
-                        {
-                            bIsCalculatedProp = true;
-                            propval = objTaskItem.DelegationState.ToString();
-                            break;
-                        }
-
-                    case "flagicon":
-                        {
-                            bIsCalculatedProp = true;
-                            propval = objTaskItem.FlagIcon.ToString();
-                            break;
-                        }
-
-                    case "flags":
-                        {
-                            bIsCalculatedProp = true;
-                            propval = objTaskItem.Flags.ToString();
-                            break;
-                        }
-
-                    case "flagstatus":
-                        {
-                            bIsCalculatedProp = true;
-                            propval = objTaskItem.FlagStatus.ToString();
-                            break;
-                        }
-                    
-                    case "objectrecurrence":
-                        {
-                            bIsCalculatedProp = false;
-                            objMethods.AppendRecurrenceProperties(objTaskItem.ObjectRecurrence, ref sb, m_dictPropertyDetails);
-                            break;
-                        }
-                    case "ownership":
-                        {
-                            bIsCalculatedProp = true;
-                            propval = objTaskItem.Ownership.ToString();
+                            propval = objNoteItem.TaskMode.ToString();
                             break;
                         }
                     case "priority":
                         {
                             bIsCalculatedProp = true;
-                            propval = objTaskItem.Priority.ToString();
+                            propval = objNoteItem.Priority.ToString();
                             break;
                         }
 
-                    case "sensitivity":
+                    case "left":
                         {
                             bIsCalculatedProp = true;
-                            propval = objTaskItem.Sensitivity.ToString();
+                            propval = objNoteItem.Left.ToString();
                             break;
                         }
 
-                    case "taskhistory":
+                    case "color":
                         {
                             bIsCalculatedProp = true;
-                            propval = objTaskItem.TaskHistory.ToString();
+                            propval = objNoteItem.Color.ToString();
                             break;
                         }
-
-                    case "taskmode":
+                    case "recipients":
                         {
-                            bIsCalculatedProp = true;
-                            propval = objTaskItem.TaskMode.ToString();
-                            break;
-                        }
-
-                    case "taskstate":
-                        {
-                            bIsCalculatedProp = true;
-                            propval = objTaskItem.TaskState.ToString();
                             break;
                         }
                     case "attachments":
                         {
                             bIsCalculatedProp = true;
-                            propval = objMethods.GetAttachmentNames(((GenericMessageItem)objTaskItem).Attachments);
-                            break;
-                        }
-                    case "importance":
-                        {
-                            bIsCalculatedProp = true;
-                            propval = objMethods.GetImportanceString(objTaskItem.Importance);
-                            break;
-                        }
-                    case "ipmclass":
-                        {
-                            bIsCalculatedProp = true;
-                            propval = objMethods.GetIPMClassString(((GenericMessageItem)objTaskItem).IPMClass);
+                            propval = objMethods.GetAttachmentNames(objNoteItem.Attachments);
                             break;
                         }
                     case "m_objcustompropertieshash":
                         {
                             bIsCalculatedProp = false;
-                            objMethods.AppendCustomProperties(((GenericMessageItem)objTaskItem).m_objCustomPropertiesHash, ref sb);
+                            objMethods.AppendCustomProperties(objNoteItem.m_objCustomPropertiesHash, ref sb);
+                            break;
+                        }
+                    case "importance":
+                        {
+                            propval = objMethods.GetImportanceString(objNoteItem.Importance);
+                            bIsCalculatedProp = true;
+                            break;
+                        }
+                    case "ipmclass":
+                        {
+                            propval = objMethods.GetIPMClassString(objNoteItem.IPMClass);
+                            bIsCalculatedProp = true;
                             break;
                         }
                     case "rtfbody":
                         {
                             bIsCalculatedProp = true;
-                            propval = objMethods.ConvertRtfToHtml(objTaskItem.RTFBody);
+                            propval = objMethods.ConvertRtfToHtml(objNoteItem.RTFBody);
                             if (string.IsNullOrEmpty(propval))
                             {
                                 // if html conversion is failing then try to convert in plain text.
-                                propval = objMethods.GetPlainTextFromRtfScript(objTaskItem.RTFBody);
+                                propval = objMethods.GetPlainTextFromRtfScript(objNoteItem.RTFBody);
                             }
                             break;
                         }
-                    
                     case "rtfscript":
                         {
                             bIsCalculatedProp = true;
-                            propval = objTaskItem.RTFBody;
+                            propval = objNoteItem.RTFBody;
                             break;
                         }
                     default:
                         {
                             bIsCalculatedProp = false;
-                            objPropVal = objMethods.GetFieldValue(objTaskItem, objPropDetails.Name);
+                            objPropVal = objMethods.GetFieldValue(objNoteItem, objPropDetails.Name);
                             if (objPropVal != null)
                             {
                                 objMethods.AppendPropertyNameAndValue(objPropDetails.DisplayName, objPropVal, ref sb);
@@ -368,11 +320,11 @@ namespace MSGWriter
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("TaskToMSGConverter->AppendPropertyNameAndValueInHtmlFormat :: ", ex);
+                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->AppendPropertyNameAndValueInHtmlFormat :: ", ex);
             }
             finally
             {
-                objTaskItem = null;
+                objNoteItem = null;
                 objPropDetails = null;
             }
         }

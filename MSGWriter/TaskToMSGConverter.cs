@@ -8,17 +8,16 @@ using log4net;
 
 namespace MSGWriter
 {
-    internal class StickyNoteToMSGConverter
+    internal class TaskToMSGConverter
     {
         bool m_DiskFullInfo = false;
         public delegate void ExportDriveFullInfo();
         public event ExportDriveFullInfo eDriveFullInfo;
-
         Methods objMethods = null;
 
         Dictionary<string, PropertyDetails> m_dictPropertyDetails;
 
-        public StickyNoteToMSGConverter()
+        public TaskToMSGConverter()
         {
             try
             {
@@ -27,11 +26,11 @@ namespace MSGWriter
                 objMethods.eDriveFullInfo += new Methods.ExportDriveFullInfo(objMethods_eDriveFullInfo);
 
                 m_dictPropertyDetails = new Dictionary<string, PropertyDetails>();
-                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + "\\XML\\" + MessageClass.StickyNotePropertiesXmlFileName);
+                m_dictPropertyDetails = objMethods.GetPropertyDetailsFromXMLFile(objMethods.getApplicationPath() + "\\XML\\" + MessageClass.TaskPropertiesXmlFileName);
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->StickyNoteToMSGConverter :: ", ex);
+                MessageClass.ObjLogger.Error("TaskToMSGConverter->TaskToMSGConverter :: ", ex);
                 MessageClass.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
             }
         }
@@ -45,12 +44,12 @@ namespace MSGWriter
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->objMethods_eDriveFullInfo :: ", ex);
-                MessageClass.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
+                MessageClass.ObjLogger.Error("TaskToMSGConverter->objMethods_eDriveFullInfo :: " + ex.Message);
+                MessageClass.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
             }
         }
 
-        internal bool SaveStickyNotes(CreateParams ObjParams, out string SavedFilePath, bool p_DiskFullInfo)
+        internal bool SaveTask(CreateParams ObjParams, out string SavedFilePath, bool p_DiskFullInfo)
         {
             bool funcStatus = false;
 
@@ -59,11 +58,11 @@ namespace MSGWriter
             SavedFilePath = null;
             try
             {
-                funcStatus = convertStickyNoteToMSG(ObjParams, out SavedFilePath);
+                funcStatus = convertTaskToMSG(ObjParams, out SavedFilePath);
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->SaveStickyNotes :: ", ex);
+                MessageClass.ObjLogger.Error("TaskToMSGConverter->SaveTask :: ", ex);
                 MessageClass.ObjLogger.Error(" StackTrace:: " + ex.StackTrace);
             }
             finally
@@ -73,7 +72,7 @@ namespace MSGWriter
             return funcStatus;
         }
 
-        private bool convertStickyNoteToMSG(CreateParams ObjParams, out string SavedFilePath)
+        private bool convertTaskToMSG(CreateParams ObjParams, out string SavedFilePath)
         {
             bool funcStatus = false;
             string emlFileContent = null;
@@ -81,8 +80,7 @@ namespace MSGWriter
             string destEmlFolderPath = null;
             string tempEmlFilePath = null;
             bool IsEmlFileCreated = false;
-            string attachmentNames = null;
-
+            string msgFilePath = null;
             SavedFilePath = null;
 
             try
@@ -96,40 +94,39 @@ namespace MSGWriter
 
                 ObjParams.DestinationFileNameWithoutExtension = objMethods.RemoveInvalidCharsFromFileName(ObjParams.DestinationFileNameWithoutExtension);
 
-                emlFileContent = GetPropertiesInHtmlFormat((NoteItem)ObjParams.objGenericMsgItem, ObjParams.CssStyleSheetFilePath);
+                emlFileContent = GetPropertiesInHtmlFormat((TaskItem)ObjParams.objGenericMsgItem, ObjParams.CssStyleSheetFilePath);
                 if (string.IsNullOrEmpty(emlFileContent))
                 {
-                    MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->convertStickyNoteToMSG :: " + MessageClass.ErrMsg_HtmlFormat_Is_Null);
+                    MessageClass.ObjLogger.Error("TaskToMSGConverter->convertTaskToMSG :: " + MessageClass.ErrMsg_HtmlFormat_Is_Null);
                     return funcStatus;
                 }
-
-
+                
                 // Creating folder for temporarily storing eml files.
                 destEmlFolderPath = objMethods.CreateFolderForTempStoringEmlFiles(ObjParams.TempStorageFolderPath, out result);
                 if (result == false)
                 {
-                    MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->convertStickyNoteToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFolder + "Eml Folder Path: '" + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "'");
+                    MessageClass.ObjLogger.Error("TaskToMSGConverter->convertTaskToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFolder + "Eml Folder Path: '" + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "'");
                     return funcStatus;
                 }
 
                 try
                 {
-                    tempEmlFilePath = objMethods.CreateTemporaryEmlFileWithHtmlBody(emlFileContent, ((NoteItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, destEmlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated);
+                    tempEmlFilePath = objMethods.CreateTemporaryEmlFileWithHtmlBody(emlFileContent, ((TaskItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, destEmlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated);
                 }
                 catch
                 {
                     if (!IsEmlFileCreated) // If failed to create eml
-                        tempEmlFilePath = objMethods.CreateTemporaryEmlFileWithHtmlBody(emlFileContent, ((NoteItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, destEmlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated, false);
+                        tempEmlFilePath = objMethods.CreateTemporaryEmlFileWithHtmlBody(emlFileContent, ((TaskItem)ObjParams.objGenericMsgItem).Attachments, ObjParams.TempStorageFolderPath, destEmlFolderPath, ObjParams.DestinationFileNameWithoutExtension, out IsEmlFileCreated, false);
                 }
 
                 if (!IsEmlFileCreated)
                 {
-                    MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->convertStickyNoteToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFile + "Eml File Path: " + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "\\" + ObjParams.DestinationFileNameWithoutExtension + ".eml");
+                    MessageClass.ObjLogger.Error("TaskToMSGConverter->convertTaskToMSG :: " + MessageClass.ErrMsg_UnableToCreateEmlFile + "Eml File Path: " + ObjParams.TempStorageFolderPath.TrimEnd('\\') + "\\" + MessageClass.TempEmlFolderName + "\\" + ObjParams.DestinationFileNameWithoutExtension + ".eml");
                     return funcStatus;
                 }
 
                 // Check whether any attachments are embeded on the email body.
-                funcStatus = objMethods.CheckEmbededAttachment(tempEmlFilePath, ObjParams.TempStorageFolderPath, ref attachmentNames, m_DiskFullInfo);
+                funcStatus = objMethods.CheckEmbededAttachment(tempEmlFilePath, ObjParams.TempStorageFolderPath, ref msgFilePath, m_DiskFullInfo);
                 // Convert eml file to msg file
                 if (funcStatus == false)
                     funcStatus = objMethods.ConvertMailToMSG(ObjParams, out SavedFilePath, tempEmlFilePath, m_DiskFullInfo);
@@ -138,7 +135,7 @@ namespace MSGWriter
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->convertStickyNoteToMSG :: ", ex);
+                MessageClass.ObjLogger.Error("TaskToMSGConverter->convertTaskToMSG :: ", ex);
                 MessageClass.ObjLogger.Error("Stack Strace :: " + ex.StackTrace);
             }
             finally
@@ -147,13 +144,13 @@ namespace MSGWriter
                 emlFileContent = null;
                 destEmlFolderPath = null;
                 tempEmlFilePath = null;
-                attachmentNames = null;
+                msgFilePath = null;
             }
 
             return funcStatus;
         }
 
-        private string GetPropertiesInHtmlFormat(NoteItem objNoteItem, string CSSFilePath)
+        private string GetPropertiesInHtmlFormat(TaskItem objTaskItem, string CSSFilePath)
         {
             StringBuilder htmlBuilder = new StringBuilder();
             StringReader sr = null;
@@ -163,7 +160,7 @@ namespace MSGWriter
             {
                 objMethods.AddHtmlHeaderDetails(CSSFilePath, ref htmlBuilder);
 
-                htmlBuilder.Append("<h1 align=center>" + System.Net.WebUtility.HtmlEncode(objNoteItem.Subject) + "</h1>");
+                htmlBuilder.Append("<h1 align=center>" + System.Net.WebUtility.HtmlEncode(objTaskItem.Subject) + "</h1>");
                 htmlBuilder.Append("<table border=1 align=center>");
 
                 if (m_dictPropertyDetails != null && m_dictPropertyDetails.Count > 0)
@@ -173,7 +170,7 @@ namespace MSGWriter
                     {
                         if (pair.Value.ShowInMSG)
                         {
-                            AppendPropertyNameAndValueInHtmlFormat(objNoteItem, pair.Value, ref htmlBuilder);
+                            AppendPropertyNameAndValueInHtmlFormat(objTaskItem, pair.Value, ref htmlBuilder);
                         }
                     }
                 }
@@ -193,13 +190,13 @@ namespace MSGWriter
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->GetPropertiesInHtmlFormat :: ", ex);
+                MessageClass.ObjLogger.Error("TaskToMSGConverter->GetPropertiesInHtmlFormat :: ", ex);
                 MessageClass.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
             }
             finally
             {
                 htmlBuilder = null;
-                objNoteItem = null;
+                objTaskItem = null;
                 if (sr != null)
                 {
                     sr.Close();
@@ -214,7 +211,7 @@ namespace MSGWriter
             return null;
         }
 
-        private void AppendPropertyNameAndValueInHtmlFormat(NoteItem objNoteItem, PropertyDetails objPropDetails, ref StringBuilder sb)
+        private void AppendPropertyNameAndValueInHtmlFormat(TaskItem objTaskItem, PropertyDetails objPropDetails, ref StringBuilder sb)
         {
             string propval = null;
             bool bIsCalculatedProp = false;
@@ -224,87 +221,138 @@ namespace MSGWriter
             {
                 switch (objPropDetails.Name.ToLower())
                 {
-                    case "top":
+                    case "actualwork":
                         {
                             bIsCalculatedProp = true;
-                            propval = objNoteItem.Top.ToString();
+                            propval = objTaskItem.ActualWork.ToString();
                             break;
                         }
-                    case "taskmode":
+                    case "bodyformat":
                         {
                             bIsCalculatedProp = true;
-                            propval = objNoteItem.TaskMode.ToString();
+                            propval = objTaskItem.BodyFormat.ToString();
+                            break;
+                        }
+                    case "delegationstate":
+                        {
+                            bIsCalculatedProp = true;
+                            propval = objTaskItem.DelegationState.ToString();
+                            break;
+                        }
+
+                    case "flagicon":
+                        {
+                            bIsCalculatedProp = true;
+                            propval = objTaskItem.FlagIcon.ToString();
+                            break;
+                        }
+
+                    case "flags":
+                        {
+                            bIsCalculatedProp = true;
+                            propval = objTaskItem.Flags.ToString();
+                            break;
+                        }
+
+                    case "flagstatus":
+                        {
+                            bIsCalculatedProp = true;
+                            propval = objTaskItem.FlagStatus.ToString();
+                            break;
+                        }
+                    
+                    case "objectrecurrence":
+                        {
+                            bIsCalculatedProp = false;
+                            objMethods.AppendRecurrenceProperties(objTaskItem.ObjectRecurrence, ref sb, m_dictPropertyDetails);
+                            break;
+                        }
+                    case "ownership":
+                        {
+                            bIsCalculatedProp = true;
+                            propval = objTaskItem.Ownership.ToString();
                             break;
                         }
                     case "priority":
                         {
                             bIsCalculatedProp = true;
-                            propval = objNoteItem.Priority.ToString();
+                            propval = objTaskItem.Priority.ToString();
                             break;
                         }
 
-                    case "left":
+                    case "sensitivity":
                         {
                             bIsCalculatedProp = true;
-                            propval = objNoteItem.Left.ToString();
+                            propval = objTaskItem.Sensitivity.ToString();
                             break;
                         }
 
-                    case "color":
+                    case "taskhistory":
                         {
                             bIsCalculatedProp = true;
-                            propval = objNoteItem.Color.ToString();
+                            propval = objTaskItem.TaskHistory.ToString();
                             break;
                         }
-                    case "recipients":
+
+                    case "taskmode":
                         {
+                            bIsCalculatedProp = true;
+                            propval = objTaskItem.TaskMode.ToString();
+                            break;
+                        }
+
+                    case "taskstate":
+                        {
+                            bIsCalculatedProp = true;
+                            propval = objTaskItem.TaskState.ToString();
                             break;
                         }
                     case "attachments":
                         {
                             bIsCalculatedProp = true;
-                            propval = objMethods.GetAttachmentNames(((GenericMessageItem)objNoteItem).Attachments);
+                            propval = objMethods.GetAttachmentNames(objTaskItem.Attachments);
+                            break;
+                        }
+                    case "importance":
+                        {
+                            bIsCalculatedProp = true;
+                            propval = objMethods.GetImportanceString(objTaskItem.Importance);
+                            break;
+                        }
+                    case "ipmclass":
+                        {
+                            bIsCalculatedProp = true;
+                            propval = objMethods.GetIPMClassString(objTaskItem.IPMClass);
                             break;
                         }
                     case "m_objcustompropertieshash":
                         {
                             bIsCalculatedProp = false;
-                            objMethods.AppendCustomProperties(((GenericMessageItem)objNoteItem).m_objCustomPropertiesHash, ref sb);
-                            break;
-                        }
-                    case "importance":
-                        {
-                            propval = objMethods.GetImportanceString(objNoteItem.Importance);
-                            bIsCalculatedProp = true;
-                            break;
-                        }
-                    case "ipmclass":
-                        {
-                            propval = objMethods.GetIPMClassString(((GenericMessageItem)objNoteItem).IPMClass);
-                            bIsCalculatedProp = true;
+                            objMethods.AppendCustomProperties(objTaskItem.m_objCustomPropertiesHash, ref sb);
                             break;
                         }
                     case "rtfbody":
                         {
                             bIsCalculatedProp = true;
-                            propval = objMethods.ConvertRtfToHtml(objNoteItem.RTFBody);
+                            propval = objMethods.ConvertRtfToHtml(objTaskItem.RTFBody);
                             if (string.IsNullOrEmpty(propval))
                             {
                                 // if html conversion is failing then try to convert in plain text.
-                                propval = objMethods.GetPlainTextFromRtfScript(objNoteItem.RTFBody);
+                                propval = objMethods.GetPlainTextFromRtfScript(objTaskItem.RTFBody);
                             }
                             break;
                         }
+                    
                     case "rtfscript":
                         {
                             bIsCalculatedProp = true;
-                            propval = objNoteItem.RTFBody;
+                            propval = objTaskItem.RTFBody;
                             break;
                         }
                     default:
                         {
                             bIsCalculatedProp = false;
-                            objPropVal = objMethods.GetFieldValue(objNoteItem, objPropDetails.Name);
+                            objPropVal = objMethods.GetFieldValue(objTaskItem, objPropDetails.Name);
                             if (objPropVal != null)
                             {
                                 objMethods.AppendPropertyNameAndValue(objPropDetails.DisplayName, objPropVal, ref sb);
@@ -320,11 +368,11 @@ namespace MSGWriter
             }
             catch (Exception ex)
             {
-                MessageClass.ObjLogger.Error("StickyNoteToMSGConverter->AppendPropertyNameAndValueInHtmlFormat :: ", ex);
+                MessageClass.ObjLogger.Error("TaskToMSGConverter->AppendPropertyNameAndValueInHtmlFormat :: ", ex);
             }
             finally
             {
-                objNoteItem = null;
+                objTaskItem = null;
                 objPropDetails = null;
             }
         }
