@@ -75,7 +75,7 @@ namespace NSFConverter
 
             try
             {
-                GarmeLia.LotusNotesReader listenerObj = null;
+                GarmeLia.LotusNotesReader lnReaderObj = null;
                 CHILKATMAILLib2.ChilkatEmail2 MailObj = null;
 
 
@@ -83,7 +83,7 @@ namespace NSFConverter
                 {
                     m_objLogFile.Error("MainForm->registerDll() ============= log1 ");
 
-                    listenerObj = new GarmeLia.LotusNotesReader();
+                    lnReaderObj = new GarmeLia.LotusNotesReader();
 
                     m_objLogFile.Error("MainForm->registerDll() ============= log2 ");
 
@@ -98,7 +98,7 @@ namespace NSFConverter
 
                 #region "Register LN Com dll"
 
-                if (listenerObj == null)
+                if (lnReaderObj == null)
                 {
                     object objRegValue = Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\Lotus\\Notes\\", "Path", null);
                     FilterControl.TmpLotusNotesPath = objRegValue.ToString();
@@ -142,7 +142,7 @@ namespace NSFConverter
                     {
                         m_objLogFile.Error("MainForm->registerDll() ============= log10 ");
 
-                        bool bSuccessChilkat = RegisterChilkat(strDllPath.ToString());
+                        bool bSuccessChilkat = RegisterChilkat(strDllPath);
 
                         m_objLogFile.Error("MainForm->registerDll() ============= log11 ");
                     }
@@ -348,7 +348,7 @@ namespace NSFConverter
             FilterControl.m_objMainForm = this;
         }
         
-        public void Form1_Load(object sender, EventArgs e)
+        public void MainForm_Load(object sender, EventArgs e)
         {
           
              try
@@ -375,8 +375,8 @@ namespace NSFConverter
             }
              catch (Exception ex)
              {
-                 m_objLogFile.Error("MainForm->Form1_Load(): " + ex.Message);
-                 m_objLogFile.Error("MainForm->Form1_Load(): " + ex.StackTrace);
+                 m_objLogFile.Error("MainForm->MainForm_Load(): " + ex.Message);
+                 m_objLogFile.Error("MainForm->MainForm_Load(): " + ex.StackTrace);
              }
 
         }
@@ -507,7 +507,7 @@ namespace NSFConverter
             try
             {
                 string dllpth = Path.Combine(Application.StartupPath, dllName);
-                m_objLogFile.Info("dllName" + dllName.ToString());
+                m_objLogFile.Info("dllName" + dllName);
                 string arg = "/s \"" + dllpth + "\"";
                 Process process = new Process();
 
@@ -771,11 +771,11 @@ namespace NSFConverter
         private bool RegisterLNCOM(string p_strLotusNotesPath)
         {
             bool bSuccessLNCOM = false;
-            string output = "";
+            string strStartupPath = "";
 
             try
             {
-                output = Application.StartupPath;
+                strStartupPath = Application.StartupPath;
 
                 #region "Code to Register Chilkat Dlls"
 
@@ -783,8 +783,8 @@ namespace NSFConverter
 
                 try
                 {
-                    if (System.IO.File.Exists(Path.Combine(output, "ChilkatRelDll.lib")))
-                        System.IO.File.Copy(Path.Combine(output, "ChilkatRelDll.lib"), Path.Combine(p_strLotusNotesPath, "ChilkatRelDll.lib"), true);
+                    if (System.IO.File.Exists(Path.Combine(strStartupPath, "ChilkatRelDll.lib")))
+                        System.IO.File.Copy(Path.Combine(strStartupPath, "ChilkatRelDll.lib"), Path.Combine(p_strLotusNotesPath, "ChilkatRelDll.lib"), true);
                 }
                 catch (Exception ex)
                 {
@@ -798,8 +798,8 @@ namespace NSFConverter
 
                 try
                 {
-                    if (System.IO.File.Exists(Path.Combine(output, "CkBaseRelDll.lib")))
-                        System.IO.File.Copy(Path.Combine(output, "CkBaseRelDll.lib"), Path.Combine(p_strLotusNotesPath, "CkBaseRelDll.lib"), true);
+                    if (System.IO.File.Exists(Path.Combine(strStartupPath, "CkBaseRelDll.lib")))
+                        System.IO.File.Copy(Path.Combine(strStartupPath, "CkBaseRelDll.lib"), Path.Combine(p_strLotusNotesPath, "CkBaseRelDll.lib"), true);
                 }
                 catch (Exception ex)
                 {
@@ -813,8 +813,8 @@ namespace NSFConverter
 
                 try
                 {
-                    if (System.IO.File.Exists(Path.Combine(output, "lcppn.dll")))
-                        System.IO.File.Copy(Path.Combine(output, "lcppn.dll"), Path.Combine(p_strLotusNotesPath, "lcppn.dll"), true);
+                    if (System.IO.File.Exists(Path.Combine(strStartupPath, "lcppn.dll")))
+                        System.IO.File.Copy(Path.Combine(strStartupPath, "lcppn.dll"), Path.Combine(p_strLotusNotesPath, "lcppn.dll"), true);
                 }
                 catch (Exception ex)
                 {
@@ -830,9 +830,9 @@ namespace NSFConverter
 
                 try
                 {
-                    if (System.IO.File.Exists(Path.Combine(output, "PrinoVexInternal.dll")))
+                    if (System.IO.File.Exists(Path.Combine(strStartupPath, "PrinoVexInternal.dll")))
                     {
-                        System.IO.File.Copy(Path.Combine(output, "PrinoVexInternal.dll"), Path.Combine(p_strLotusNotesPath, "PrinoVexInternal.dll"), true);
+                        System.IO.File.Copy(Path.Combine(strStartupPath, "PrinoVexInternal.dll"), Path.Combine(p_strLotusNotesPath, "PrinoVexInternal.dll"), true);
                     }
                 }
                 catch (Exception ex)
@@ -1276,7 +1276,7 @@ namespace NSFConverter
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "PrinoVex NSF Converter v2.0";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainFormClosingActivity);
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.MainForm_Load);
             this.PanelMainBody.ResumeLayout(false);
             this.PanelMainBody.PerformLayout();
             this.toolStripTop.ResumeLayout(false);
