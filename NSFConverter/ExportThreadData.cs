@@ -8,6 +8,6 @@ namespace NSFConverter
     public class ExportThreadData
     {
         public ListDictionary NSFList;
-        public NSFFilterOption FiltterOptions;
+        public NSFFilterOption FilterOptions;
     }
 }

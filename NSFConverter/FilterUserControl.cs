@@ -112,7 +112,7 @@ namespace NSFConverter
                 StatusReportObj.btnStop.Click += new EventHandler(btnStop_Click);
                 StatusReportObj.btnCancel.Click += new EventHandler(btnStop_Click);
                 m_objPresenter = new MainFormPresenter(this);
-                m_objPresenter.IniTailizeReader(objFilterOption);
+                m_objPresenter.InitializeReader(objFilterOption);
                 StatusReportObj.ShowDialog(this);
                 StatusReportObj.Dispose();
             }

@@ -14,7 +14,7 @@ namespace NSFConverter.Classes
         #region .............. Class Level Variables ...................
         private   Status_Report m_ObjStatus = null;
         private   int m_iFileCounter = 0;
-        private FilterUserControl m_FilerUserControl = null;
+        private FilterUserControl m_FilterUserControl = null;
         public MainUserControl m_MainUserContrl = null;
         DataTable m_datatable = null;
         long m_FileSize = 0;
@@ -47,8 +47,8 @@ namespace NSFConverter.Classes
       
         internal MainFormPresenter(FilterUserControl p_UiControl)
         {
-            m_FilerUserControl = p_UiControl;
-            m_ObjManager = new NSFConverterManager(m_FilerUserControl);
+            m_FilterUserControl = p_UiControl;
+            m_ObjManager = new NSFConverterManager(m_FilterUserControl);
             m_ObjManager.eve_UpdateCount -= new NSFConverterManager.UpdateCount(m_ObjManager_eve_UpdateCount);
             m_ObjManager.eve_UpdateCount += new NSFConverterManager.UpdateCount(m_ObjManager_eve_UpdateCount);
             m_ObjManager.updateFileCount -= new NSFConverterManager.UpdatFileCount(m_ObjManager_updateFileCount);
@@ -143,8 +143,8 @@ namespace NSFConverter.Classes
                 {
                     foreach (DataGridViewRow dr in m_ObjStatus.grdvwCurrent.Rows)
                     {
-                        string Str = p_MailBoxName.Substring(0, p_MailBoxName.LastIndexOf("."));
-                        if ((dr.Cells[8].Value).ToString() == Str)
+                        string strFileName = p_MailBoxName.Substring(0, p_MailBoxName.LastIndexOf("."));
+                        if ((dr.Cells[8].Value).ToString() == strFileName)
                         {
                             if (FilterControl.ScanComplete)
                             {
@@ -168,11 +168,11 @@ namespace NSFConverter.Classes
                     }
                 }
 
-                float datafile = 0;
+                float fPercentage = 0;
                 int percentage = 0;
                 m_datatable = MainUserControl.m_NSFFileTable;
-                datafile = m_iFileCounter / (float)m_datatable.Rows.Count * 100;
-                percentage = (int)datafile;
+                fPercentage = m_iFileCounter / (float)m_datatable.Rows.Count * 100;
+                percentage = (int)fPercentage;
                 Application.DoEvents();
             }
             catch (Exception ex)
@@ -188,7 +188,7 @@ namespace NSFConverter.Classes
             try
             {
             m_MailboxName = FilterControl.MailBoxName;
-            m_ObjStatus = m_FilerUserControl.StatusReportObj;
+            m_ObjStatus = m_FilterUserControl.StatusReportObj;
             if (m_ObjStatus.InvokeRequired)
             {
                 m_ObjStatus.Invoke(new NSFConverterManager.UpdateCount(m_ObjManager_eve_UpdateCount), p_ObjINfo, p_Count, p_MailBoxName);
@@ -329,13 +329,13 @@ namespace NSFConverter.Classes
 
         private void updateFinalProgressbar()
         {
-            float datafile = 0;
+            float fPercentage = 0;
             int percentage = 0;
             m_datatable = MainUserControl.m_NSFFileTable;
             try
             {
-                datafile = m_iFileCounter / (float)m_datatable.Rows.Count * 100;
-                percentage = (int)datafile;
+                fPercentage = m_iFileCounter / (float)m_datatable.Rows.Count * 100;
+                percentage = (int)fPercentage;
                 if (percentage <= 100)
                 {
                     m_ObjStatus.prgBarFinalStatus.Value = percentage;
@@ -360,7 +360,7 @@ namespace NSFConverter.Classes
         {
             m_ObjStatus = null;
             m_iFileCounter = 0;
-            m_FilerUserControl = null;
+            m_FilterUserControl = null;
             m_MainUserContrl = null;
             m_datatable = null;
             m_FileSize = 0;
@@ -381,18 +381,18 @@ namespace NSFConverter.Classes
             }
 
         }
-        internal void IniTailizeReader(NSFFilterOption p_objFilter)
+        internal void InitializeReader(NSFFilterOption p_objFilter)
         {
             try
             {
-                m_ObjStatus = m_FilerUserControl.StatusReportObj;
-                string sDestPath = m_FilerUserControl.txt_DestinationPath.Text;
+                m_ObjStatus = m_FilterUserControl.StatusReportObj;
+                string sDestPath = m_FilterUserControl.txt_DestinationPath.Text;
 
                 m_ObjManager.Readerdata(sDestPath, p_objFilter);
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("MainFormPresenter class -> IniTailizeReader() : " + ex.Message);
+                m_objLogFile.Error("MainFormPresenter class -> InitializeReader() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.Message);
             }
         }
