@@ -66,7 +66,7 @@ namespace NSFConverter
         public TextBox txtCSVFilePath;
         private Label lblSelCSVFile;
         private Panel panel2;
-        private Button btnCancel;
+        private Button btnReset;
         public Button btnApply;
         internal CheckBox chk_FolderHierarchy;
         #endregion
@@ -108,7 +108,7 @@ namespace NSFConverter
 
         #region BUTTON EVENTS
 
-        private void btnCancel_Click(object sender, EventArgs e)
+        private void btnReset_Click(object sender, EventArgs e)
         {
             try
             {
@@ -121,7 +121,7 @@ namespace NSFConverter
             }
             catch (Exception exp)
             {
-                m_objLogFile.Error("AdvanceSetting class : btnCancel_Click() : " + exp.Message);
+                m_objLogFile.Error("AdvanceSetting class : btnReset_Click() : " + exp.Message);
                 m_objLogFile.Error("Stack Strace :: " + exp.StackTrace);
             }
         }
@@ -400,7 +400,7 @@ namespace NSFConverter
             this.txtCSVFilePath = new TextBox();
             this.lblSelCSVFile = new Label();
             this.panel2 = new Panel();
-            this.btnCancel = new Button();
+            this.btnReset = new Button();
             this.btnApply = new Button();
             this.tabControlAdvSetting.SuspendLayout();
             this.tabPage1.SuspendLayout();
@@ -763,7 +763,7 @@ namespace NSFConverter
             // panel2
             //
             this.panel2.BackColor = Color.Transparent;
-            this.panel2.Controls.Add(this.btnCancel);
+            this.panel2.Controls.Add(this.btnReset);
             this.panel2.Controls.Add(this.btnApply);
             this.panel2.Dock = DockStyle.Bottom;
             this.panel2.Location = new Point(0, 407);
@@ -771,18 +771,18 @@ namespace NSFConverter
             this.panel2.Size = new Size(467, 45);
             this.panel2.TabIndex = 21;
             //
-            // btnCancel
+            // btnReset
             //
-            this.btnCancel.BackColor = Color.White;
-            this.btnCancel.Font = new Font("Segoe UI", 8.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
-            this.btnCancel.ForeColor = Color.MidnightBlue;
-            this.btnCancel.Location = new Point(233, 10);
-            this.btnCancel.Name = "btnCancel";
-            this.btnCancel.Size = new Size(118, 29);
-            this.btnCancel.TabIndex = 1;
-            this.btnCancel.Text = "Reset";
-            this.btnCancel.UseVisualStyleBackColor = false;
-            this.btnCancel.Click += new EventHandler(this.btnCancel_Click);
+            this.btnReset.BackColor = Color.White;
+            this.btnReset.Font = new Font("Segoe UI", 8.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
+            this.btnReset.ForeColor = Color.MidnightBlue;
+            this.btnReset.Location = new Point(233, 10);
+            this.btnReset.Name = "btnReset";
+            this.btnReset.Size = new Size(118, 29);
+            this.btnReset.TabIndex = 1;
+            this.btnReset.Text = "Reset";
+            this.btnReset.UseVisualStyleBackColor = false;
+            this.btnReset.Click += new EventHandler(this.btnReset_Click);
             //
             // btnApply
             //

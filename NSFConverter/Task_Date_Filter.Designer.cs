@@ -30,7 +30,7 @@ namespace NSFConverter
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(Task_Date_Filter));
             this.panel1 = new System.Windows.Forms.Panel();
-            this.btnCancel = new System.Windows.Forms.Button();
+            this.btnReset = new System.Windows.Forms.Button();
             this.btnApply = new System.Windows.Forms.Button();
             this.dtTodoTo = new System.Windows.Forms.DateTimePicker();
             this.lblTodoTo = new System.Windows.Forms.Label();
@@ -44,7 +44,7 @@ namespace NSFConverter
             // 
             this.panel1.BackColor = System.Drawing.Color.Transparent;
             this.panel1.BackgroundImage = global::NSFConverter.Properties.Resources.back3;
-            this.panel1.Controls.Add(this.btnCancel);
+            this.panel1.Controls.Add(this.btnReset);
             this.panel1.Controls.Add(this.btnApply);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panel1.Location = new System.Drawing.Point(0, 110);
@@ -52,18 +52,18 @@ namespace NSFConverter
             this.panel1.Size = new System.Drawing.Size(552, 45);
             this.panel1.TabIndex = 13;
             // 
-            // btnCancel
+            // btnReset
             // 
-            this.btnCancel.BackColor = System.Drawing.Color.White;
-            this.btnCancel.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.btnCancel.ForeColor = System.Drawing.Color.MidnightBlue;
-            this.btnCancel.Location = new System.Drawing.Point(254, 10);
-            this.btnCancel.Name = "btnCancel";
-            this.btnCancel.Size = new System.Drawing.Size(118, 29);
-            this.btnCancel.TabIndex = 1;
-            this.btnCancel.Text = "Reset";
-            this.btnCancel.UseVisualStyleBackColor = false;
-            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
+            this.btnReset.BackColor = System.Drawing.Color.White;
+            this.btnReset.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnReset.ForeColor = System.Drawing.Color.MidnightBlue;
+            this.btnReset.Location = new System.Drawing.Point(254, 10);
+            this.btnReset.Name = "btnReset";
+            this.btnReset.Size = new System.Drawing.Size(118, 29);
+            this.btnReset.TabIndex = 1;
+            this.btnReset.Text = "Reset";
+            this.btnReset.UseVisualStyleBackColor = false;
+            this.btnReset.Click += new System.EventHandler(this.btnReset_Click);
             // 
             // btnApply
             // 
@@ -156,7 +156,7 @@ namespace NSFConverter
         #endregion
 
         private System.Windows.Forms.Panel panel1;
-        private System.Windows.Forms.Button btnCancel;
+        private System.Windows.Forms.Button btnReset;
         private System.Windows.Forms.Button btnApply;
         public System.Windows.Forms.DateTimePicker dtTodoTo;
         private System.Windows.Forms.Label lblTodoTo;

@@ -32,12 +32,12 @@ namespace NSFConverter
         #endregion Constructor
 
         /// <summary>
-        /// c. Method btnCancel_Click.
+        /// Method btnReset_Click.
         /// To Reset the calender.
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void btnCancel_Click(object sender, EventArgs e)
+        private void btnReset_Click(object sender, EventArgs e)
         {
             try
             {
@@ -53,7 +53,7 @@ namespace NSFConverter
         }
 
         /// <summary>
-        /// d. Method btnApply_Click.
+        /// Method btnApply_Click.
         /// To validate Task Date Filter.
         /// </summary>
         /// <param name="sender"></param>
@@ -78,7 +78,7 @@ namespace NSFConverter
         }
 
         /// <summary>
-        /// e.Method InitialiseTodoFilters
+        /// Method InitialiseTodoFilters
         /// To Apply the Task Date Filter.
         /// </summary>
         /// <returns>bool</returns>
