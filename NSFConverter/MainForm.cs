@@ -75,7 +75,7 @@ namespace NSFConverter
 
             try
             {
-                GarmeLia.LotusNotesReader lnReaderObj = null;
+                GarmeLia.LotusNotesReader objLNReader = null;
                 CHILKATMAILLib2.ChilkatEmail2 MailObj = null;
 
 
@@ -83,7 +83,7 @@ namespace NSFConverter
                 {
                     m_objLogFile.Error("MainForm->registerDll() ============= log1 ");
 
-                    lnReaderObj = new GarmeLia.LotusNotesReader();
+                    objLNReader = new GarmeLia.LotusNotesReader();
 
                     m_objLogFile.Error("MainForm->registerDll() ============= log2 ");
 
@@ -98,7 +98,7 @@ namespace NSFConverter
 
                 #region "Register LN Com dll"
 
-                if (lnReaderObj == null)
+                if (objLNReader == null)
                 {
                     object objRegValue = Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\Lotus\\Notes\\", "Path", null);
                     FilterControl.TmpLotusNotesPath = objRegValue.ToString();
