@@ -121,7 +121,7 @@ namespace TORTEZA.WriterManager
             MethodInfo methodInfo = null;
             ConstructorInfo objConstructor = null;
             Type cls = p_TypeObj;
-            object objCalsObj = null;
+            object objFactory = null;
             object objResponder = null;
             int iPos = 0;
             try
@@ -155,8 +155,8 @@ namespace TORTEZA.WriterManager
                     return null;
                 }
 
-                objCalsObj = objConstructor.Invoke(null);
-                if (objCalsObj == null)
+                objFactory = objConstructor.Invoke(null);
+                if (objFactory == null)
                 {
                     m_LogFileObj.LogError("WriterManager", "Process", "Responder not found.");
                     return null;
@@ -165,7 +165,7 @@ namespace TORTEZA.WriterManager
 
                 lock (m_LockObj)
                 {
-                    objResponder = methodInfo.Invoke(objCalsObj, p_ParameterForMethod);
+                    objResponder = methodInfo.Invoke(objFactory, p_ParameterForMethod);
                 }
 
                 if (objResponder == null)
@@ -183,7 +183,7 @@ namespace TORTEZA.WriterManager
             {
                 methodInfo = null;
                 objConstructor = null;
-                objCalsObj = null;
+                objFactory = null;
                 cls = null;
                 arrType = null;
             }
