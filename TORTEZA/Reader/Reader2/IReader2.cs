@@ -1,16 +1,6 @@
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.SysMessagingItems;
 
-namespace TORTEZA.Reader
-{
-    /// <summary>
-    /// What a reader factory is given to make a reader; the base of each reader's own parameters.
-    /// </summary>
-    public class CreateParam
-    {
-    }
-}
-
 namespace TORTEZA.Reader.Reader2
 {
     #region Delegates
