@@ -1,6 +1,6 @@
 // Stand-in for DDay.iCal (iCalendar objects and their serializer), which no registry serves; Ical.Net, its
 // successor, does not restore for net48 here. The stand-in writes and reads RFC 5545 iCalendar text itself, for
-// the members WritingManger.CreateICSFile calls (and the recurrence names of its unused CreateDailyRecurrence).
+// the members WritingManager.CreateICSFile calls (and the recurrence names of its unused CreateDailyRecurrence).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

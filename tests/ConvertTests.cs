@@ -130,7 +130,7 @@ namespace Tests
             string strFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
             TORTEZA.SysMessagingItems.ContactItem objContact = new TORTEZA.SysMessagingItems.ContactItem();
             objContact.FirstName = "Ann";
-            new NSFConverter.Manager.WritingManger().SaveSingleVCard(strFolder, "BEGIN:VCARD", "Ann", objContact);
+            new NSFConverter.Manager.WritingManager().SaveSingleVCard(strFolder, "BEGIN:VCARD", "Ann", objContact);
             Assert.True(File.Exists(Path.Combine(strFolder, "Ann.vcf")));
         }
 

@@ -13,7 +13,7 @@ namespace Tests
 {
     public class HtmlWriterTests
     {
-        /// <summary>HtmlWriter2.dll loaded through the writer loader and set up as WritingManger sets up its writers.</summary>
+        /// <summary>HtmlWriter2.dll loaded through the writer loader and set up as WritingManager sets up its writers.</summary>
         private static IWriter CreateHtmlWriter(string p_strOut, List<ItemInfo> p_lstExported)
         {
             IWriter objWriter = (IWriter)new WriterManager().CreateInstance(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HtmlWriter2.dll"),

@@ -13,7 +13,7 @@ namespace Tests
 {
     public class MsgWriterTests
     {
-        /// <summary>MSGWriter.dll loaded and set up as WritingManger.CreateMSGWriter does it.</summary>
+        /// <summary>MSGWriter.dll loaded and set up as WritingManager.CreateMSGWriter does it.</summary>
         private static IWriter CreateMSGWriter(string p_strTemp, List<ItemInfo> p_lstExported, List<ItemInfo> p_lstFailed,
             WriterSubTypes p_objSubType = WriterSubTypes.Default)
         {
@@ -25,7 +25,7 @@ namespace Tests
             return objWriter;
         }
 
-        /// <summary>CreateParams as WritingManger's MSG paths (ConvertTOMSG, TaskFound, JournalFound) fill them.</summary>
+        /// <summary>CreateParams as WritingManager's MSG paths (ConvertTOMSG, TaskFound, JournalFound) fill them.</summary>
         private static CreateParams MsgParams(GenericMessageItem p_objItem, string p_strFolder, string p_strName, string p_strTemp)
         {
             return new CreateParams

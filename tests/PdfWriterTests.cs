@@ -13,7 +13,7 @@ namespace Tests
 {
     public class PdfWriterTests
     {
-        /// <summary>PDFWriter.dll loaded and set up as WritingManger.CreatePDFWriter does it.</summary>
+        /// <summary>PDFWriter.dll loaded and set up as WritingManager.CreatePDFWriter does it.</summary>
         private static IWriter CreatePDFWriter(string p_strTemp, List<ItemInfo> p_lstExported)
         {
             IWriter objWriter = (IWriter)new WriterManager().CreateInstance(AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/', '\\') + "\\PDFWriter.dll",
@@ -23,7 +23,7 @@ namespace Tests
             return objWriter;
         }
 
-        /// <summary>CreateParams as WritingManger's PDF paths fill them (ShowSender as on all but the mail path).</summary>
+        /// <summary>CreateParams as WritingManager's PDF paths fill them (ShowSender as on all but the mail path).</summary>
         private static CreateParams PdfParams(GenericMessageItem p_objItem, string p_strFolder, string p_strName)
         {
             return new CreateParams

@@ -9,7 +9,7 @@ using TORTEZA.WriterManager;
 namespace HtmlWriter2.Example
 {
     /// <summary>
-    /// Does the host's part for HtmlWriter2.dll: loads it through the writer loader, as WritingManger loads its
+    /// Does the host's part for HtmlWriter2.dll: loads it through the writer loader, as WritingManager loads its
     /// writers, and writes one mail, contact, appointment, task, journal entry and sticky note into the folder
     /// given as the argument (default: HtmlWriterExample under the current folder).
     /// </summary>

@@ -132,7 +132,7 @@ namespace TORTEZA.NSFReader
         /// <param name="p_bAllDocuments">True for the All Documents view: every kind of item is handed on.</param>
         private bool ScanFolder(NotesFolder p_objFolder, bool p_bAllDocuments)
         {
-            // WritingManger drops "($" and ")" from calendar paths (not from folder paths), so a Notes system
+            // WritingManager drops "($" and ")" from calendar paths (not from folder paths), so a Notes system
             // folder such as "($Inbox)" is handed on by its plain name.
             string strFolderName = Regex.Replace(p_objFolder.Name, @"^\(\$(.*)\)$", "$1");
             string strFolderPath = m_strMailboxFileName + "\\" + strFolderName;
@@ -266,7 +266,7 @@ namespace TORTEZA.NSFReader
             return !p_bFilter || (p_dtDate.Date >= p_dtFrom.Date && p_dtDate.Date <= p_dtTo.Date);
         }
 
-        /// <summary>A mail, its folder path as WritingManger joins it with the file name ("box.nsf\Inbox\"); no EML is made.</summary>
+        /// <summary>A mail, its folder path as WritingManager joins it with the file name ("box.nsf\Inbox\"); no EML is made.</summary>
         private Mail GetMail(NotesDocument p_objDocument, string p_strFolderID, string p_strFolderPath)
         {
             Mail objMail = new Mail();

@@ -20,7 +20,7 @@ namespace NSFConverter
         public delegate void OnPrev();
         public event OnPrev prev;
 
-        /// <summary>The file naming conventions, in the order of WritingManger.SelectNamingConvention's cases.</summary>
+        /// <summary>The file naming conventions, in the order of WritingManager.SelectNamingConvention's cases.</summary>
         internal static readonly string[] m_arrNamingConventions = {
             "Subject",
             "Subject + Date (DD-MM-YYYY)",

@@ -81,7 +81,7 @@ namespace NSFConverter
         }
 
         /// <summary>
-        /// Opens the list of the items that failed, which WritingManger writes into the run's folder.
+        /// Opens the list of the items that failed, which WritingManager writes into the run's folder.
         /// </summary>
         private void btnReport_Click(object sender, EventArgs e)
         {

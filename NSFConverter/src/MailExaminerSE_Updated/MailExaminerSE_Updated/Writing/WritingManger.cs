@@ -20,7 +20,7 @@ using System.Text;
 
 namespace NSFConverter.Manager
 {
-    class WritingManger
+    class WritingManager
     {
         #region Variables
         /// <summary>
@@ -173,7 +173,7 @@ namespace NSFConverter.Manager
         public event UpdateCount eve_UpdateCount;
         #endregion
 
-        public WritingManger()
+        public WritingManager()
         {
 
         }

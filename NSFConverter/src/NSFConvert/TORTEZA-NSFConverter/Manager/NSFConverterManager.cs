@@ -34,7 +34,7 @@ namespace NSFConverter.Manager
         private string p_SelectedFolderPath = "";
         public static log4net.ILog m_objLogFile = log4net.LogManager.GetLogger("NSFConverterManager class");
         ReadingManager m_ReadingManager = new ReadingManager();
-        WritingManger m_WritingManger = new WritingManger();
+        WritingManager m_WritingManager = new WritingManager();
         private string SaveEMLPath = "";
         private string m_NamingConv = "";
         private string m_FolderPath = null;
@@ -60,16 +60,16 @@ namespace NSFConverter.Manager
                 m_SourceFilePath = FilterControl.SourcePath;
                 m_FolderPath = MainUserControl.m_SourcePath;
                 m_DestinationFolderPath = p_DestinationFolderPath;
-                this.m_NamingConv = m_WritingManger.f_NamingConv;
+                this.m_NamingConv = m_WritingManager.f_NamingConv;
 
-                m_WritingManger.CreateSysdateFolder(m_DestinationFolderPath, m_SourceFilePath
+                m_WritingManager.CreateSysdateFolder(m_DestinationFolderPath, m_SourceFilePath
                                                                 ,ref SaveEMLPath);
 
-                m_WritingManger.eve_UpdateCount -= new WritingManger.UpdateCount(m_WritingManger_eve_UpdateCount);
-                m_WritingManger.eve_UpdateCount+= new WritingManger.UpdateCount(m_WritingManger_eve_UpdateCount);
+                m_WritingManager.eve_UpdateCount -= new WritingManager.UpdateCount(m_WritingManager_eve_UpdateCount);
+                m_WritingManager.eve_UpdateCount+= new WritingManager.UpdateCount(m_WritingManager_eve_UpdateCount);
 
-                m_WritingManger.eveStopReader -= new WritingManger.StopReader(m_WritingManger_eveStopReader);
-                m_WritingManger.eveStopReader += new WritingManger.StopReader(m_WritingManger_eveStopReader);
+                m_WritingManager.eveStopReader -= new WritingManager.StopReader(m_WritingManager_eveStopReader);
+                m_WritingManager.eveStopReader += new WritingManager.StopReader(m_WritingManager_eveStopReader);
 
                 bg.DoWork -= new System.ComponentModel.DoWorkEventHandler(CreateReaderobj_DoWork);
                 bg.RunWorkerCompleted -= new System.ComponentModel.RunWorkerCompletedEventHandler(bg_RunWorkerCompleted);
@@ -85,7 +85,7 @@ namespace NSFConverter.Manager
 
         }
 
-        void m_WritingManger_eveStopReader()
+        void m_WritingManager_eveStopReader()
         {
             try
             {
@@ -98,7 +98,7 @@ namespace NSFConverter.Manager
             }
         }
 
-        public void m_WritingManger_eve_UpdateCount(ItemInfo p_ObjInfo, int p_Count, string p_MailBoxName)
+        public void m_WritingManager_eve_UpdateCount(ItemInfo p_ObjInfo, int p_Count, string p_MailBoxName)
         {
             try
             {
@@ -121,7 +121,7 @@ namespace NSFConverter.Manager
             try
             {
                 m_isdone = false;
-                m_WritingManger.CreateSysdateFolder(m_DestinationFolderPath, m_SourceFilePath
+                m_WritingManager.CreateSysdateFolder(m_DestinationFolderPath, m_SourceFilePath
                                                 ,ref SaveEMLPath);
             }
             catch (Exception p_EX)
@@ -203,7 +203,7 @@ namespace NSFConverter.Manager
 
                 try
                 {
-                    m_WritingManger.m_ObjWriter.Release();
+                    m_WritingManager.m_ObjWriter.Release();
                 }
                 catch (Exception)
                 { }
@@ -211,7 +211,7 @@ namespace NSFConverter.Manager
 
                 try
                 {
-                    m_WritingManger.m_ObjWriter = null;
+                    m_WritingManager.m_ObjWriter = null;
                 }
                 catch (Exception)
                 {
@@ -226,7 +226,7 @@ namespace NSFConverter.Manager
             {
                 try
                 {
-                    m_WritingManger.m_ObjWriter = null;
+                    m_WritingManager.m_ObjWriter = null;
                 }
                 catch (Exception p_EX)
                 {
@@ -298,7 +298,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.FolderCompletion(m_DestinationFolderPath, m_SourceFilePath, p_ClsFolderCompletion, m_FolderPath);
+                m_WritingManager.FolderCompletion(m_DestinationFolderPath, m_SourceFilePath, p_ClsFolderCompletion, m_FolderPath);
 
             }
             catch (Exception p_EX)
@@ -326,7 +326,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.Mailboxfound(m_DestinationFolderPath, m_SourceFilePath, p_obj,SaveEMLPath);
+                m_WritingManager.Mailboxfound(m_DestinationFolderPath, m_SourceFilePath, p_obj,SaveEMLPath);
 
                 if (updateFileCount != null)
                     updateFileCount();
@@ -343,7 +343,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.FolderFound(m_DestinationFolderPath, m_SourceFilePath, p_obj);
+                m_WritingManager.FolderFound(m_DestinationFolderPath, m_SourceFilePath, p_obj);
 
             }
             catch (Exception p_EX)
@@ -357,7 +357,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.JournalFound(m_DestinationFolderPath, m_SourceFilePath, p_objJournal, m_FolderPath);
+                m_WritingManager.JournalFound(m_DestinationFolderPath, m_SourceFilePath, p_objJournal, m_FolderPath);
             }
             catch (Exception p_EX)
             {
@@ -371,7 +371,7 @@ namespace NSFConverter.Manager
             try
             {
 
-                m_WritingManger.TaskFound(m_DestinationFolderPath, m_SourceFilePath, p_objTask, m_FolderPath);
+                m_WritingManager.TaskFound(m_DestinationFolderPath, m_SourceFilePath, p_objTask, m_FolderPath);
             }
             catch (Exception p_EX)
             {
@@ -385,7 +385,7 @@ namespace NSFConverter.Manager
             try
             {
 
-                m_WritingManger.CalendarFound(m_DestinationFolderPath, m_SourceFilePath, p_objAppointment, m_FolderPath);
+                m_WritingManager.CalendarFound(m_DestinationFolderPath, m_SourceFilePath, p_objAppointment, m_FolderPath);
             }
             catch (Exception p_EX)
             {
@@ -398,7 +398,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.ContactFound(m_DestinationFolderPath, m_SourceFilePath, p_objContact, m_FolderPath);
+                m_WritingManager.ContactFound(m_DestinationFolderPath, m_SourceFilePath, p_objContact, m_FolderPath);
             }
             catch (Exception p_EX)
             {
@@ -411,7 +411,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.MailFound(m_DestinationFolderPath, m_SourceFilePath, p_obj);
+                m_WritingManager.MailFound(m_DestinationFolderPath, m_SourceFilePath, p_obj);
             }
             catch (Exception p_EX)
             {
