@@ -228,7 +228,7 @@ namespace NSFConverter.Manager
             }
         }
         #region ValidatePath
-        private string ValiddatePath(string p_Path)
+        private string ValidatePath(string p_Path)
         {
             string l_ValidStr = null;
       
@@ -301,7 +301,7 @@ namespace NSFConverter.Manager
         public void Mailboxfound(string p_DestinationFolderPath, string p_SourceFilePath, object p_obj,string TmpPdfPath)
         {
             string l_EmlFolderPath = null;
-            string MailslName = null;
+            string l_MailboxFolderPath = null;
             try
             {
                 #region For Reset Count
@@ -329,9 +329,9 @@ namespace NSFConverter.Manager
 
                 f_FName = f_tempPath = RemoveSpecialChars(f_MailboxFileName);
                 m_RemoveEncryptionfilename=f_FName;
-                MailslName = (l_EmlFolderPath + "\\" + f_FName);
-                if (!Directory.Exists(MailslName))
-                    Directory.CreateDirectory(MailslName);
+                l_MailboxFolderPath = (l_EmlFolderPath + "\\" + f_FName);
+                if (!Directory.Exists(l_MailboxFolderPath))
+                    Directory.CreateDirectory(l_MailboxFolderPath);
                  
                 if (FilterControl.Export_ToPDF)
                 {
@@ -877,7 +877,7 @@ namespace NSFConverter.Manager
             try
             {
             iCalendar iCal = new iCalendar();
-            TORTEZA.Writer.ItemInfo l_objituinfo;
+            TORTEZA.Writer.ItemInfo l_objItemInfo;
             Event evt = iCal.Create<Event>();
             DDay.iCal.Serialization.iCalendar.iCalendarSerializer serializer;
 
@@ -1073,19 +1073,19 @@ namespace NSFConverter.Manager
                 serializer.Serialize(iCal, FinalCalPath);
                 IICalendarCollection iCalendarCollection = DDay.iCal.iCalendar.LoadFromFile(FinalCalPath, Encoding.UTF32);
                 m_CalCount++;
-                l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                l_objituinfo.Type = TORTEZA.Writer.ItemType.Appointment;
+                l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                l_objItemInfo.Type = TORTEZA.Writer.ItemType.Appointment;
                 if (eve_UpdateCount != null)
-                    eve_UpdateCount(l_objituinfo, (m_CalCount), m_MailBoxName);
+                    eve_UpdateCount(l_objItemInfo, (m_CalCount), m_MailBoxName);
             }
             catch (OutOfMemoryException)
             {
                 m_Failcnt++;
                 m_CalCount++;
-                l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                l_objituinfo.Type = TORTEZA.Writer.ItemType.Appointment;
+                l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                l_objItemInfo.Type = TORTEZA.Writer.ItemType.Appointment;
                 if (eve_UpdateCount != null)
-                    eve_UpdateCount(l_objituinfo, (m_CalCount), m_MailBoxName);
+                    eve_UpdateCount(l_objItemInfo, (m_CalCount), m_MailBoxName);
                 FailureReport(p_FolderPath, p_objAppointment.Subject, FinalCalPath);   
             }
             }
@@ -1212,10 +1212,10 @@ namespace NSFConverter.Manager
         public void CreateDailyRecurrence(TORTEZA.SysMessagingItems.AppointmentItem p_objAppointment, Event objevent)
         {
             List<DDay.iCal.IWeekDay> l_lstMDay = new List<DDay.iCal.IWeekDay>();
-            RecurrencePattern l_evealarm = new RecurrencePattern();
-            l_evealarm.Frequency = FrequencyType.Daily;
-            l_evealarm.Frequency = (FrequencyType)p_objAppointment.RecurrenceObject.DailyRecurrence.Occurrence;
-            l_evealarm.Interval = p_objAppointment.RecurrenceObject.DailyRecurrence.Interval;
+            RecurrencePattern l_objRecurrence = new RecurrencePattern();
+            l_objRecurrence.Frequency = FrequencyType.Daily;
+            l_objRecurrence.Frequency = (FrequencyType)p_objAppointment.RecurrenceObject.DailyRecurrence.Occurrence;
+            l_objRecurrence.Interval = p_objAppointment.RecurrenceObject.DailyRecurrence.Interval;
         }
         #endregion
         public void ContactFound(string p_DestFolderPath, string p_SourcePath, TORTEZA.SysMessagingItems.ContactItem p_objContact, string p_FolderPath)
@@ -2435,10 +2435,10 @@ namespace NSFConverter.Manager
                         FailureReport(p_objectContact.FoldePath, strtempPath, tempPath);
                     }
                     m_ContactCnt++;
-                    TORTEZA.Writer.ItemInfo l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                    l_objituinfo.Type = TORTEZA.Writer.ItemType.Contact;
+                    TORTEZA.Writer.ItemInfo l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                    l_objItemInfo.Type = TORTEZA.Writer.ItemType.Contact;
                     if (eve_UpdateCount != null)
-                        eve_UpdateCount(l_objituinfo, (m_ContactCnt),m_MailBoxName);
+                        eve_UpdateCount(l_objItemInfo, (m_ContactCnt),m_MailBoxName);
 
                     w.Close(); fs.Close();
                 }
@@ -2855,7 +2855,7 @@ namespace NSFConverter.Manager
             }
         }
 
-        public void SelectNamingConvention(object p_object, string obj)
+        public void SelectNamingConvention(object p_object, string p_strItemType)
         {
             try
             {
@@ -2867,7 +2867,7 @@ namespace NSFConverter.Manager
                 string s;
                
 
-                switch (obj)
+                switch (p_strItemType)
                 {
                 #region Mail
                    case "Mail":
@@ -3606,7 +3606,7 @@ namespace NSFConverter.Manager
         {
             string l_FolderPath = FolderPath;
             MailManipulator objMailmanipulator = null;
-            string l_strEmlINstrMsgFilepath;
+            string l_strEmlFilePath;
             try
             {
                 objMailmanipulator = new MailManipulator();
@@ -3618,9 +3618,9 @@ namespace NSFConverter.Manager
                 }
                 string valtempcheck = null;
 
-                l_strEmlINstrMsgFilepath = p_temppath + '\\' + f_NamingConv + ".EML";
-                objMail.m_strEMLFilePath = l_strEmlINstrMsgFilepath;
-                if (objMailmanipulator.convertEmailItemToEml(ref objMail, l_strEmlINstrMsgFilepath, l_strEmlINstrMsgFilepath, 0)) { }
+                l_strEmlFilePath = p_temppath + '\\' + f_NamingConv + ".EML";
+                objMail.m_strEMLFilePath = l_strEmlFilePath;
+                if (objMailmanipulator.convertEmailItemToEml(ref objMail, l_strEmlFilePath, l_strEmlFilePath, 0)) { }
                     
             }
             catch (Exception ex)
@@ -3681,10 +3681,10 @@ namespace NSFConverter.Manager
 
                 CopyFiles(objMail, sString,DestinationMsgPath);
                 m_MailCnt++;
-                TORTEZA.Writer.ItemInfo l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                l_objituinfo.Type = TORTEZA.Writer.ItemType.Mail;
+                TORTEZA.Writer.ItemInfo l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                l_objItemInfo.Type = TORTEZA.Writer.ItemType.Mail;
                 if(eve_UpdateCount!=null)
-                eve_UpdateCount(l_objituinfo, (m_MailCnt),m_MailBoxName);
+                eve_UpdateCount(l_objItemInfo, (m_MailCnt),m_MailBoxName);
                 
             }
             catch (Exception ex)
@@ -3699,9 +3699,9 @@ namespace NSFConverter.Manager
         /// </summary>
         /// <param name="objMail"></param>
         /// <param name="TempMsgPath"></param>
-        /// <param name="DestinationPdfPath"></param>
+        /// <param name="DestinationMsgPath"></param>
         /// <param name="FileNameWithoutExtension"></param>
-        public void ConvertTOMSG(TORTEZA.SysMessagingItems.Mail objMail, string TempMsgPath, string DestinationPdfPath, string FileNameWithoutExtension)
+        public void ConvertTOMSG(TORTEZA.SysMessagingItems.Mail objMail, string TempMsgPath, string DestinationMsgPath, string FileNameWithoutExtension)
         {
             try
             {
@@ -3711,7 +3711,7 @@ namespace NSFConverter.Manager
                 CreateParams p_objwriterPDFStructure = new CreateParams();
                 m_ObjWriterCreateParam = p_objwriterPDFStructure;
                 p_objwriterPDFStructure.objGenericMsgItem = objMail;
-                p_objwriterPDFStructure.DestinationFolderPath = DestinationPdfPath;
+                p_objwriterPDFStructure.DestinationFolderPath = DestinationMsgPath;
                 if(!FilterControl.MaintainHierarchy)
                 {
                 p_objwriterPDFStructure.DestinationFolderPath = m_DestinationFolderPath + "\\" + l_FilenameWithoutExtenson;
@@ -3770,7 +3770,7 @@ namespace NSFConverter.Manager
                 }
                 if (!dskflwchk)
                 {
-                    FailureReport(Mailfoldr.m_folderPath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, DestinationPdfPath);
+                    FailureReport(Mailfoldr.m_folderPath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, DestinationMsgPath);
                 }
                 ClearEmlFolder(TempMsgPath);
             }
@@ -3784,16 +3784,16 @@ namespace NSFConverter.Manager
         /// *To move the converted EML file to the destination folder
         /// </summary>
         /// <param name="objMail"></param>
-        /// <param name="f_EmlPath"></param>
+        /// <param name="p_EmlPath"></param>
         /// <param name="finalpath"></param>
-        /// <param name="f_FileName"></param>
-        public void ConvertTOEML(TORTEZA.SysMessagingItems.Mail objMail, string f_EmlPath, string finalpath, string f_FileName)
+        /// <param name="p_FileName"></param>
+        public void ConvertTOEML(TORTEZA.SysMessagingItems.Mail objMail, string p_EmlPath, string finalpath, string p_FileName)
         {
             try
             {
                 if (!FilterControl.MaintainHierarchy)
                 {
-                    finalpath = m_DestinationFolderPath + "\\" + f_FileName;
+                    finalpath = m_DestinationFolderPath + "\\" + p_FileName;
                 }
                 int remindcnt = 0;
                 bool removefilecheck = false;
@@ -3959,14 +3959,14 @@ namespace NSFConverter.Manager
                         CopyFiles(objMail, objMail.m_strEMLFilePath, destFile);
                     }
                     
-                    ClearEmlFolder(f_EmlPath);
+                    ClearEmlFolder(p_EmlPath);
 
                     #region Add in count
                     m_MailCnt++;
-                    TORTEZA.Writer.ItemInfo l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                    l_objituinfo.Type = TORTEZA.Writer.ItemType.Mail;
+                    TORTEZA.Writer.ItemInfo l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                    l_objItemInfo.Type = TORTEZA.Writer.ItemType.Mail;
                     if (eve_UpdateCount != null)
-                        eve_UpdateCount(l_objituinfo, (m_MailCnt), m_MailBoxName);
+                        eve_UpdateCount(l_objItemInfo, (m_MailCnt), m_MailBoxName);
                     #endregion
                 }
             }
@@ -4108,8 +4108,8 @@ namespace NSFConverter.Manager
             }
             catch (Exception Excep)
             {
-                int num = Marshal.GetHRForException(Excep) & 65535;
-                if (num == 39 || num == 112)
+                int l_ErrorCode = Marshal.GetHRForException(Excep) & 65535;
+                if (l_ErrorCode == 39 || l_ErrorCode == 112)
                 {
                     SysFramework.Tools.SysUtil.ShowAlert(MessageClass.ProductName, "Drive Full. Please free some space ", SysFramework.Tools.Choice.OK, SysFramework.Tools.IconType.Warning);
                     FilterControl.Stopflag = true;
@@ -4195,9 +4195,9 @@ namespace NSFConverter.Manager
             }
             else
             {
-                TORTEZA.Writer.ItemInfo l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                l_objituinfo.Type = TORTEZA.Writer.ItemType.Appointment;
-                if (l_objituinfo.Type == TORTEZA.Writer.ItemType.Appointment)
+                TORTEZA.Writer.ItemInfo l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                l_objItemInfo.Type = TORTEZA.Writer.ItemType.Appointment;
+                if (l_objItemInfo.Type == TORTEZA.Writer.ItemType.Appointment)
                 {
                     tempPath = System.IO.Path.GetFileNameWithoutExtension(p_FileName);
                 }
