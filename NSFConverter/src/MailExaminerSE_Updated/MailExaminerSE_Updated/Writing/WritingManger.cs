@@ -797,8 +797,6 @@ namespace NSFConverter.Manager
                     validFolderPath = validFolderPath.Replace("($", "");
                     validFolderPath = validFolderPath.Replace(")", "");
                 }
-                string temppath = validFolderPath;
-                temppath = TrimFolderPath;
                 m_calDestinationPath = m_DestinationFolderPath + "\\" + validFolderPath;
 
                 if (!FilterControl.MaintainHierarchy)
@@ -856,7 +854,7 @@ namespace NSFConverter.Manager
                 {
                     tempFinalPath = m_calDestinationPath + "\\No Subject" + ".ics";
                 }
-                CreateICSFile(p_objAppointment, tempFinalPath, TempCalCount, temppath);
+                CreateICSFile(p_objAppointment, tempFinalPath, TempCalCount, TrimFolderPath);
                 }
             }
             catch (Exception ex)
@@ -1127,8 +1125,6 @@ namespace NSFConverter.Manager
                     validFolderPath = validFolderPath.Replace(")", "");
                 }
                       
-                string temppath = validFolderPath;
-                temppath = trimpath;
                 string l_Dest = m_DestinationFolderPath + "\\" + validFolderPath;
                 if(!FilterControl.MaintainHierarchy)
                 {
@@ -1199,7 +1195,7 @@ namespace NSFConverter.Manager
                 }
                 if (!dskflwchk)
                 {
-                    FailureReport(temppath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Dest);
+                    FailureReport(trimpath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Dest);
                 }
             }
             catch (Exception ex)
@@ -1271,8 +1267,7 @@ namespace NSFConverter.Manager
                         valdtfoldrname = f_MailboxFileName + consubFolderPath;
                     }
 
-                    string Complete_FolderPath = consubFolderPath;
-                    string subfolPath = Complete_FolderPath.Trim(new char[] { '\\' });
+                    string subfolPath = consubFolderPath.Trim(new char[] { '\\' });
 
                     string contactFolderPath = m_ContactDestinationPath + "\\" + foldrname + "\\" + subfolPath;
                     if (!FilterControl.MaintainHierarchy)
@@ -1334,10 +1329,7 @@ namespace NSFConverter.Manager
                             valdtfoldrname = f_MailboxFileName + ComplefoldrPath;
                         }
                      
-                        string Complete_FolderPath = ComplefoldrPath;
-                string subfolPath = Complete_FolderPath.Trim(new char[] { '\\' });
-                string tempPath = valdtfoldrname;
-                string strSubfolderpath = tempPath;
+                string subfolPath = ComplefoldrPath.Trim(new char[] { '\\' });
                 string l_Destination = m_DestinationFolderPath + "\\" + fname + "\\" + subfolPath;
                 if (!FilterControl.MaintainHierarchy)
                 {
@@ -1399,7 +1391,7 @@ namespace NSFConverter.Manager
                     }
                     if (!dskflwchk)
                     {
-                        FailureReport(strSubfolderpath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Destination);
+                        FailureReport(valdtfoldrname, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Destination);
                     }
                     
             }
@@ -2614,9 +2606,8 @@ namespace NSFConverter.Manager
                     validFolderPath = validFolderPath.Replace("($", "");
                     validFolderPath = validFolderPath.Replace(")", "");
                 }          
-                string temppath = validFolderPath;
                 
-                string l_Dest = m_DestinationFolderPath + "\\" + TempValue + "\\" + temppath;
+                string l_Dest = m_DestinationFolderPath + "\\" + TempValue + "\\" + validFolderPath;
 
                 if(!FilterControl.MaintainHierarchy)
                 {
@@ -2782,7 +2773,6 @@ namespace NSFConverter.Manager
                     fname = TempPath;
                 }
 
-                string tempPath = trimpath;
                 string l_Dest = m_DestinationFolderPath + "\\" + foldervalue + "\\" + fname;
                 if (!FilterControl.MaintainHierarchy)
                 {
@@ -2845,7 +2835,7 @@ namespace NSFConverter.Manager
                 }
                 if (!dskflwchk)
                 {
-                    FailureReport(tempPath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Dest);
+                    FailureReport(trimpath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Dest);
                 }
             }
             catch (Exception ex)
@@ -3672,14 +3662,13 @@ namespace NSFConverter.Manager
                 }
                 string valtempcheck = null;
 
-                string sString = DestinationMsgPath;
                 char[] l_chrInvalidFldrNameChars = System.IO.Path.GetInvalidPathChars();
                 foreach (char c in l_chrInvalidFldrNameChars)
                 {
                     objMail.m_strEMLFilePath = objMail.m_strEMLFilePath.Replace(c, '_');
                 }
 
-                CopyFiles(objMail, sString,DestinationMsgPath);
+                CopyFiles(objMail, DestinationMsgPath,DestinationMsgPath);
                 m_MailCnt++;
                 TORTEZA.Writer.ItemInfo l_objItemInfo = new TORTEZA.Writer.ItemInfo();
                 l_objItemInfo.Type = TORTEZA.Writer.ItemType.Mail;
@@ -3706,7 +3695,6 @@ namespace NSFConverter.Manager
             try
             {
                 bool dskflwchk = false;
-                string l_FilenameWithoutExtenson = FileNameWithoutExtension;
 
                 CreateParams p_objwriterPDFStructure = new CreateParams();
                 m_ObjWriterCreateParam = p_objwriterPDFStructure;
@@ -3714,7 +3702,7 @@ namespace NSFConverter.Manager
                 p_objwriterPDFStructure.DestinationFolderPath = DestinationMsgPath;
                 if(!FilterControl.MaintainHierarchy)
                 {
-                p_objwriterPDFStructure.DestinationFolderPath = m_DestinationFolderPath + "\\" + l_FilenameWithoutExtenson;
+                p_objwriterPDFStructure.DestinationFolderPath = m_DestinationFolderPath + "\\" + FileNameWithoutExtension;
                 }
                 if (string.IsNullOrEmpty(f_NamingConv))
                 {
@@ -3987,7 +3975,6 @@ namespace NSFConverter.Manager
             try
             {
                 bool dskflwchk = false;
-                string l_FilenameWithoutExtenson = FileNameWithoutExtension;
                 CreateParams p_objwriterPDFStructure = new CreateParams();
                 m_ObjWriterCreateParam = p_objwriterPDFStructure;
                 p_objwriterPDFStructure.objGenericMsgItem = objMail;
@@ -3995,7 +3982,7 @@ namespace NSFConverter.Manager
                 p_objwriterPDFStructure.DestinationFolderPath = DestinationPdfPath;
                 if(!FilterControl.MaintainHierarchy)
                 {
-                p_objwriterPDFStructure.DestinationFolderPath = m_DestinationFolderPath  + "\\" + l_FilenameWithoutExtenson;
+                p_objwriterPDFStructure.DestinationFolderPath = m_DestinationFolderPath  + "\\" + FileNameWithoutExtension;
                 }
                 if (!string.IsNullOrEmpty(f_NamingConv))
                 {
