@@ -3783,8 +3783,8 @@ namespace NSFConverter.Manager
                 {
                     finalpath = m_DestinationFolderPath + "\\" + p_FileName;
                 }
-                int remindcnt = 0;
-                bool removefilecheck = false;
+                int renamecnt = 0;
+                bool renamedfilecheck = false;
                 if (File.Exists(objMail.m_strEMLFilePath))
                 {
                     string destFile = null;
@@ -3815,28 +3815,28 @@ namespace NSFConverter.Manager
                                 if (File.Exists(objMail.m_strEMLFilePath))
                                 {
                                     string filename = Path.GetFileNameWithoutExtension(destFile);
-                                    string removefilename;
-                                    removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                    string remindfilename = (finalpath + removefilename + ".EML");
+                                    string renamedfilename;
+                                    renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                    string renamedfilepath = (finalpath + renamedfilename + ".EML");
                                     if (!FilterControl.MaintainHierarchy)
-                                    { remindfilename = (finalpath + "\\" + removefilename + ".EML"); }
-                                    removefilecheck = true;
-                                    if (!(remindfilename.Length < 248))
+                                    { renamedfilepath = (finalpath + "\\" + renamedfilename + ".EML"); }
+                                    renamedfilecheck = true;
+                                    if (!(renamedfilepath.Length < 248))
                                     {
-                                        remindfilename = remindfilename.Substring(0, 248);
-                                        if(!remindfilename.Contains(".EML"))
-                                            remindfilename += ".EML";
-                                        f_ChkPathExist = remindfilename;
+                                        renamedfilepath = renamedfilepath.Substring(0, 248);
+                                        if(!renamedfilepath.Contains(".EML"))
+                                            renamedfilepath += ".EML";
+                                        f_ChkPathExist = renamedfilepath;
                                         if (File.Exists(f_ChkPathExist))
                                         {
-                                            filename = Path.GetFileNameWithoutExtension(remindfilename);
-                                            removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                            remindfilename = (finalpath + removefilename + ".EML");
+                                            filename = Path.GetFileNameWithoutExtension(renamedfilepath);
+                                            renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                            renamedfilepath = (finalpath + renamedfilename + ".EML");
                                             if (!FilterControl.MaintainHierarchy)
-                                            { remindfilename = finalpath + "\\" + removefilename + ".EML"; }
+                                            { renamedfilepath = finalpath + "\\" + renamedfilename + ".EML"; }
                                         }
                                     }
-                                    CopyFiles(objMail, objMail.m_strEMLFilePath, remindfilename);
+                                    CopyFiles(objMail, objMail.m_strEMLFilePath, renamedfilepath);
                                 }
 
                                 else
@@ -3852,31 +3852,31 @@ namespace NSFConverter.Manager
                                 if (File.Exists(objMail.m_strEMLFilePath))
                                 {
                                     string filename = Path.GetFileNameWithoutExtension(destFile);
-                                    string removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                    string remindfilename = null;
-                                    if (FilterControl.MaintainHierarchy) remindfilename = finalpath + removefilename + ".EML";
+                                    string renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                    string renamedfilepath = null;
+                                    if (FilterControl.MaintainHierarchy) renamedfilepath = finalpath + renamedfilename + ".EML";
                                     else
                                     {
-                                        remindfilename = finalpath + "\\" + removefilename + ".EML";
+                                        renamedfilepath = finalpath + "\\" + renamedfilename + ".EML";
                                     }
-                                    removefilecheck = true;
+                                    renamedfilecheck = true;
                                     
-                                    if (!(remindfilename.Length < 248))
+                                    if (!(renamedfilepath.Length < 248))
                                     {
-                                        remindfilename = remindfilename.Substring(0, 248);
-                                        if(!remindfilename.Contains(".EML"))
-                                        remindfilename += ".EML";
-                                        f_ChkPathExist = remindfilename;
+                                        renamedfilepath = renamedfilepath.Substring(0, 248);
+                                        if(!renamedfilepath.Contains(".EML"))
+                                        renamedfilepath += ".EML";
+                                        f_ChkPathExist = renamedfilepath;
                                         if (File.Exists(f_ChkPathExist))
                                         {
-                                            filename = Path.GetFileNameWithoutExtension(remindfilename);
-                                            removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                            remindfilename = finalpath + removefilename + ".EML";
+                                            filename = Path.GetFileNameWithoutExtension(renamedfilepath);
+                                            renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                            renamedfilepath = finalpath + renamedfilename + ".EML";
                                             if (!FilterControl.MaintainHierarchy)
-                                            { remindfilename = finalpath + "\\" + removefilename + ".EML"; }
+                                            { renamedfilepath = finalpath + "\\" + renamedfilename + ".EML"; }
                                         }
                                     }
-                                    CopyFiles(objMail, objMail.m_strEMLFilePath, remindfilename);
+                                    CopyFiles(objMail, objMail.m_strEMLFilePath, renamedfilepath);
                                 }
                                 else
                                 {
@@ -3894,28 +3894,28 @@ namespace NSFConverter.Manager
                             if (File.Exists(objMail.m_strEMLFilePath))
                             {
                                 string filename = Path.GetFileNameWithoutExtension(destFile);
-                                string removefilename;
-                                removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                string remindfilename = (finalpath + removefilename + ".EML");
+                                string renamedfilename;
+                                renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                string renamedfilepath = (finalpath + renamedfilename + ".EML");
                                 if (!FilterControl.MaintainHierarchy)
-                                { remindfilename = (finalpath + "\\" + removefilename + ".EML"); }
-                                removefilecheck = true;
-                                if (!(remindfilename.Length < 248))
+                                { renamedfilepath = (finalpath + "\\" + renamedfilename + ".EML"); }
+                                renamedfilecheck = true;
+                                if (!(renamedfilepath.Length < 248))
                                 {
-                                    remindfilename = remindfilename.Substring(0, 248);
-                                    if(!remindfilename.Contains(".EML"))
-                                        remindfilename +=".EML";
-                                    f_ChkPathExist = remindfilename;
+                                    renamedfilepath = renamedfilepath.Substring(0, 248);
+                                    if(!renamedfilepath.Contains(".EML"))
+                                        renamedfilepath +=".EML";
+                                    f_ChkPathExist = renamedfilepath;
                                     if (File.Exists(f_ChkPathExist))
                                     {
-                                        filename = Path.GetFileNameWithoutExtension(remindfilename);
-                                        removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                        remindfilename = finalpath + removefilename + ".EML";
+                                        filename = Path.GetFileNameWithoutExtension(renamedfilepath);
+                                        renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                        renamedfilepath = finalpath + renamedfilename + ".EML";
                                         if (!FilterControl.MaintainHierarchy)
-                                        { remindfilename = finalpath + "\\" + removefilename + ".EML"; }
+                                        { renamedfilepath = finalpath + "\\" + renamedfilename + ".EML"; }
                                     }
                                 }
-                                CopyFiles(objMail, objMail.m_strEMLFilePath, remindfilename);
+                                CopyFiles(objMail, objMail.m_strEMLFilePath, renamedfilepath);
                             }
 
                             else
@@ -3934,15 +3934,15 @@ namespace NSFConverter.Manager
                             if (File.Exists(f_ChkPathExist))
                             {
                                 string filename = Path.GetFileNameWithoutExtension(destFile);
-                                string removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                string remindfilename = finalpath + removefilename + ".EML";
+                                string renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                string renamedfilepath = finalpath + renamedfilename + ".EML";
                                 if (!FilterControl.MaintainHierarchy)
-                                { remindfilename = finalpath + "\\" + removefilename + ".EML"; }
-                                destFile = remindfilename;
+                                { renamedfilepath = finalpath + "\\" + renamedfilename + ".EML"; }
+                                destFile = renamedfilepath;
                             }
                         }
                  
-                    if (!removefilecheck)
+                    if (!renamedfilecheck)
                     {
                         CopyFiles(objMail, objMail.m_strEMLFilePath, destFile);
                     }
