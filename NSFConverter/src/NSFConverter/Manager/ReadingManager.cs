@@ -56,8 +56,8 @@ namespace NSFConverter.Manager
         public delegate void UIProgressBar(int p_iPercentatge);
         public event UIProgressBar UpdateUIProgressbar;
 
-        public delegate void Scaning();
-        public event Scaning ScanCompletion;
+        public delegate void Scanning();
+        public event Scanning ScanCompletion;
         #endregion
 
         #region Constructors
@@ -87,7 +87,7 @@ namespace NSFConverter.Manager
         #endregion
 
         /// <summary>
-        /// """setDateFileter"""
+        /// """SetDateFilter"""
         /// Purpose 		  :		To set the date filter by various option.
         /// </summary>
         /// <param name="p_objFilterOption">User input for the filter.</param>
@@ -207,7 +207,7 @@ namespace NSFConverter.Manager
                 // Setting date filter
                 SetDateFilter(p_objFilterOption, ref m_objGetScanParams);
                 // Start reading all the mail item one by one 
-                foreach (string arrNsfFile in FilterControl.arrFileList)
+                foreach (string strNsfFile in FilterControl.arrFileList)
                 {
                     try
                     {
@@ -215,7 +215,7 @@ namespace NSFConverter.Manager
                         objNSFFact = new NSFFactory();
                         objNSFCreateParam.m_strDestinationPath = p_TmpEmlPath;
 
-                        objNSFCreateParam.m_strSourcePath = arrNsfFile;
+                        objNSFCreateParam.m_strSourcePath = strNsfFile;
                         // creating the object
                         m_objIReader = null;
                         m_objIReader = objNSFFact.CreateInstance(objNSFCreateParam, "{01B5D572-D8B6-4ae0-95A2-01AA812F54B4}");
@@ -314,8 +314,8 @@ namespace NSFConverter.Manager
                     p_IReaderObj.eventContactFound -= new ContactFound(p_IReaderObj_eventContactFound);
                     p_IReaderObj.eventContactFound += new ContactFound(p_IReaderObj_eventContactFound);
 
-                    p_IReaderObj.eventJournalFound -= new JournalFound(p_IeRaderObj_eventJournalFound);
-                    p_IReaderObj.eventJournalFound += new JournalFound(p_IeRaderObj_eventJournalFound);
+                    p_IReaderObj.eventJournalFound -= new JournalFound(p_IReaderObj_eventJournalFound);
+                    p_IReaderObj.eventJournalFound += new JournalFound(p_IReaderObj_eventJournalFound);
 
                     p_IReaderObj.eventTaskFound -= new TaskFound(p_IReaderObj_eventTaskFound);
                     p_IReaderObj.eventTaskFound += new TaskFound(p_IReaderObj_eventTaskFound);
@@ -349,7 +349,7 @@ namespace NSFConverter.Manager
             }
         }
 
-        private void p_IeRaderObj_eventJournalFound(JournalItem p_objJournal)
+        private void p_IReaderObj_eventJournalFound(JournalItem p_objJournal)
         {
             try
             {

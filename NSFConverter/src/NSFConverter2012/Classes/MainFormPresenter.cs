@@ -51,8 +51,8 @@ namespace NSFConverter.Classes
             m_ObjManager = new NSFConverterManager(m_FilerUserControl);
             m_ObjManager.eve_UpdateCount -= new NSFConverterManager.UpdateCount(m_ObjManager_eve_UpdateCount);
             m_ObjManager.eve_UpdateCount += new NSFConverterManager.UpdateCount(m_ObjManager_eve_UpdateCount);
-            m_ObjManager.updateFileCount -= new NSFConverterManager.UpdatFileCount(m_ObjManager_updateFileCount);
-            m_ObjManager.updateFileCount += new NSFConverterManager.UpdatFileCount(m_ObjManager_updateFileCount);
+            m_ObjManager.updateFileCount -= new NSFConverterManager.UpdateFileCount(m_ObjManager_updateFileCount);
+            m_ObjManager.updateFileCount += new NSFConverterManager.UpdateFileCount(m_ObjManager_updateFileCount);
             m_ObjManager.onCompleteProgress -= new NSFConverterManager.CompleteProgress(m_ObjManager_onCompleteProgress);
             m_ObjManager.onCompleteProgress += new NSFConverterManager.CompleteProgress(m_ObjManager_onCompleteProgress);
             m_ObjManager.updateProgress -= new NSFConverterManager.UpdateProgress(m_ObjManager_updateProgress);

@@ -14,7 +14,7 @@ namespace NSFConverter.Manager
 
         internal delegate void UpdateCount(ItemInfo p_ObjINfo, int p_Count, string p_MailBoxN);
 
-        public delegate void UpdatFileCount();
+        public delegate void UpdateFileCount();
 
         public delegate void CompleteProgress();
 
@@ -24,7 +24,7 @@ namespace NSFConverter.Manager
 
         internal event UpdateCount eve_UpdateCount;
         public event UpdateProgress updateProgress;
-        public event UpdatFileCount updateFileCount;
+        public event UpdateFileCount updateFileCount;
         public event CompleteProgress onCompleteProgress;
         public event EnableBtn AfterexportingEnableBtn;
         public event CheckScanning eveCheckingScan;
@@ -257,8 +257,8 @@ namespace NSFConverter.Manager
             {
 
 
-                m_ReadingManager.ScanCompletion -= new ReadingManager.Scaning(m_ReadingManager_ScanCompletion);
-                m_ReadingManager.ScanCompletion += new ReadingManager.Scaning(m_ReadingManager_ScanCompletion);
+                m_ReadingManager.ScanCompletion -= new ReadingManager.Scanning(m_ReadingManager_ScanCompletion);
+                m_ReadingManager.ScanCompletion += new ReadingManager.Scanning(m_ReadingManager_ScanCompletion);
 
                 m_ReadingManager.EventForMail -= new ReadingManager.event_Mail(m_ReadingManager_EventForMail);
                 m_ReadingManager.EventForMail += new ReadingManager.event_Mail(m_ReadingManager_EventForMail);
