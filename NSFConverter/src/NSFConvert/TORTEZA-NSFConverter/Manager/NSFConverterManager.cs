@@ -12,7 +12,7 @@ namespace NSFConverter.Manager
     {
         public delegate void UpdateProgress(int p_iPercentatge);
 
-        internal delegate void UpdateCount(ItemInfo p_ObjINfo, int p_Count, string p_MailBoxN);
+        internal delegate void UpdateCount(ItemInfo p_ObjInfo, int p_Count, string p_MailBoxName);
 
         public delegate void UpdateFileCount();
 
@@ -31,7 +31,7 @@ namespace NSFConverter.Manager
         public bool m_isdone = false;
         private string m_DestinationFolderPath = "";
         private string m_SourceFilePath = null;
-        private string p_SelectedFolderPath = "";
+        private string m_SelectedFolderPath = "";
         public static log4net.ILog m_objLogFile = log4net.LogManager.GetLogger("NSFConverterManager class");
         ReadingManager m_ReadingManager = new ReadingManager();
         WritingManager m_WritingManager = new WritingManager();
