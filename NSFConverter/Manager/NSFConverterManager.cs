@@ -12,9 +12,9 @@ namespace NSFConverter.Manager
     {
         public delegate void UpdateProgress(int p_iPercentatge);
 
-        internal delegate void UpdateCount(ItemInfo p_ObjINfo, int p_Count, string p_MailBoxN);
+        internal delegate void UpdateCount(ItemInfo p_ObjInfo, int p_Count, string p_MailBoxName);
 
-        public delegate void UpdatFileCount();
+        public delegate void UpdateFileCount();
 
         public delegate void CompleteProgress();
 
@@ -24,17 +24,17 @@ namespace NSFConverter.Manager
 
         internal event UpdateCount eve_UpdateCount;
         public event UpdateProgress updateProgress;
-        public event UpdatFileCount updateFileCount;
+        public event UpdateFileCount updateFileCount;
         public event CompleteProgress onCompleteProgress;
         public event EnableBtn AfterexportingEnableBtn;
         public event CheckScanning eveCheckingScan;
         public bool m_isdone = false;
         private string m_DestinationFolderPath = "";
         private string m_SourceFilePath = null;
-        private string p_SelectedFolderPath = "";
+        private string m_SelectedFolderPath = "";
         public static log4net.ILog m_objLogFile = log4net.LogManager.GetLogger("NSFConverterManager class");
         ReadingManager m_ReadingManager = new ReadingManager();
-        WritingManger m_WritingManger = new WritingManger();
+        WritingManager m_WritingManager = new WritingManager();
         private string SaveEMLPath = "";
         private string m_NamingConv = "";
         private string m_FolderPath = null;
@@ -60,16 +60,16 @@ namespace NSFConverter.Manager
                 m_SourceFilePath = FilterControl.SourcePath;
                 m_FolderPath = MainUserControl.m_SourcePath;
                 m_DestinationFolderPath = p_DestinationFolderPath;
-                this.m_NamingConv = m_WritingManger.f_NamingConv;
+                this.m_NamingConv = m_WritingManager.f_NamingConv;
 
-                m_WritingManger.CreateSysdateFolder(m_DestinationFolderPath, m_SourceFilePath
+                m_WritingManager.CreateSysdateFolder(m_DestinationFolderPath, m_SourceFilePath
                                                                 ,ref SaveEMLPath);
 
-                m_WritingManger.eve_UpdateCount -= new WritingManger.UpdateCount(m_WritingManger_eve_UpdateCount);
-                m_WritingManger.eve_UpdateCount+= new WritingManger.UpdateCount(m_WritingManger_eve_UpdateCount);
+                m_WritingManager.eve_UpdateCount -= new WritingManager.UpdateCount(m_WritingManager_eve_UpdateCount);
+                m_WritingManager.eve_UpdateCount+= new WritingManager.UpdateCount(m_WritingManager_eve_UpdateCount);
 
-                m_WritingManger.eveStopReader -= new WritingManger.StopReader(m_WritingManger_eveStopReader);
-                m_WritingManger.eveStopReader += new WritingManger.StopReader(m_WritingManger_eveStopReader);
+                m_WritingManager.eveStopReader -= new WritingManager.StopReader(m_WritingManager_eveStopReader);
+                m_WritingManager.eveStopReader += new WritingManager.StopReader(m_WritingManager_eveStopReader);
 
                 bg.DoWork -= new System.ComponentModel.DoWorkEventHandler(CreateReaderobj_DoWork);
                 bg.RunWorkerCompleted -= new System.ComponentModel.RunWorkerCompletedEventHandler(bg_RunWorkerCompleted);
@@ -85,7 +85,7 @@ namespace NSFConverter.Manager
 
         }
 
-        void m_WritingManger_eveStopReader()
+        void m_WritingManager_eveStopReader()
         {
             try
             {
@@ -98,7 +98,7 @@ namespace NSFConverter.Manager
             }
         }
 
-        public void m_WritingManger_eve_UpdateCount(ItemInfo p_ObjInfo, int p_Count, string p_MailBoxName)
+        public void m_WritingManager_eve_UpdateCount(ItemInfo p_ObjInfo, int p_Count, string p_MailBoxName)
         {
             try
             {
@@ -121,7 +121,7 @@ namespace NSFConverter.Manager
             try
             {
                 m_isdone = false;
-                m_WritingManger.CreateSysdateFolder(m_DestinationFolderPath, m_SourceFilePath
+                m_WritingManager.CreateSysdateFolder(m_DestinationFolderPath, m_SourceFilePath
                                                 ,ref SaveEMLPath);
             }
             catch (Exception p_EX)
@@ -203,7 +203,7 @@ namespace NSFConverter.Manager
 
                 try
                 {
-                    m_WritingManger.m_ObjWriter.Release();
+                    m_WritingManager.m_ObjWriter.Release();
                 }
                 catch (Exception)
                 { }
@@ -211,7 +211,7 @@ namespace NSFConverter.Manager
 
                 try
                 {
-                    m_WritingManger.m_ObjWriter = null;
+                    m_WritingManager.m_ObjWriter = null;
                 }
                 catch (Exception)
                 {
@@ -226,7 +226,7 @@ namespace NSFConverter.Manager
             {
                 try
                 {
-                    m_WritingManger.m_ObjWriter = null;
+                    m_WritingManager.m_ObjWriter = null;
                 }
                 catch (Exception p_EX)
                 {
@@ -257,8 +257,8 @@ namespace NSFConverter.Manager
             {
 
 
-                m_ReadingManager.ScanCompletion -= new ReadingManager.Scaning(m_ReadingManager_ScanCompletion);
-                m_ReadingManager.ScanCompletion += new ReadingManager.Scaning(m_ReadingManager_ScanCompletion);
+                m_ReadingManager.ScanCompletion -= new ReadingManager.Scanning(m_ReadingManager_ScanCompletion);
+                m_ReadingManager.ScanCompletion += new ReadingManager.Scanning(m_ReadingManager_ScanCompletion);
 
                 m_ReadingManager.EventForMail -= new ReadingManager.event_Mail(m_ReadingManager_EventForMail);
                 m_ReadingManager.EventForMail += new ReadingManager.event_Mail(m_ReadingManager_EventForMail);
@@ -298,7 +298,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.FolderCompletion(m_DestinationFolderPath, m_SourceFilePath, p_ClsFolderCompletion, m_FolderPath);
+                m_WritingManager.FolderCompletion(m_DestinationFolderPath, m_SourceFilePath, p_ClsFolderCompletion, m_FolderPath);
 
             }
             catch (Exception p_EX)
@@ -326,7 +326,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.Mailboxfound(m_DestinationFolderPath, m_SourceFilePath, p_obj,SaveEMLPath);
+                m_WritingManager.Mailboxfound(m_DestinationFolderPath, m_SourceFilePath, p_obj,SaveEMLPath);
 
                 if (updateFileCount != null)
                     updateFileCount();
@@ -343,7 +343,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.FolderFound(m_DestinationFolderPath, m_SourceFilePath, p_obj);
+                m_WritingManager.FolderFound(m_DestinationFolderPath, m_SourceFilePath, p_obj);
 
             }
             catch (Exception p_EX)
@@ -357,7 +357,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.JournalFound(m_DestinationFolderPath, m_SourceFilePath, p_objJournal, m_FolderPath);
+                m_WritingManager.JournalFound(m_DestinationFolderPath, m_SourceFilePath, p_objJournal, m_FolderPath);
             }
             catch (Exception p_EX)
             {
@@ -371,7 +371,7 @@ namespace NSFConverter.Manager
             try
             {
 
-                m_WritingManger.TaskFound(m_DestinationFolderPath, m_SourceFilePath, p_objTask, m_FolderPath);
+                m_WritingManager.TaskFound(m_DestinationFolderPath, m_SourceFilePath, p_objTask, m_FolderPath);
             }
             catch (Exception p_EX)
             {
@@ -385,7 +385,7 @@ namespace NSFConverter.Manager
             try
             {
 
-                m_WritingManger.CalendarFound(m_DestinationFolderPath, m_SourceFilePath, p_objAppointment, m_FolderPath);
+                m_WritingManager.CalendarFound(m_DestinationFolderPath, m_SourceFilePath, p_objAppointment, m_FolderPath);
             }
             catch (Exception p_EX)
             {
@@ -398,7 +398,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.ContactFound(m_DestinationFolderPath, m_SourceFilePath, p_objContact, m_FolderPath);
+                m_WritingManager.ContactFound(m_DestinationFolderPath, m_SourceFilePath, p_objContact, m_FolderPath);
             }
             catch (Exception p_EX)
             {
@@ -411,7 +411,7 @@ namespace NSFConverter.Manager
         {
             try
             {
-                m_WritingManger.MailFound(m_DestinationFolderPath, m_SourceFilePath, p_obj);
+                m_WritingManager.MailFound(m_DestinationFolderPath, m_SourceFilePath, p_obj);
             }
             catch (Exception p_EX)
             {

@@ -20,7 +20,7 @@ using System.Text;
 
 namespace NSFConverter.Manager
 {
-    class WritingManger
+    class WritingManager
     {
         #region Variables
         /// <summary>
@@ -173,7 +173,7 @@ namespace NSFConverter.Manager
         public event UpdateCount eve_UpdateCount;
         #endregion
 
-        public WritingManger()
+        public WritingManager()
         {
 
         }
@@ -228,7 +228,7 @@ namespace NSFConverter.Manager
             }
         }
         #region ValidatePath
-        private string ValiddatePath(string p_Path)
+        private string ValidatePath(string p_Path)
         {
             string l_ValidStr = null;
       
@@ -301,7 +301,7 @@ namespace NSFConverter.Manager
         public void Mailboxfound(string p_DestinationFolderPath, string p_SourceFilePath, object p_obj,string TmpPdfPath)
         {
             string l_EmlFolderPath = null;
-            string MailslName = null;
+            string l_MailboxFolderPath = null;
             try
             {
                 #region For Reset Count
@@ -329,9 +329,9 @@ namespace NSFConverter.Manager
 
                 f_FName = f_tempPath = RemoveSpecialChars(f_MailboxFileName);
                 m_RemoveEncryptionfilename=f_FName;
-                MailslName = (l_EmlFolderPath + "\\" + f_FName);
-                if (!Directory.Exists(MailslName))
-                    Directory.CreateDirectory(MailslName);
+                l_MailboxFolderPath = (l_EmlFolderPath + "\\" + f_FName);
+                if (!Directory.Exists(l_MailboxFolderPath))
+                    Directory.CreateDirectory(l_MailboxFolderPath);
                  
                 if (FilterControl.Export_ToPDF)
                 {
@@ -797,8 +797,6 @@ namespace NSFConverter.Manager
                     validFolderPath = validFolderPath.Replace("($", "");
                     validFolderPath = validFolderPath.Replace(")", "");
                 }
-                string temppath = validFolderPath;
-                temppath = TrimFolderPath;
                 m_calDestinationPath = m_DestinationFolderPath + "\\" + validFolderPath;
 
                 if (!FilterControl.MaintainHierarchy)
@@ -856,7 +854,7 @@ namespace NSFConverter.Manager
                 {
                     tempFinalPath = m_calDestinationPath + "\\No Subject" + ".ics";
                 }
-                CreateICSFile(p_objAppointment, tempFinalPath, TempCalCount, temppath);
+                CreateICSFile(p_objAppointment, tempFinalPath, TempCalCount, TrimFolderPath);
                 }
             }
             catch (Exception ex)
@@ -877,7 +875,7 @@ namespace NSFConverter.Manager
             try
             {
             iCalendar iCal = new iCalendar();
-            TORTEZA.Writer.ItemInfo l_objituinfo;
+            TORTEZA.Writer.ItemInfo l_objItemInfo;
             Event evt = iCal.Create<Event>();
             DDay.iCal.Serialization.iCalendar.iCalendarSerializer serializer;
 
@@ -1073,19 +1071,19 @@ namespace NSFConverter.Manager
                 serializer.Serialize(iCal, FinalCalPath);
                 IICalendarCollection iCalendarCollection = DDay.iCal.iCalendar.LoadFromFile(FinalCalPath, Encoding.UTF32);
                 m_CalCount++;
-                l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                l_objituinfo.Type = TORTEZA.Writer.ItemType.Appointment;
+                l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                l_objItemInfo.Type = TORTEZA.Writer.ItemType.Appointment;
                 if (eve_UpdateCount != null)
-                    eve_UpdateCount(l_objituinfo, (m_CalCount), m_MailBoxName);
+                    eve_UpdateCount(l_objItemInfo, (m_CalCount), m_MailBoxName);
             }
             catch (OutOfMemoryException)
             {
                 m_Failcnt++;
                 m_CalCount++;
-                l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                l_objituinfo.Type = TORTEZA.Writer.ItemType.Appointment;
+                l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                l_objItemInfo.Type = TORTEZA.Writer.ItemType.Appointment;
                 if (eve_UpdateCount != null)
-                    eve_UpdateCount(l_objituinfo, (m_CalCount), m_MailBoxName);
+                    eve_UpdateCount(l_objItemInfo, (m_CalCount), m_MailBoxName);
                 FailureReport(p_FolderPath, p_objAppointment.Subject, FinalCalPath);   
             }
             }
@@ -1127,8 +1125,6 @@ namespace NSFConverter.Manager
                     validFolderPath = validFolderPath.Replace(")", "");
                 }
                       
-                string temppath = validFolderPath;
-                temppath = trimpath;
                 string l_Dest = m_DestinationFolderPath + "\\" + validFolderPath;
                 if(!FilterControl.MaintainHierarchy)
                 {
@@ -1199,7 +1195,7 @@ namespace NSFConverter.Manager
                 }
                 if (!dskflwchk)
                 {
-                    FailureReport(temppath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Dest);
+                    FailureReport(trimpath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Dest);
                 }
             }
             catch (Exception ex)
@@ -1212,10 +1208,10 @@ namespace NSFConverter.Manager
         public void CreateDailyRecurrence(TORTEZA.SysMessagingItems.AppointmentItem p_objAppointment, Event objevent)
         {
             List<DDay.iCal.IWeekDay> l_lstMDay = new List<DDay.iCal.IWeekDay>();
-            RecurrencePattern l_evealarm = new RecurrencePattern();
-            l_evealarm.Frequency = FrequencyType.Daily;
-            l_evealarm.Frequency = (FrequencyType)p_objAppointment.RecurrenceObject.DailyRecurrence.Occurrence;
-            l_evealarm.Interval = p_objAppointment.RecurrenceObject.DailyRecurrence.Interval;
+            RecurrencePattern l_objRecurrence = new RecurrencePattern();
+            l_objRecurrence.Frequency = FrequencyType.Daily;
+            l_objRecurrence.Frequency = (FrequencyType)p_objAppointment.RecurrenceObject.DailyRecurrence.Occurrence;
+            l_objRecurrence.Interval = p_objAppointment.RecurrenceObject.DailyRecurrence.Interval;
         }
         #endregion
         public void ContactFound(string p_DestFolderPath, string p_SourcePath, TORTEZA.SysMessagingItems.ContactItem p_objContact, string p_FolderPath)
@@ -1271,8 +1267,7 @@ namespace NSFConverter.Manager
                         valdtfoldrname = f_MailboxFileName + consubFolderPath;
                     }
 
-                    string Complete_FolderPath = consubFolderPath;
-                    string subfolPath = Complete_FolderPath.Trim(new char[] { '\\' });
+                    string subfolPath = consubFolderPath.Trim(new char[] { '\\' });
 
                     string contactFolderPath = m_ContactDestinationPath + "\\" + foldrname + "\\" + subfolPath;
                     if (!FilterControl.MaintainHierarchy)
@@ -1334,10 +1329,7 @@ namespace NSFConverter.Manager
                             valdtfoldrname = f_MailboxFileName + ComplefoldrPath;
                         }
                      
-                        string Complete_FolderPath = ComplefoldrPath;
-                string subfolPath = Complete_FolderPath.Trim(new char[] { '\\' });
-                string tempPath = valdtfoldrname;
-                string strSubfolderpath = tempPath;
+                string subfolPath = ComplefoldrPath.Trim(new char[] { '\\' });
                 string l_Destination = m_DestinationFolderPath + "\\" + fname + "\\" + subfolPath;
                 if (!FilterControl.MaintainHierarchy)
                 {
@@ -1399,7 +1391,7 @@ namespace NSFConverter.Manager
                     }
                     if (!dskflwchk)
                     {
-                        FailureReport(strSubfolderpath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Destination);
+                        FailureReport(valdtfoldrname, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Destination);
                     }
                     
             }
@@ -2435,10 +2427,10 @@ namespace NSFConverter.Manager
                         FailureReport(p_objectContact.FoldePath, strtempPath, tempPath);
                     }
                     m_ContactCnt++;
-                    TORTEZA.Writer.ItemInfo l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                    l_objituinfo.Type = TORTEZA.Writer.ItemType.Contact;
+                    TORTEZA.Writer.ItemInfo l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                    l_objItemInfo.Type = TORTEZA.Writer.ItemType.Contact;
                     if (eve_UpdateCount != null)
-                        eve_UpdateCount(l_objituinfo, (m_ContactCnt),m_MailBoxName);
+                        eve_UpdateCount(l_objItemInfo, (m_ContactCnt),m_MailBoxName);
 
                     w.Close(); fs.Close();
                 }
@@ -2614,9 +2606,8 @@ namespace NSFConverter.Manager
                     validFolderPath = validFolderPath.Replace("($", "");
                     validFolderPath = validFolderPath.Replace(")", "");
                 }          
-                string temppath = validFolderPath;
                 
-                string l_Dest = m_DestinationFolderPath + "\\" + TempValue + "\\" + temppath;
+                string l_Dest = m_DestinationFolderPath + "\\" + TempValue + "\\" + validFolderPath;
 
                 if(!FilterControl.MaintainHierarchy)
                 {
@@ -2782,7 +2773,6 @@ namespace NSFConverter.Manager
                     fname = TempPath;
                 }
 
-                string tempPath = trimpath;
                 string l_Dest = m_DestinationFolderPath + "\\" + foldervalue + "\\" + fname;
                 if (!FilterControl.MaintainHierarchy)
                 {
@@ -2845,7 +2835,7 @@ namespace NSFConverter.Manager
                 }
                 if (!dskflwchk)
                 {
-                    FailureReport(tempPath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Dest);
+                    FailureReport(trimpath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, l_Dest);
                 }
             }
             catch (Exception ex)
@@ -2855,7 +2845,7 @@ namespace NSFConverter.Manager
             }
         }
 
-        public void SelectNamingConvention(object p_object, string obj)
+        public void SelectNamingConvention(object p_object, string p_strItemType)
         {
             try
             {
@@ -2867,7 +2857,7 @@ namespace NSFConverter.Manager
                 string s;
                
 
-                switch (obj)
+                switch (p_strItemType)
                 {
                 #region Mail
                    case "Mail":
@@ -3606,7 +3596,7 @@ namespace NSFConverter.Manager
         {
             string l_FolderPath = FolderPath;
             MailManipulator objMailmanipulator = null;
-            string l_strEmlINstrMsgFilepath;
+            string l_strEmlFilePath;
             try
             {
                 objMailmanipulator = new MailManipulator();
@@ -3618,9 +3608,9 @@ namespace NSFConverter.Manager
                 }
                 string valtempcheck = null;
 
-                l_strEmlINstrMsgFilepath = p_temppath + '\\' + f_NamingConv + ".EML";
-                objMail.m_strEMLFilePath = l_strEmlINstrMsgFilepath;
-                if (objMailmanipulator.convertEmailItemToEml(ref objMail, l_strEmlINstrMsgFilepath, l_strEmlINstrMsgFilepath, 0)) { }
+                l_strEmlFilePath = p_temppath + '\\' + f_NamingConv + ".EML";
+                objMail.m_strEMLFilePath = l_strEmlFilePath;
+                if (objMailmanipulator.convertEmailItemToEml(ref objMail, l_strEmlFilePath, l_strEmlFilePath, 0)) { }
                     
             }
             catch (Exception ex)
@@ -3672,19 +3662,18 @@ namespace NSFConverter.Manager
                 }
                 string valtempcheck = null;
 
-                string sString = DestinationMsgPath;
                 char[] l_chrInvalidFldrNameChars = System.IO.Path.GetInvalidPathChars();
                 foreach (char c in l_chrInvalidFldrNameChars)
                 {
                     objMail.m_strEMLFilePath = objMail.m_strEMLFilePath.Replace(c, '_');
                 }
 
-                CopyFiles(objMail, sString,DestinationMsgPath);
+                CopyFiles(objMail, DestinationMsgPath,DestinationMsgPath);
                 m_MailCnt++;
-                TORTEZA.Writer.ItemInfo l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                l_objituinfo.Type = TORTEZA.Writer.ItemType.Mail;
+                TORTEZA.Writer.ItemInfo l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                l_objItemInfo.Type = TORTEZA.Writer.ItemType.Mail;
                 if(eve_UpdateCount!=null)
-                eve_UpdateCount(l_objituinfo, (m_MailCnt),m_MailBoxName);
+                eve_UpdateCount(l_objItemInfo, (m_MailCnt),m_MailBoxName);
                 
             }
             catch (Exception ex)
@@ -3699,22 +3688,21 @@ namespace NSFConverter.Manager
         /// </summary>
         /// <param name="objMail"></param>
         /// <param name="TempMsgPath"></param>
-        /// <param name="DestinationPdfPath"></param>
+        /// <param name="DestinationMsgPath"></param>
         /// <param name="FileNameWithoutExtension"></param>
-        public void ConvertTOMSG(TORTEZA.SysMessagingItems.Mail objMail, string TempMsgPath, string DestinationPdfPath, string FileNameWithoutExtension)
+        public void ConvertTOMSG(TORTEZA.SysMessagingItems.Mail objMail, string TempMsgPath, string DestinationMsgPath, string FileNameWithoutExtension)
         {
             try
             {
                 bool dskflwchk = false;
-                string l_FilenameWithoutExtenson = FileNameWithoutExtension;
 
                 CreateParams p_objwriterPDFStructure = new CreateParams();
                 m_ObjWriterCreateParam = p_objwriterPDFStructure;
                 p_objwriterPDFStructure.objGenericMsgItem = objMail;
-                p_objwriterPDFStructure.DestinationFolderPath = DestinationPdfPath;
+                p_objwriterPDFStructure.DestinationFolderPath = DestinationMsgPath;
                 if(!FilterControl.MaintainHierarchy)
                 {
-                p_objwriterPDFStructure.DestinationFolderPath = m_DestinationFolderPath + "\\" + l_FilenameWithoutExtenson;
+                p_objwriterPDFStructure.DestinationFolderPath = m_DestinationFolderPath + "\\" + FileNameWithoutExtension;
                 }
                 if (string.IsNullOrEmpty(f_NamingConv))
                 {
@@ -3770,7 +3758,7 @@ namespace NSFConverter.Manager
                 }
                 if (!dskflwchk)
                 {
-                    FailureReport(Mailfoldr.m_folderPath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, DestinationPdfPath);
+                    FailureReport(Mailfoldr.m_folderPath, p_objwriterPDFStructure.DestinationFileNameWithoutExtension, DestinationMsgPath);
                 }
                 ClearEmlFolder(TempMsgPath);
             }
@@ -3784,19 +3772,19 @@ namespace NSFConverter.Manager
         /// *To move the converted EML file to the destination folder
         /// </summary>
         /// <param name="objMail"></param>
-        /// <param name="f_EmlPath"></param>
+        /// <param name="p_EmlPath"></param>
         /// <param name="finalpath"></param>
-        /// <param name="f_FileName"></param>
-        public void ConvertTOEML(TORTEZA.SysMessagingItems.Mail objMail, string f_EmlPath, string finalpath, string f_FileName)
+        /// <param name="p_FileName"></param>
+        public void ConvertTOEML(TORTEZA.SysMessagingItems.Mail objMail, string p_EmlPath, string finalpath, string p_FileName)
         {
             try
             {
                 if (!FilterControl.MaintainHierarchy)
                 {
-                    finalpath = m_DestinationFolderPath + "\\" + f_FileName;
+                    finalpath = m_DestinationFolderPath + "\\" + p_FileName;
                 }
-                int remindcnt = 0;
-                bool removefilecheck = false;
+                int renamecnt = 0;
+                bool renamedfilecheck = false;
                 if (File.Exists(objMail.m_strEMLFilePath))
                 {
                     string destFile = null;
@@ -3827,28 +3815,28 @@ namespace NSFConverter.Manager
                                 if (File.Exists(objMail.m_strEMLFilePath))
                                 {
                                     string filename = Path.GetFileNameWithoutExtension(destFile);
-                                    string removefilename;
-                                    removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                    string remindfilename = (finalpath + removefilename + ".EML");
+                                    string renamedfilename;
+                                    renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                    string renamedfilepath = (finalpath + renamedfilename + ".EML");
                                     if (!FilterControl.MaintainHierarchy)
-                                    { remindfilename = (finalpath + "\\" + removefilename + ".EML"); }
-                                    removefilecheck = true;
-                                    if (!(remindfilename.Length < 248))
+                                    { renamedfilepath = (finalpath + "\\" + renamedfilename + ".EML"); }
+                                    renamedfilecheck = true;
+                                    if (!(renamedfilepath.Length < 248))
                                     {
-                                        remindfilename = remindfilename.Substring(0, 248);
-                                        if(!remindfilename.Contains(".EML"))
-                                            remindfilename += ".EML";
-                                        f_ChkPathExist = remindfilename;
+                                        renamedfilepath = renamedfilepath.Substring(0, 248);
+                                        if(!renamedfilepath.Contains(".EML"))
+                                            renamedfilepath += ".EML";
+                                        f_ChkPathExist = renamedfilepath;
                                         if (File.Exists(f_ChkPathExist))
                                         {
-                                            filename = Path.GetFileNameWithoutExtension(remindfilename);
-                                            removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                            remindfilename = (finalpath + removefilename + ".EML");
+                                            filename = Path.GetFileNameWithoutExtension(renamedfilepath);
+                                            renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                            renamedfilepath = (finalpath + renamedfilename + ".EML");
                                             if (!FilterControl.MaintainHierarchy)
-                                            { remindfilename = finalpath + "\\" + removefilename + ".EML"; }
+                                            { renamedfilepath = finalpath + "\\" + renamedfilename + ".EML"; }
                                         }
                                     }
-                                    CopyFiles(objMail, objMail.m_strEMLFilePath, remindfilename);
+                                    CopyFiles(objMail, objMail.m_strEMLFilePath, renamedfilepath);
                                 }
 
                                 else
@@ -3864,31 +3852,31 @@ namespace NSFConverter.Manager
                                 if (File.Exists(objMail.m_strEMLFilePath))
                                 {
                                     string filename = Path.GetFileNameWithoutExtension(destFile);
-                                    string removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                    string remindfilename = null;
-                                    if (FilterControl.MaintainHierarchy) remindfilename = finalpath + removefilename + ".EML";
+                                    string renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                    string renamedfilepath = null;
+                                    if (FilterControl.MaintainHierarchy) renamedfilepath = finalpath + renamedfilename + ".EML";
                                     else
                                     {
-                                        remindfilename = finalpath + "\\" + removefilename + ".EML";
+                                        renamedfilepath = finalpath + "\\" + renamedfilename + ".EML";
                                     }
-                                    removefilecheck = true;
+                                    renamedfilecheck = true;
                                     
-                                    if (!(remindfilename.Length < 248))
+                                    if (!(renamedfilepath.Length < 248))
                                     {
-                                        remindfilename = remindfilename.Substring(0, 248);
-                                        if(!remindfilename.Contains(".EML"))
-                                        remindfilename += ".EML";
-                                        f_ChkPathExist = remindfilename;
+                                        renamedfilepath = renamedfilepath.Substring(0, 248);
+                                        if(!renamedfilepath.Contains(".EML"))
+                                        renamedfilepath += ".EML";
+                                        f_ChkPathExist = renamedfilepath;
                                         if (File.Exists(f_ChkPathExist))
                                         {
-                                            filename = Path.GetFileNameWithoutExtension(remindfilename);
-                                            removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                            remindfilename = finalpath + removefilename + ".EML";
+                                            filename = Path.GetFileNameWithoutExtension(renamedfilepath);
+                                            renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                            renamedfilepath = finalpath + renamedfilename + ".EML";
                                             if (!FilterControl.MaintainHierarchy)
-                                            { remindfilename = finalpath + "\\" + removefilename + ".EML"; }
+                                            { renamedfilepath = finalpath + "\\" + renamedfilename + ".EML"; }
                                         }
                                     }
-                                    CopyFiles(objMail, objMail.m_strEMLFilePath, remindfilename);
+                                    CopyFiles(objMail, objMail.m_strEMLFilePath, renamedfilepath);
                                 }
                                 else
                                 {
@@ -3906,28 +3894,28 @@ namespace NSFConverter.Manager
                             if (File.Exists(objMail.m_strEMLFilePath))
                             {
                                 string filename = Path.GetFileNameWithoutExtension(destFile);
-                                string removefilename;
-                                removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                string remindfilename = (finalpath + removefilename + ".EML");
+                                string renamedfilename;
+                                renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                string renamedfilepath = (finalpath + renamedfilename + ".EML");
                                 if (!FilterControl.MaintainHierarchy)
-                                { remindfilename = (finalpath + "\\" + removefilename + ".EML"); }
-                                removefilecheck = true;
-                                if (!(remindfilename.Length < 248))
+                                { renamedfilepath = (finalpath + "\\" + renamedfilename + ".EML"); }
+                                renamedfilecheck = true;
+                                if (!(renamedfilepath.Length < 248))
                                 {
-                                    remindfilename = remindfilename.Substring(0, 248);
-                                    if(!remindfilename.Contains(".EML"))
-                                        remindfilename +=".EML";
-                                    f_ChkPathExist = remindfilename;
+                                    renamedfilepath = renamedfilepath.Substring(0, 248);
+                                    if(!renamedfilepath.Contains(".EML"))
+                                        renamedfilepath +=".EML";
+                                    f_ChkPathExist = renamedfilepath;
                                     if (File.Exists(f_ChkPathExist))
                                     {
-                                        filename = Path.GetFileNameWithoutExtension(remindfilename);
-                                        removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                        remindfilename = finalpath + removefilename + ".EML";
+                                        filename = Path.GetFileNameWithoutExtension(renamedfilepath);
+                                        renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                        renamedfilepath = finalpath + renamedfilename + ".EML";
                                         if (!FilterControl.MaintainHierarchy)
-                                        { remindfilename = finalpath + "\\" + removefilename + ".EML"; }
+                                        { renamedfilepath = finalpath + "\\" + renamedfilename + ".EML"; }
                                     }
                                 }
-                                CopyFiles(objMail, objMail.m_strEMLFilePath, remindfilename);
+                                CopyFiles(objMail, objMail.m_strEMLFilePath, renamedfilepath);
                             }
 
                             else
@@ -3946,27 +3934,27 @@ namespace NSFConverter.Manager
                             if (File.Exists(f_ChkPathExist))
                             {
                                 string filename = Path.GetFileNameWithoutExtension(destFile);
-                                string removefilename = string.Format("{0}({1})", filename, ++remindcnt);
-                                string remindfilename = finalpath + removefilename + ".EML";
+                                string renamedfilename = string.Format("{0}({1})", filename, ++renamecnt);
+                                string renamedfilepath = finalpath + renamedfilename + ".EML";
                                 if (!FilterControl.MaintainHierarchy)
-                                { remindfilename = finalpath + "\\" + removefilename + ".EML"; }
-                                destFile = remindfilename;
+                                { renamedfilepath = finalpath + "\\" + renamedfilename + ".EML"; }
+                                destFile = renamedfilepath;
                             }
                         }
                  
-                    if (!removefilecheck)
+                    if (!renamedfilecheck)
                     {
                         CopyFiles(objMail, objMail.m_strEMLFilePath, destFile);
                     }
                     
-                    ClearEmlFolder(f_EmlPath);
+                    ClearEmlFolder(p_EmlPath);
 
                     #region Add in count
                     m_MailCnt++;
-                    TORTEZA.Writer.ItemInfo l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                    l_objituinfo.Type = TORTEZA.Writer.ItemType.Mail;
+                    TORTEZA.Writer.ItemInfo l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                    l_objItemInfo.Type = TORTEZA.Writer.ItemType.Mail;
                     if (eve_UpdateCount != null)
-                        eve_UpdateCount(l_objituinfo, (m_MailCnt), m_MailBoxName);
+                        eve_UpdateCount(l_objItemInfo, (m_MailCnt), m_MailBoxName);
                     #endregion
                 }
             }
@@ -3987,7 +3975,6 @@ namespace NSFConverter.Manager
             try
             {
                 bool dskflwchk = false;
-                string l_FilenameWithoutExtenson = FileNameWithoutExtension;
                 CreateParams p_objwriterPDFStructure = new CreateParams();
                 m_ObjWriterCreateParam = p_objwriterPDFStructure;
                 p_objwriterPDFStructure.objGenericMsgItem = objMail;
@@ -3995,7 +3982,7 @@ namespace NSFConverter.Manager
                 p_objwriterPDFStructure.DestinationFolderPath = DestinationPdfPath;
                 if(!FilterControl.MaintainHierarchy)
                 {
-                p_objwriterPDFStructure.DestinationFolderPath = m_DestinationFolderPath  + "\\" + l_FilenameWithoutExtenson;
+                p_objwriterPDFStructure.DestinationFolderPath = m_DestinationFolderPath  + "\\" + FileNameWithoutExtension;
                 }
                 if (!string.IsNullOrEmpty(f_NamingConv))
                 {
@@ -4108,8 +4095,8 @@ namespace NSFConverter.Manager
             }
             catch (Exception Excep)
             {
-                int num = Marshal.GetHRForException(Excep) & 65535;
-                if (num == 39 || num == 112)
+                int l_ErrorCode = Marshal.GetHRForException(Excep) & 65535;
+                if (l_ErrorCode == 39 || l_ErrorCode == 112)
                 {
                     SysFramework.Tools.SysUtil.ShowAlert(MessageClass.ProductName, "Drive Full. Please free some space ", SysFramework.Tools.Choice.OK, SysFramework.Tools.IconType.Warning);
                     FilterControl.Stopflag = true;
@@ -4195,9 +4182,9 @@ namespace NSFConverter.Manager
             }
             else
             {
-                TORTEZA.Writer.ItemInfo l_objituinfo = new TORTEZA.Writer.ItemInfo();
-                l_objituinfo.Type = TORTEZA.Writer.ItemType.Appointment;
-                if (l_objituinfo.Type == TORTEZA.Writer.ItemType.Appointment)
+                TORTEZA.Writer.ItemInfo l_objItemInfo = new TORTEZA.Writer.ItemInfo();
+                l_objItemInfo.Type = TORTEZA.Writer.ItemType.Appointment;
+                if (l_objItemInfo.Type == TORTEZA.Writer.ItemType.Appointment)
                 {
                     tempPath = System.IO.Path.GetFileNameWithoutExtension(p_FileName);
                 }
