@@ -93,7 +93,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception p_EX)
             {
-                m_objLogFile.Error("NSFConverterManager: m_WritingManger_eveStopReader() : " + p_EX.Message);
+                m_objLogFile.Error("NSFConverterManager: m_WritingManager_eveStopReader() : " + p_EX.Message);
                 m_objLogFile.Error("Stack Strace :: " + p_EX.StackTrace);
             }
         }
@@ -107,7 +107,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception p_EX)
             {
-                m_objLogFile.Error("WritingManger class : m_WritingManger_eve_UpdateCount() : " + p_EX.Message);
+                m_objLogFile.Error("WritingManager class : m_WritingManager_eve_UpdateCount() : " + p_EX.Message);
                 m_objLogFile.Error("Stack Strace :: " + p_EX.StackTrace);
             }
         }

@@ -34,7 +34,7 @@ namespace NSFConverter.Manager
         /// <summary>
         /// Logger instance.
         /// </summary>
-        public static log4net.ILog m_objLogFile = log4net.LogManager.GetLogger("WritingManger class");
+        public static log4net.ILog m_objLogFile = log4net.LogManager.GetLogger("WritingManager class");
 
         /// <summary>
         /// temp destination path
@@ -223,7 +223,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : ConvertNSF() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : ConvertNSF() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -260,7 +260,7 @@ namespace NSFConverter.Manager
                         }
                         catch (Exception ex)
                         {
-                            m_objLogFile.Error("WritingManger class : ValiddatePath() : " + ex.Message);
+                            m_objLogFile.Error("WritingManager class : ValidatePath() : " + ex.Message);
                             m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                         }
                     }
@@ -269,7 +269,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : ValiddatePath() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : ValidatePath() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
             return l_ValidStr;
@@ -286,7 +286,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : FolderCompletion() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : FolderCompletion() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -346,7 +346,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : Mailboxfound() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : Mailboxfound() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -407,7 +407,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : CreatePDFWriter() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : CreatePDFWriter() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -468,7 +468,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : CreateMSGWriter() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : CreateMSGWriter() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -519,7 +519,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : m_ObjWriter_OnExportSuccess() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : m_ObjWriter_OnExportSuccess() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -555,7 +555,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : m_ObjWriter_OnExportDriveFull() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : m_ObjWriter_OnExportDriveFull() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -598,7 +598,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : LoadDllFromPathUsingReflection() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : LoadDllFromPathUsingReflection() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
             return objresult;
@@ -627,7 +627,7 @@ namespace NSFConverter.Manager
                     }
                     catch (Exception ex)
                     {
-                        m_objLogFile.Error("WritingManger class :process() : " + ex.Message);
+                        m_objLogFile.Error("WritingManager class :process() : " + ex.Message);
                         m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                     }
                 }
@@ -639,7 +639,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class :process() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class :process() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
             finally
@@ -678,7 +678,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class :checkBaseType() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class :checkBaseType() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
             return false;
@@ -734,7 +734,7 @@ namespace NSFConverter.Manager
             catch (Exception ex)
             {
 
-                m_objLogFile.Error("WritingManger class : Conversion() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : Conversion() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
 
             }
@@ -859,7 +859,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : CalendarFound() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : CalendarFound() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -1005,7 +1005,7 @@ namespace NSFConverter.Manager
                     }
                     catch (Exception ex)
                     {
-                        m_objLogFile.Error("WritingManger class : CreateICSFile : " + ex.Message);
+                        m_objLogFile.Error("WritingManager class : CreateICSFile : " + ex.Message);
                         m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                     }
                 }
@@ -1089,7 +1089,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : CalendarFound() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : CalendarFound() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -1200,7 +1200,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : CreatePDFForCalender() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : CreatePDFForCalender() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -1281,7 +1281,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : ContactFound() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : ContactFound() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -1397,7 +1397,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : CreatePDFForContact() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : CreatePDFForContact() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -1717,7 +1717,7 @@ namespace NSFConverter.Manager
                             }
                             catch (Exception ex)
                             {
-                                m_objLogFile.Error("WritingManger class : CreataVcardimage() : " + ex.Message);
+                                m_objLogFile.Error("WritingManager class : CreataVcardimage() : " + ex.Message);
                                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                             }
                         }
@@ -1725,7 +1725,7 @@ namespace NSFConverter.Manager
                 }
                 catch (Exception ex)
                 {
-                    m_objLogFile.Error("WritingManger class : CreataVcardimage() : " + ex.Message);
+                    m_objLogFile.Error("WritingManager class : CreataVcardimage() : " + ex.Message);
                     m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                 }
                 #endregion
@@ -1754,7 +1754,7 @@ namespace NSFConverter.Manager
                 }
                 catch (Exception ex)
                 {
-                    m_objLogFile.Error("WritingManger class : WriteContactentry() : " + ex.Message);
+                    m_objLogFile.Error("WritingManager class : WriteContactentry() : " + ex.Message);
                     m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                 }
                 #endregion
@@ -1765,7 +1765,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : CreataVcard() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : CreataVcard() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -2103,7 +2103,7 @@ namespace NSFConverter.Manager
                             }
                             catch(Exception ex)
                             { 
-                                m_objLogFile.Error("WritingManger class : WriteContactentry() : " + ex.Message); 
+                                m_objLogFile.Error("WritingManager class : WriteContactentry() : " + ex.Message); 
                                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace); 
                             }
                         }
@@ -2266,7 +2266,7 @@ namespace NSFConverter.Manager
                             }
                             catch (Exception ex)
                             {
-                                m_objLogFile.Error("WritingManger class : WriteContactentry() : " + ex.Message);
+                                m_objLogFile.Error("WritingManager class : WriteContactentry() : " + ex.Message);
                                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                             }
                         }
@@ -2284,7 +2284,7 @@ namespace NSFConverter.Manager
                             }
                             catch (Exception ex)
                             {
-                                m_objLogFile.Error("WritingManger class : WriteContactentry() : " + ex.Message);
+                                m_objLogFile.Error("WritingManager class : WriteContactentry() : " + ex.Message);
                                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                             }
                         }
@@ -2346,7 +2346,7 @@ namespace NSFConverter.Manager
                         }
                         catch (Exception e)
                         {
-                            m_objLogFile.Error("WritingManger class : WriteContactentry() : " + e.Message);
+                            m_objLogFile.Error("WritingManager class : WriteContactentry() : " + e.Message);
                             m_objLogFile.Error("Stack Strace :: " + e.StackTrace);
                         }
                     }
@@ -2362,7 +2362,7 @@ namespace NSFConverter.Manager
             }
             catch (System.Exception Excp)
             {
-                m_objLogFile.Error("WritingManger class : CreateDataTable() : " + Excp.Message);
+                m_objLogFile.Error("WritingManager class : CreateDataTable() : " + Excp.Message);
                 m_objLogFile.Error("Stack Strace :: " + Excp.StackTrace);
             }
             percentage = 100;
@@ -2436,14 +2436,14 @@ namespace NSFConverter.Manager
                 }
                 catch (System.Exception Ex)
                 {
-                    m_objLogFile.Error("WritingManger class : SaveSingleVCard() : " + Ex.Message);
+                    m_objLogFile.Error("WritingManager class : SaveSingleVCard() : " + Ex.Message);
                     m_objLogFile.Error("Stack Strace :: " + Ex.StackTrace);
                 }
             }
             catch (Exception ex)
             {
 
-                m_objLogFile.Error("WritingManger class : SaveSingleVCard() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : SaveSingleVCard() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -2541,7 +2541,7 @@ namespace NSFConverter.Manager
             }
             catch (System.Exception e)
             {
-                m_objLogFile.Error("WritingManger class : CreateDataTable() : " + e.Message);
+                m_objLogFile.Error("WritingManager class : CreateDataTable() : " + e.Message);
                 m_objLogFile.Error("Stack Strace :: " + e.StackTrace);
             }
             return objContactsTable;
@@ -2675,7 +2675,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : TaskFound() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : TaskFound() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -2702,7 +2702,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : RemoveSpecialChars() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : RemoveSpecialChars() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
             return str;
@@ -2840,7 +2840,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : JournalFound() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : JournalFound() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -3263,7 +3263,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : SelectNamingConvention() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : SelectNamingConvention() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -3339,7 +3339,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : GetShortFilePathIfExceedsLongPath() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : GetShortFilePathIfExceedsLongPath() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
             return destinationFilePath;
@@ -3372,7 +3372,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception Excp)
             {
-                m_objLogFile.Error("WritingManger class : getNewFileSequence() : " + Excp.Message);
+                m_objLogFile.Error("WritingManager class : getNewFileSequence() : " + Excp.Message);
                 m_objLogFile.Error("Stack Strace :: " + Excp.StackTrace);
             }
             finally
@@ -3411,7 +3411,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : RemoveInvalidChar() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : RemoveInvalidChar() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
             return res.TrimStart(new char[] { '\\' });
@@ -3567,7 +3567,7 @@ namespace NSFConverter.Manager
 
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : MailFound() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : MailFound() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
             finally
@@ -3580,7 +3580,7 @@ namespace NSFConverter.Manager
                 }
                 catch (Exception ex)
                 {
-                    m_objLogFile.Error("WritingManger class : MailFound() (Finally block): " + ex.Message);
+                    m_objLogFile.Error("WritingManager class : MailFound() (Finally block): " + ex.Message);
                     m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                 }
                 #endregion
@@ -3616,7 +3616,7 @@ namespace NSFConverter.Manager
             catch (Exception ex)
             {
 
-                m_objLogFile.Error("WritingManger class : ConvertNSFTOEML()(Innerloop) : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : ConvertNSFTOEML()(Innerloop) : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
             finally
@@ -3628,7 +3628,7 @@ namespace NSFConverter.Manager
                 }
                 catch (Exception ex)
                 {
-                    m_objLogFile.Error("WritingManger class : ConvertNSFTOEML() : " + ex.Message);
+                    m_objLogFile.Error("WritingManager class : ConvertNSFTOEML() : " + ex.Message);
                     m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
                 }
                 #endregion
@@ -3678,7 +3678,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : ConvertEMLTOMSG() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : ConvertEMLTOMSG() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -3764,7 +3764,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : ConvertTOMSG() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : ConvertTOMSG() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -3960,7 +3960,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : MailFound() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : MailFound() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -4066,7 +4066,7 @@ namespace NSFConverter.Manager
             }
             catch (Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : ConvertEMLTOPDF() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : ConvertEMLTOPDF() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -4133,7 +4133,7 @@ namespace NSFConverter.Manager
             }
             catch( Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : ClearEmlFolder() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : ClearEmlFolder() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }
@@ -4210,7 +4210,7 @@ namespace NSFConverter.Manager
             }
             catch(Exception ex)
             {
-                m_objLogFile.Error("WritingManger class : FailureReport() : " + ex.Message);
+                m_objLogFile.Error("WritingManager class : FailureReport() : " + ex.Message);
                 m_objLogFile.Error("Stack Strace :: " + ex.StackTrace);
             }
         }   
