@@ -16,7 +16,7 @@ using TORTEZA.SysMessagingItems;
 namespace TORTEZA.MessagingHelper
 {
     /// <summary>
-    /// The members of MailManipulator that the other partial files call and none of them defines.
+    /// Helpers of MailManipulator: the RTF to HTML steps, internet header fields, and the attachment and embedded-mail helpers.
     /// </summary>
     public partial class MailManipulator
     {
