@@ -169,8 +169,8 @@ namespace TORTEZA.MessagingHelper
                             objAttach.Attachment_Path = string.IsNullOrEmpty(objAttach.FileName) ? p_strFolderPath : p_strFolderPath + "\\" + RemoveInvalidCharsFromFileName(objAttach.FileName);
 
                             objListOfAttachments.Add(objAttach);
-                            if(l != null)
-                                l(objAttach);
+                            if(eGetAttachment != null)
+                                eGetAttachment(objAttach);
                             objAttach = null;
 
                         }
@@ -212,8 +212,8 @@ namespace TORTEZA.MessagingHelper
                                     objAttach.EmbeddedMessage = objEmbeMessage;
 
                                     objListOfAttachments.Add(objAttach);
-                                    if (l != null)
-                                        l(objAttach);
+                                    if (eGetAttachment != null)
+                                        eGetAttachment(objAttach);
                                 }
                             }
                             catch (Exception p_objException)
@@ -391,8 +391,8 @@ namespace TORTEZA.MessagingHelper
                             objAttach.Attachment_Path = string.IsNullOrEmpty(objAttach.FileName) ? p_strFolderPath : p_strFolderPath + "\\" + RemoveInvalidCharsFromFileName(objAttach.FileName);
 
                             p_objEmailItem.Attachments.Add(objAttach);
-                            if (l != null)
-                                l(objAttach);
+                            if (eGetAttachment != null)
+                                eGetAttachment(objAttach);
                             objAttach = null;
 
                         }
@@ -434,8 +434,8 @@ namespace TORTEZA.MessagingHelper
                                     objAttach.EmbeddedMessage = objEmbeMessage;
 
                                     p_objEmailItem.Attachments.Add(objAttach);
-                                    if (l != null)
-                                        l(objAttach);
+                                    if (eGetAttachment != null)
+                                        eGetAttachment(objAttach);
                                 }
                             }
                             catch (Exception p_objException)

@@ -618,8 +618,8 @@ namespace TORTEZA.MessagingHelper
                                 objAttachments.Add(objAttachment);
 
                                 #region Attachment found Event Notification
-                                if (l != null)
-                                    l(objAttachment);
+                                if (eGetAttachment != null)
+                                    eGetAttachment(objAttachment);
                                 #endregion
                                 objAttachment = null;
                             }
@@ -685,8 +685,8 @@ namespace TORTEZA.MessagingHelper
                                     objAttachments.Add(objAttachment);
 
                                     #region Atachment Found Event Notification
-                                    if (l != null)
-                                        l(objAttachment);
+                                    if (eGetAttachment != null)
+                                        eGetAttachment(objAttachment);
                                     #endregion
                                 }
                             }

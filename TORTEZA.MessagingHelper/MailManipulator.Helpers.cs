@@ -20,16 +20,6 @@ namespace TORTEZA.MessagingHelper
     /// </summary>
     public partial class MailManipulator
     {
-        #region EVENTS
-        /// <summary>
-        /// The attachment event under the name the MailBee readers raise it by: the same delegate as eGetAttachment.
-        /// </summary>
-        private AttachmentFound1 l
-        {
-            get { return eGetAttachment; }
-        }
-        #endregion EVENTS
-
         #region RTF Conversion
         /// <summary>
         /// Parses an RTF text into its group structure (throws on text that is no RTF).
