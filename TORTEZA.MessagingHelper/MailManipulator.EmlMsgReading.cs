@@ -266,7 +266,7 @@ namespace TORTEZA.MessagingHelper
                                     if (IsInlineAttachment(att, p_asposeMailObj.BodyType))
                                     {
                                         objAttachment.Hidden = true;
-                                        objAttachment.ContentID = att.GetPropertyString(0x3712001FL);
+                                        objAttachment.ContentID = att.GetPropertyString(MapiPropertyTag.PR_ATTACH_CONTENT_ID_W);
                                     }
                                     objAttachment.FileSize = (int)(new FileInfo(objAttachment.Attachment_Path)).Length;
                                 }
@@ -536,9 +536,9 @@ namespace TORTEZA.MessagingHelper
                 {
                     switch (f_objMail.Headers["Importance"])
                     {
-                        case "Low": m_objMail.Importance = 0; break;
-                        case "High": m_objMail.Importance = 2; break;
-                        case "Normal": m_objMail.Importance = 1; break;
+                        case "Low": m_objMail.Importance = (int)MailImportance.olImportanceLow; break;
+                        case "High": m_objMail.Importance = (int)MailImportance.olImportanceHigh; break;
+                        case "Normal": m_objMail.Importance = (int)MailImportance.olImportanceNormal; break;
                     }
                 }
                 catch (Exception exp) { }

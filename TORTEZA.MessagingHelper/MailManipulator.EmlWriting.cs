@@ -562,13 +562,13 @@ namespace TORTEZA.MessagingHelper
                 {
                     switch (p_emailItem.Importance)
                     {
-                        case 0:
+                        case (int)MailImportance.olImportanceLow:
                             p_objCKEmail.AddHeaderField(strPriority, "Low");
                             break;
-                        case 1:
+                        case (int)MailImportance.olImportanceNormal:
                             p_objCKEmail.AddHeaderField(strPriority, "Normal");
                             break;
-                        case 2:
+                        case (int)MailImportance.olImportanceHigh:
                             p_objCKEmail.AddHeaderField(strPriority, "High");
                             break;
                     }

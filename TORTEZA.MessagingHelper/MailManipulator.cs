@@ -565,27 +565,27 @@ namespace TORTEZA.MessagingHelper
                 switch (strXPriority.ToLower())
                 {
                     case "1(highest)":
-                        this.m_objMail.Importance = 2;
+                        this.m_objMail.Importance = (int)MailImportance.olImportanceHigh;
                         break;
 
                     case "2(high)":
-                        this.m_objMail.Importance = 2;
+                        this.m_objMail.Importance = (int)MailImportance.olImportanceHigh;
                         break;
 
                     case "3(normal)":
-                        this.m_objMail.Importance = 1;
+                        this.m_objMail.Importance = (int)MailImportance.olImportanceNormal;
                         break;
 
                     case "4(low)":
-                        this.m_objMail.Importance = 0;
+                        this.m_objMail.Importance = (int)MailImportance.olImportanceLow;
                         break;
 
                     case "5(lowest)":
-                        this.m_objMail.Importance = 0;
+                        this.m_objMail.Importance = (int)MailImportance.olImportanceLow;
                         break;
 
                     default:
-                        this.m_objMail.Importance = 1;
+                        this.m_objMail.Importance = (int)MailImportance.olImportanceNormal;
                         break;
                 }
             }
