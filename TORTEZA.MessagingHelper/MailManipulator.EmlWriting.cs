@@ -380,28 +380,24 @@ namespace TORTEZA.MessagingHelper
                     {
                         if (p_emailItem.BCC.Contains(","))
                         {
-                            string[] arrBcc = p_emailItem.BCC.ToString().Split(',');
+                            string[] arrBcc = p_emailItem.BCC.Split(',');
                             foreach (string emailid in arrBcc)
                             {
-                                string strEmailAdd = emailid;
-
-                                if (!string.IsNullOrEmpty(strEmailAdd))
+                                if (!string.IsNullOrEmpty(emailid))
                                 {
-                                    string bccAddress = strEmailAdd.Replace("\"", "") + ";";
+                                    string bccAddress = emailid.Replace("\"", "") + ";";
                                     p_objCKEmail.AddBcc(bccAddress, bccAddress);
                                 }
                             }
                         }
                         else
                         {
-                            string[] arrBcc = p_emailItem.BCC.ToString().Split(';');
+                            string[] arrBcc = p_emailItem.BCC.Split(';');
                             foreach (string emailid in arrBcc)
                             {
-                                string strEmailAdd = emailid;
-
-                                if (!string.IsNullOrEmpty(strEmailAdd))
+                                if (!string.IsNullOrEmpty(emailid))
                                 {
-                                    string bccAddress = strEmailAdd.Replace("\"", "") + ";";
+                                    string bccAddress = emailid.Replace("\"", "") + ";";
                                     p_objCKEmail.AddBcc(bccAddress, bccAddress);
                                 }
                             }
@@ -437,28 +433,24 @@ namespace TORTEZA.MessagingHelper
                     {
                         if (p_emailItem.CC.Contains(","))
                         {
-                            string[] arrCc = p_emailItem.CC.ToString().Split(',');
+                            string[] arrCc = p_emailItem.CC.Split(',');
                             foreach (string emailid in arrCc)
                             {
-                                string strEmailAdd = emailid;
-
-                                if (!string.IsNullOrEmpty(strEmailAdd))
+                                if (!string.IsNullOrEmpty(emailid))
                                 {
-                                    string ccAddress = strEmailAdd.Replace("\"", "") + ";";
+                                    string ccAddress = emailid.Replace("\"", "") + ";";
                                     p_objCKEmail.AddCC(ccAddress, ccAddress);
                                 }
                             }
                         }
                         else
                         {
-                            string[] arrCc = p_emailItem.CC.ToString().Split(';');
+                            string[] arrCc = p_emailItem.CC.Split(';');
                             foreach (string emailid in arrCc)
                             {
-                                string strEmailAdd = emailid;
-
-                                if (!string.IsNullOrEmpty(strEmailAdd))
+                                if (!string.IsNullOrEmpty(emailid))
                                 {
-                                    string ccAddress = strEmailAdd.Replace("\"", "") + ";";
+                                    string ccAddress = emailid.Replace("\"", "") + ";";
                                     p_objCKEmail.AddCC(ccAddress, ccAddress);
                                 }
                             }
@@ -493,28 +485,24 @@ namespace TORTEZA.MessagingHelper
                     {
                         if (p_emailItem.To.Contains(","))
                         {
-                            string[] arrTo = p_emailItem.To.ToString().Split(',');
+                            string[] arrTo = p_emailItem.To.Split(',');
                             foreach (string emailid in arrTo)
                             {
-                                string strEmailAdd = emailid;
-
-                                if (!string.IsNullOrEmpty(strEmailAdd))
+                                if (!string.IsNullOrEmpty(emailid))
                                 {
-                                    string toAddress = strEmailAdd.Replace("\"", "") + ";";
+                                    string toAddress = emailid.Replace("\"", "") + ";";
                                     p_objCKEmail.AddTo(toAddress, toAddress);
                                 }
                             }
                         }
                         else
                         {
-                            string[] arrTo = p_emailItem.To.ToString().Split(';');
+                            string[] arrTo = p_emailItem.To.Split(';');
                             foreach (string emailid in arrTo)
                             {
-                                string strEmailAdd = emailid;
-
-                                if (!string.IsNullOrEmpty(strEmailAdd))
+                                if (!string.IsNullOrEmpty(emailid))
                                 {
-                                    string toAddress = strEmailAdd.Replace("\"", "") + ";";
+                                    string toAddress = emailid.Replace("\"", "") + ";";
                                     p_objCKEmail.AddTo(toAddress, toAddress);
                                 }
                             }
@@ -888,7 +876,7 @@ namespace TORTEZA.MessagingHelper
 
                     if (!string.IsNullOrEmpty(p_emailItem.BCC))
                     {
-                        string[] arrBcc = p_emailItem.BCC.ToString().Split(',');
+                        string[] arrBcc = p_emailItem.BCC.Split(',');
                         arrBccCollection = new EmailAddressCollection();
                         for (int mailBcc = 0; mailBcc < arrBcc.Length; mailBcc++)
                         {
@@ -905,7 +893,7 @@ namespace TORTEZA.MessagingHelper
 
                     if (!string.IsNullOrEmpty(p_emailItem.CC))
                     {
-                        string[] arrCc = p_emailItem.CC.ToString().Split(',');
+                        string[] arrCc = p_emailItem.CC.Split(',');
                         arrCcCollection = new EmailAddressCollection();
                         for (int mailCc = 0; mailCc < arrCc.Length; mailCc++)
                         {
@@ -922,7 +910,7 @@ namespace TORTEZA.MessagingHelper
 
                     if (!string.IsNullOrEmpty(p_emailItem.To))
                     {
-                        string[] arrTo = p_emailItem.To.ToString().Split(';');
+                        string[] arrTo = p_emailItem.To.Split(';');
                         arrMailToCollection = new EmailAddressCollection();
                         for (int mailReceiver = 0; mailReceiver < arrTo.Length; mailReceiver++)
                         {

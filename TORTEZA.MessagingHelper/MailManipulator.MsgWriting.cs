@@ -38,16 +38,13 @@ namespace TORTEZA.MessagingHelper
                 // Adding the date to MailMessage
                 if (p_emailItem.SentOn != DateTime.MinValue)
                 {
-                    DateTime dt = DateTime.SpecifyKind(p_emailItem.SentOn, DateTimeKind.Local);
-                    createMSG.Date = dt;
+                    createMSG.Date = DateTime.SpecifyKind(p_emailItem.SentOn, DateTimeKind.Local);
                 }
                 else
                 {
                     if (p_emailItem.ReceivedDateTime != DateTime.MinValue)
                     {
-                        DateTime dt = DateTime.SpecifyKind(p_emailItem.ReceivedDateTime, DateTimeKind.Local);
-
-                        createMSG.Date = dt;
+                        createMSG.Date = DateTime.SpecifyKind(p_emailItem.ReceivedDateTime, DateTimeKind.Local);
                     }
                 }
                 #endregion
@@ -249,7 +246,7 @@ namespace TORTEZA.MessagingHelper
                                                 {
                                                     attchment.Name = attachment.DisplayName + strExt;
                                                 }
-                                                ((Aspose.Email.Mail.AttachmentBase)(attchment)).ContentId = attachment.ContentID;
+                                                attchment.ContentId = attachment.ContentID;
                                                 attchment.ContentDisposition.FileName = extractedFilePath;
                                                 attchment.ContentDisposition.Inline = true;
                                                 attchment.ContentDisposition.CreationDate = attachment.CreationTime;
@@ -311,7 +308,7 @@ namespace TORTEZA.MessagingHelper
                                                     {
                                                         attchment.Name = attachment.DisplayName + strExt;
                                                     }
-                                                    ((Aspose.Email.Mail.AttachmentBase)(attchment)).ContentId = attachment.ContentID;
+                                                    attchment.ContentId = attachment.ContentID;
                                                     attchment.ContentDisposition.FileName = strNewFileName;
                                                     attchment.ContentDisposition.Inline = true;
                                                     attchment.ContentDisposition.CreationDate = attachment.CreationTime;
@@ -373,7 +370,7 @@ namespace TORTEZA.MessagingHelper
                                                 {
                                                     attchment.Name = attachment.DisplayName + strExt;
                                                 }
-                                                ((Aspose.Email.Mail.AttachmentBase)(attchment)).ContentId = attachment.ContentID;
+                                                attchment.ContentId = attachment.ContentID;
                                                 attchment.ContentDisposition.FileName = strNewFileName;
                                                 attchment.ContentDisposition.Inline = true;
                                                 attchment.ContentDisposition.CreationDate = attachment.CreationTime;
@@ -424,25 +421,24 @@ namespace TORTEZA.MessagingHelper
                     if (p_emailItem.BCC.Contains(";"))
                     {
                         String[] recipientsBCCs = p_emailItem.BCC.Split(';');
-                        foreach (string recipientDisplayName in recipientsBCCs)
+                        foreach (string strRecipient in recipientsBCCs)
                         {
-                            string str = recipientDisplayName;
-                            if (!string.IsNullOrEmpty(str))
+                            if (!string.IsNullOrEmpty(strRecipient))
                             {
-                                if (str.Contains("@"))
+                                if (strRecipient.Contains("@"))
                                 {
-                                    mailAdd = new Aspose.Email.Mail.MailAddress(str, str, true);
+                                    mailAdd = new Aspose.Email.Mail.MailAddress(strRecipient, strRecipient, true);
                                 }
                                 else
                                 {
-                                    mailAdd = new Aspose.Email.Mail.MailAddress("", str, true);
+                                    mailAdd = new Aspose.Email.Mail.MailAddress("", strRecipient, true);
                                 }
                                 createMSG.Bcc.Add(mailAdd);
                             }
                         }
                     }
                     else
-                        createMSG.Bcc.Add(p_emailItem.BCC.ToString());
+                        createMSG.Bcc.Add(p_emailItem.BCC);
                     mailAdd = null;
                 }
 
@@ -452,25 +448,24 @@ namespace TORTEZA.MessagingHelper
                     if (p_emailItem.CC.Contains(";"))
                     {
                         String[] recipientsCCs = p_emailItem.CC.Split(';');
-                        foreach (string recipientDisplayName in recipientsCCs)
+                        foreach (string strRecipient in recipientsCCs)
                         {
-                            string str = recipientDisplayName;
-                            if (!string.IsNullOrEmpty(str))
+                            if (!string.IsNullOrEmpty(strRecipient))
                             {
-                                if (str.Contains("@"))
+                                if (strRecipient.Contains("@"))
                                 {
-                                    mailAdd = new Aspose.Email.Mail.MailAddress(str, str, true);
+                                    mailAdd = new Aspose.Email.Mail.MailAddress(strRecipient, strRecipient, true);
                                 }
                                 else
                                 {
-                                    mailAdd = new Aspose.Email.Mail.MailAddress("", str, true);
+                                    mailAdd = new Aspose.Email.Mail.MailAddress("", strRecipient, true);
                                 }
                                 createMSG.CC.Add(mailAdd);
                             }
                         }
                     }
                     else
-                        createMSG.CC.Add(p_emailItem.CC.ToString());
+                        createMSG.CC.Add(p_emailItem.CC);
                     mailAdd = null;
                 }
 
@@ -480,25 +475,24 @@ namespace TORTEZA.MessagingHelper
                     if (p_emailItem.To.Contains(";"))
                     {
                         String[] recipientsTOs = p_emailItem.To.Split(';');
-                        foreach (string recipientDisplayName in recipientsTOs)
+                        foreach (string strRecipient in recipientsTOs)
                         {
-                            string str = recipientDisplayName;
-                            if (!string.IsNullOrEmpty(str))
+                            if (!string.IsNullOrEmpty(strRecipient))
                             {
-                                if (str.Contains("@"))
+                                if (strRecipient.Contains("@"))
                                 {
-                                    mailAdd = new Aspose.Email.Mail.MailAddress(str, str, true);
+                                    mailAdd = new Aspose.Email.Mail.MailAddress(strRecipient, strRecipient, true);
                                 }
                                 else
                                 {
-                                    mailAdd = new Aspose.Email.Mail.MailAddress("", str, true);
+                                    mailAdd = new Aspose.Email.Mail.MailAddress("", strRecipient, true);
                                 }
                                 createMSG.To.Add(mailAdd);
                             }
                         }
                     }
                     else
-                        createMSG.To.Add(p_emailItem.To.ToString());
+                        createMSG.To.Add(p_emailItem.To);
                     mailAdd = null;
                 }
 
@@ -547,8 +541,7 @@ namespace TORTEZA.MessagingHelper
                 }
                 if (charSet != "")
                 {
-                    System.Text.Encoding htmlEncoding = System.Text.Encoding.GetEncoding(charSet);
-                    createMSG.BodyEncoding = htmlEncoding;
+                    createMSG.BodyEncoding = System.Text.Encoding.GetEncoding(charSet);
                 }
                 #endregion
                 writeMsg = Aspose.Email.Outlook.MapiMessage.FromMailMessage(createMSG);

@@ -890,14 +890,14 @@ namespace TORTEZA.MessagingHelper
                     }
             }
 
-            ((GenericMessageItem)this.m_objMail).Attachments = AttachmentArray;
+            this.m_objMail.Attachments = AttachmentArray;
 
             if (f_objMail != null)
             {
                 f_objMail.Dispose();
                 f_objMail = null;
             }
-            ((GenericMessageItem)this.m_objMail).m_objIPMClassType = IPMClassType.Mail;
+            this.m_objMail.m_objIPMClassType = IPMClassType.Mail;
 
             return f_objMail;
         }
