@@ -182,19 +182,19 @@ namespace TORTEZA.MessagingHelper
 
                     m_objLogFile.Debug("Total Attachment Count =>" + p_emailItem.Attachments.Count.ToString());
 
-                    foreach (TORTEZA.SysMessagingItems.Attachment fileName in p_emailItem.Attachments)
+                    foreach (TORTEZA.SysMessagingItems.Attachment attachment in p_emailItem.Attachments)
                     {
-                        if (fileName != null)
+                        if (attachment != null)
                         {
                             try
                             {
-                                strExtn = fileName.Extension;
+                                strExtn = attachment.Extension;
                                 try
                                 {
-                                    string strEmailName = fileName.FileName;
+                                    string strEmailName = attachment.FileName;
                                     if (string.IsNullOrEmpty(strEmailName))
                                     {
-                                        strEmailName = fileName.DisplayName;
+                                        strEmailName = attachment.DisplayName;
                                     }
                                     strEmailName = removeInvalidChar(strEmailName);
                                     if (strEmailName.Contains("."))
@@ -206,7 +206,7 @@ namespace TORTEZA.MessagingHelper
                                 {
                                     try
                                     {
-                                        strName = fileName.FileName.Substring(0, fileName.FileName.LastIndexOf('.'));
+                                        strName = attachment.FileName.Substring(0, attachment.FileName.LastIndexOf('.'));
                                     }
                                     catch (Exception)
                                     {
@@ -214,11 +214,11 @@ namespace TORTEZA.MessagingHelper
                                     }
                                 }
 
-                                if (fileName.IsEmbeded)
+                                if (attachment.IsEmbeded)
                                 {
-                                    if (fileName.EmbeddedMessage != null && fileName.EmbeddedMessage.GetType().ToString().ToLower().Equals("torteza.sysmessagingitems.mail"))
+                                    if (attachment.EmbeddedMessage != null && attachment.EmbeddedMessage.GetType().ToString().ToLower().Equals("torteza.sysmessagingitems.mail"))
                                     {
-                                        int q = 1;
+                                        int fileNameIterator = 1;
                                         string filePath = Path.GetDirectoryName(p_emlFilePath);
                                         if (strExtn == "")
                                         {
@@ -229,10 +229,10 @@ namespace TORTEZA.MessagingHelper
                                         strFilePath = filePath + "\\" + strName + strExtn;
                                         while (File.Exists(strFilePath))
                                         {
-                                            strFilePath = filePath + "\\" + strName + q++ + strExtn;
+                                            strFilePath = filePath + "\\" + strName + fileNameIterator++ + strExtn;
                                         }
 
-                                        TORTEZA.SysMessagingItems.Mail objEmailFile = (TORTEZA.SysMessagingItems.Mail)fileName.EmbeddedMessage;
+                                        TORTEZA.SysMessagingItems.Mail objEmailFile = (TORTEZA.SysMessagingItems.Mail)attachment.EmbeddedMessage;
                                         if (strExtn == ".msg")
                                         {
                                             p_bStatusEmbeddedMsg = convertEmailItemToMsg(ref objEmailFile, strFilePath, p_tempFolderPath, 1);
@@ -253,53 +253,53 @@ namespace TORTEZA.MessagingHelper
                                     {
                                         try
                                         {
-                                            if (fileName.AsArray != null)
+                                            if (attachment.AsArray != null)
                                             {
-                                                string strattExtesnion = GetFileExtension(removeInvalidChar(fileName.FileName));
-                                                if (string.IsNullOrEmpty(strattExtesnion))
+                                                string strAttExtension = GetFileExtension(removeInvalidChar(attachment.FileName));
+                                                if (string.IsNullOrEmpty(strAttExtension))
                                                 {
-                                                    strattExtesnion = ".eml";
-                                                    fileName.FileName = fileName.FileName + strattExtesnion;
+                                                    strAttExtension = ".eml";
+                                                    attachment.FileName = attachment.FileName + strAttExtension;
                                                 }
 
-                                                p_objCKEmail.AddDataAttachment(removeInvalidChar(fileName.FileName), fileName.AsArray);
+                                                p_objCKEmail.AddDataAttachment(removeInvalidChar(attachment.FileName), attachment.AsArray);
                                             }
                                             else
                                             {
-                                                if (File.Exists(fileName.Attachment_Path))
+                                                if (File.Exists(attachment.Attachment_Path))
                                                 {
-                                                    string strtemp = Path.GetExtension(removeInvalidChar(fileName.FileName));
-                                                    if (string.IsNullOrEmpty(strtemp))
-                                                        p_objCKEmail.AddDataAttachment(removeInvalidChar(fileName.FileName) + fileName.Extension, File.ReadAllBytes(fileName.Attachment_Path));
+                                                    string strFileExtension = Path.GetExtension(removeInvalidChar(attachment.FileName));
+                                                    if (string.IsNullOrEmpty(strFileExtension))
+                                                        p_objCKEmail.AddDataAttachment(removeInvalidChar(attachment.FileName) + attachment.Extension, File.ReadAllBytes(attachment.Attachment_Path));
                                                     else
-                                                        p_objCKEmail.AddDataAttachment(removeInvalidChar(fileName.FileName), File.ReadAllBytes(fileName.Attachment_Path));
+                                                        p_objCKEmail.AddDataAttachment(removeInvalidChar(attachment.FileName), File.ReadAllBytes(attachment.Attachment_Path));
                                                     TotalAttCount++;
                                                 }
                                                 else
                                                 {
                                                     m_objLogFile.Debug("################### Attachment Object Got Skipped in EML");
-                                                    if (!string.IsNullOrEmpty(fileName.FileName))
+                                                    if (!string.IsNullOrEmpty(attachment.FileName))
                                                     {
-                                                        m_objLogFile.Debug("File Name =>" + fileName.FileName);
+                                                        m_objLogFile.Debug("File Name =>" + attachment.FileName);
                                                     }
                                                     else
                                                         m_objLogFile.Debug("File Name Not Present !!!!!!!!!!!");
 
 
-                                                    if (!string.IsNullOrEmpty(fileName.DisplayName))
+                                                    if (!string.IsNullOrEmpty(attachment.DisplayName))
                                                     {
-                                                        m_objLogFile.Debug("Display Name =>" + fileName.DisplayName);
+                                                        m_objLogFile.Debug("Display Name =>" + attachment.DisplayName);
                                                     }
                                                     else
                                                         m_objLogFile.Debug("Display Name Not Present !!!!!!!!!!!");
 
 
-                                                    if (fileName.EmbeddedMessage != null)
+                                                    if (attachment.EmbeddedMessage != null)
                                                     {
-                                                        if (!string.IsNullOrEmpty(fileName.EmbeddedMessage.GetType().ToString()))
+                                                        if (!string.IsNullOrEmpty(attachment.EmbeddedMessage.GetType().ToString()))
                                                         {
                                                             m_objLogFile.Debug("This item is currently not supported for Export");
-                                                            m_objLogFile.Debug("Item type =>" + fileName.EmbeddedMessage.GetType().ToString());
+                                                            m_objLogFile.Debug("Item type =>" + attachment.EmbeddedMessage.GetType().ToString());
                                                         }
                                                     }
                                                     CountAttachmentNotAdded++;
@@ -312,24 +312,24 @@ namespace TORTEZA.MessagingHelper
                                         }
                                     }
                                 }
-                                else if (fileName.Hidden)
+                                else if (attachment.Hidden)
                                 {
-                                    string contentid = p_objCKEmail.AddRelatedData(removeInvalidChar(fileName.FileName), fileName.AsArray);
-                                    if (!string.IsNullOrEmpty(strHTMLBody) && !string.IsNullOrEmpty(fileName.ContentID))
-                                        strHTMLBody = strHTMLBody.Replace(fileName.ContentID, contentid);
+                                    string contentid = p_objCKEmail.AddRelatedData(removeInvalidChar(attachment.FileName), attachment.AsArray);
+                                    if (!string.IsNullOrEmpty(strHTMLBody) && !string.IsNullOrEmpty(attachment.ContentID))
+                                        strHTMLBody = strHTMLBody.Replace(attachment.ContentID, contentid);
                                     MessageCount++;
                                 }
                                 else
                                 {
-                                    string strTempPath = Path.GetExtension(fileName.FileName);
-                                    if (string.IsNullOrEmpty(strTempPath))
+                                    string strFileExtension = Path.GetExtension(attachment.FileName);
+                                    if (string.IsNullOrEmpty(strFileExtension))
                                     {
-                                        p_objCKEmail.AddDataAttachment(removeInvalidChar(fileName.FileName) + fileName.Extension, fileName.AsArray);
+                                        p_objCKEmail.AddDataAttachment(removeInvalidChar(attachment.FileName) + attachment.Extension, attachment.AsArray);
                                         TotalAttCount++;
                                     }
                                     else
                                     {
-                                        p_objCKEmail.AddDataAttachment(removeInvalidChar(fileName.FileName), fileName.AsArray);
+                                        p_objCKEmail.AddDataAttachment(removeInvalidChar(attachment.FileName), attachment.AsArray);
                                         TotalAttCount++;
                                     }
                                 }
@@ -807,21 +807,21 @@ namespace TORTEZA.MessagingHelper
                     if (p_emailItem.Attachments != null &&
                         p_emailItem.Attachments.Count > 0)
                     {
-                        foreach (TORTEZA.SysMessagingItems.Attachment fileName in p_emailItem.Attachments)
+                        foreach (TORTEZA.SysMessagingItems.Attachment attachment in p_emailItem.Attachments)
                         {
-                            if (fileName != null)
+                            if (attachment != null)
                             {
                                 try
                                 {
-                                    if (fileName.IsEmbeded)
+                                    if (attachment.IsEmbeded)
                                     {
-                                        if (fileName.EmbeddedMessage != null)
+                                        if (attachment.EmbeddedMessage != null)
                                         {
-                                            if (fileName.EmbeddedMessage.GetType().ToString().ToLower().Equals("torteza.sysmessagingitems.mail"))
+                                            if (attachment.EmbeddedMessage.GetType().ToString().ToLower().Equals("torteza.sysmessagingitems.mail"))
                                             {
-                                                int q = 1;
+                                                int fileNameIterator = 1;
                                                 string filePath = Path.GetDirectoryName(p_emlFilePath);
-                                                string strName = fileName.FileName;
+                                                string strName = attachment.FileName;
                                                 strName = removeInvalidChar(strName);
                                                 if (string.IsNullOrEmpty(strName))
                                                     strName = "Untitled";
@@ -829,10 +829,10 @@ namespace TORTEZA.MessagingHelper
                                                 string strFilePath = filePath + "\\" + strName + ".eml";
                                                 while (File.Exists(strFilePath))
                                                 {
-                                                    strFilePath = filePath + "\\" + strName + q++ + ".eml";
+                                                    strFilePath = filePath + "\\" + strName + fileNameIterator++ + ".eml";
                                                 }
 
-                                                TORTEZA.SysMessagingItems.Mail objEmailFile = (TORTEZA.SysMessagingItems.Mail)fileName.EmbeddedMessage;
+                                                TORTEZA.SysMessagingItems.Mail objEmailFile = (TORTEZA.SysMessagingItems.Mail)attachment.EmbeddedMessage;
 
                                                 if (convertEmailItemToEml(ref objEmailFile, strFilePath, p_tempFolderPath, 0))
                                                     p_objMailBeeEmail.Attachments.Add(strFilePath);
@@ -847,13 +847,13 @@ namespace TORTEZA.MessagingHelper
                                             }
                                         }
                                     }
-                                    else if (fileName.Hidden)
+                                    else if (attachment.Hidden)
                                     {
-                                        p_objMailBeeEmail.Attachments.Add(fileName.AsArray, fileName.FileName, fileName.ContentID);
+                                        p_objMailBeeEmail.Attachments.Add(attachment.AsArray, attachment.FileName, attachment.ContentID);
                                     }
                                     else
                                     {
-                                        p_objMailBeeEmail.Attachments.Add(fileName.AsArray, fileName.FileName, fileName.ContentID);
+                                        p_objMailBeeEmail.Attachments.Add(attachment.AsArray, attachment.FileName, attachment.ContentID);
                                     }
                                 }
                                 catch (Exception ex)
@@ -921,19 +921,19 @@ namespace TORTEZA.MessagingHelper
 
                     #endregion
 
-                    EmailAddress strEmailAddress = null;
-                    strEmailAddress = new EmailAddress();
+                    EmailAddress objEmailAddress = null;
+                    objEmailAddress = new EmailAddress();
 
                     if (!string.IsNullOrEmpty(p_emailItem.SenderEmailAddress))
                     {
-                        strEmailAddress.AsString = p_emailItem.SenderEmailAddress;
-                        strEmailAddress.Email = p_emailItem.SenderEmailAddress;
-                        p_objMailBeeEmail.From = strEmailAddress;
+                        objEmailAddress.AsString = p_emailItem.SenderEmailAddress;
+                        objEmailAddress.Email = p_emailItem.SenderEmailAddress;
+                        p_objMailBeeEmail.From = objEmailAddress;
                     }
                     else
                     {
-                        strEmailAddress.DisplayName = p_emailItem.SenderName;
-                        p_objMailBeeEmail.From = strEmailAddress;
+                        objEmailAddress.DisplayName = p_emailItem.SenderName;
+                        p_objMailBeeEmail.From = objEmailAddress;
                     }
 
                     if (p_emailItem.SentOn != DateTime.MinValue)
