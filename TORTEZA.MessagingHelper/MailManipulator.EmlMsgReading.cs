@@ -62,13 +62,13 @@ namespace TORTEZA.MessagingHelper
 
         #region Aspose API
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public bool MailHeaderPropertyMapping_MSG(string Path, string p_strFolderPath, String p_strTempPath, AttachFilterOptions p_oAttachmentFilter, ref Mail pMail)
+        public bool MailHeaderPropertyMapping_MSG(string p_strMSGFilePath, string p_strFolderPath, String p_strTempPath, AttachFilterOptions p_oAttachmentFilter, ref Mail pMail)
         {
             bool bSuccess = false;
             MapiMessage asposeMailObj = null;
             try
             {
-                asposeMailObj = MapiMessage.FromFile(Path);
+                asposeMailObj = MapiMessage.FromFile(p_strMSGFilePath);
                 this.setMailProperty(asposeMailObj, p_strFolderPath, p_strTempPath, p_oAttachmentFilter, ref pMail);
                 bSuccess = true;
             }

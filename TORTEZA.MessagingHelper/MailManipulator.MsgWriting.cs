@@ -53,9 +53,9 @@ namespace TORTEZA.MessagingHelper
                 //Addding the Email Header
                 if (!string.IsNullOrEmpty(p_emailItem.TransportMessageHeader))
                 {
-                    Boolean blnContentTypeHeaderFlight = false;
-                    getInternetHeaderProps(p_emailItem.TransportMessageHeader, out p_emailItem.m_dictInternetHeaderProps, blnContentTypeHeaderFlight);
-                    addDictValuesToMsgHeader(p_emailItem.m_dictInternetHeaderProps, ref createMSG, blnContentTypeHeaderFlight);
+                    Boolean blnAddContentTypeToHeader = false;
+                    getInternetHeaderProps(p_emailItem.TransportMessageHeader, out p_emailItem.m_dictInternetHeaderProps, blnAddContentTypeToHeader);
+                    addDictValuesToMsgHeader(p_emailItem.m_dictInternetHeaderProps, ref createMSG, blnAddContentTypeToHeader);
                 }
                 else if (p_emailItem.m_dictInternetHeaderProps != null && p_emailItem.m_dictInternetHeaderProps.Count > 0)
                 {
@@ -117,12 +117,12 @@ namespace TORTEZA.MessagingHelper
                             settingsItems.ImageFormat
                             );
 
-                        Itenso.Rtf.IRtfGroup rtfDocument = null;
+                        Itenso.Rtf.IRtfGroup rtfGroup = null;
                         if (!string.IsNullOrEmpty(p_emailItem.RTFBody))
-                            rtfDocument = ParseRtf(p_emailItem.RTFBody);
-                        Itenso.Rtf.IRtfDocument rtf = InterpretRtf(rtfDocument,
+                            rtfGroup = ParseRtf(p_emailItem.RTFBody);
+                        Itenso.Rtf.IRtfDocument rtfDocument = InterpretRtf(rtfGroup,
                                      imageAdapter);
-                        strOriBodyText = ConvertHtml(rtf,
+                        strOriBodyText = ConvertHtml(rtfDocument,
                                      imageAdapter);
                     }
                     catch (Exception e)

@@ -546,7 +546,7 @@ namespace TORTEZA.MessagingHelper
         private Chilkat.Email CreateSysMailUsingChilkat(string p_strFolderPath, string p_strTempPath, Chilkat.Email f_objMail)
         {
             string strTo = string.Empty;
-            string strCeandBcc = string.Empty;
+            string strRecipient = string.Empty;
             System.Text.Encoding enc = null;
 
             this.m_objMail.m_strFolderPath = p_strFolderPath;
@@ -589,15 +589,15 @@ namespace TORTEZA.MessagingHelper
                         break;
                 }
             }
-            strTo = strCeandBcc = string.Empty;
+            strTo = strRecipient = string.Empty;
 
             for (int index = 0; index < f_objMail.NumTo; index++)
             {
-                strCeandBcc = f_objMail.GetTo(index);
+                strRecipient = f_objMail.GetTo(index);
 
-                if (!string.IsNullOrEmpty(strCeandBcc))
+                if (!string.IsNullOrEmpty(strRecipient))
                 {
-                    strTo += strCeandBcc;
+                    strTo += strRecipient;
 
                     if (index + 1 < f_objMail.NumTo)
                         strTo += ", ";
@@ -606,15 +606,15 @@ namespace TORTEZA.MessagingHelper
 
             this.m_objMail.To = strTo;
 
-            strTo = strCeandBcc = string.Empty;
+            strTo = strRecipient = string.Empty;
 
             for (int index = 0; index < f_objMail.NumCC; index++)
             {
-                strCeandBcc = f_objMail.GetCC(index);
+                strRecipient = f_objMail.GetCC(index);
 
-                if (!string.IsNullOrEmpty(strCeandBcc))
+                if (!string.IsNullOrEmpty(strRecipient))
                 {
-                    strTo += strCeandBcc;
+                    strTo += strRecipient;
 
                     if (index + 1 < f_objMail.NumCC)
                         strTo += ", ";
@@ -623,15 +623,15 @@ namespace TORTEZA.MessagingHelper
 
             this.m_objMail.CC = strTo;
 
-            strTo = strCeandBcc = string.Empty;
+            strTo = strRecipient = string.Empty;
 
             for (int index = 0; index < f_objMail.NumBcc; index++)
             {
-                strCeandBcc = f_objMail.GetBcc(index);
+                strRecipient = f_objMail.GetBcc(index);
 
-                if (!string.IsNullOrEmpty(strCeandBcc))
+                if (!string.IsNullOrEmpty(strRecipient))
                 {
-                    strTo += strCeandBcc;
+                    strTo += strRecipient;
 
                     if (index + 1 < f_objMail.NumBcc)
                         strTo += ", ";
