@@ -16,20 +16,10 @@ using TORTEZA.SysMessagingItems;
 namespace TORTEZA.MessagingHelper
 {
     /// <summary>
-    /// The members of MailManipulator that the other partial files call and none of them defines.
+    /// Helpers of MailManipulator: the RTF to HTML steps, internet header fields, and the attachment and embedded-mail helpers.
     /// </summary>
     public partial class MailManipulator
     {
-        #region EVENTS
-        /// <summary>
-        /// The attachment event under the name the MailBee readers raise it by: the same delegate as eGetAttachment.
-        /// </summary>
-        private AttachmentFound1 l
-        {
-            get { return eGetAttachment; }
-        }
-        #endregion EVENTS
-
         #region RTF Conversion
         /// <summary>
         /// Parses an RTF text into its group structure (throws on text that is no RTF).

@@ -62,13 +62,13 @@ namespace TORTEZA.MessagingHelper
 
         #region Aspose API
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
-        public bool MailHeaderPropertyMapping_MSG(string Path, string p_strFolderPath, String p_strTempPath, AttachFilterOptions p_oAttachmentFilter, ref Mail pMail)
+        public bool MailHeaderPropertyMapping_MSG(string p_strMSGFilePath, string p_strFolderPath, String p_strTempPath, AttachFilterOptions p_oAttachmentFilter, ref Mail pMail)
         {
             bool bSuccess = false;
             MapiMessage asposeMailObj = null;
             try
             {
-                asposeMailObj = MapiMessage.FromFile(Path);
+                asposeMailObj = MapiMessage.FromFile(p_strMSGFilePath);
                 this.setMailProperty(asposeMailObj, p_strFolderPath, p_strTempPath, p_oAttachmentFilter, ref pMail);
                 bSuccess = true;
             }
@@ -266,7 +266,7 @@ namespace TORTEZA.MessagingHelper
                                     if (IsInlineAttachment(att, p_asposeMailObj.BodyType))
                                     {
                                         objAttachment.Hidden = true;
-                                        objAttachment.ContentID = att.GetPropertyString(0x3712001FL);
+                                        objAttachment.ContentID = att.GetPropertyString(MapiPropertyTag.PR_ATTACH_CONTENT_ID_W);
                                     }
                                     objAttachment.FileSize = (int)(new FileInfo(objAttachment.Attachment_Path)).Length;
                                 }
@@ -536,9 +536,9 @@ namespace TORTEZA.MessagingHelper
                 {
                     switch (f_objMail.Headers["Importance"])
                     {
-                        case "Low": m_objMail.Importance = 0; break;
-                        case "High": m_objMail.Importance = 2; break;
-                        case "Normal": m_objMail.Importance = 1; break;
+                        case "Low": m_objMail.Importance = (int)MailImportance.olImportanceLow; break;
+                        case "High": m_objMail.Importance = (int)MailImportance.olImportanceHigh; break;
+                        case "Normal": m_objMail.Importance = (int)MailImportance.olImportanceNormal; break;
                     }
                 }
                 catch (Exception exp) { }
@@ -618,8 +618,8 @@ namespace TORTEZA.MessagingHelper
                                 objAttachments.Add(objAttachment);
 
                                 #region Attachment found Event Notification
-                                if (l != null)
-                                    l(objAttachment);
+                                if (eGetAttachment != null)
+                                    eGetAttachment(objAttachment);
                                 #endregion
                                 objAttachment = null;
                             }
@@ -685,8 +685,8 @@ namespace TORTEZA.MessagingHelper
                                     objAttachments.Add(objAttachment);
 
                                     #region Atachment Found Event Notification
-                                    if (l != null)
-                                        l(objAttachment);
+                                    if (eGetAttachment != null)
+                                        eGetAttachment(objAttachment);
                                     #endregion
                                 }
                             }
