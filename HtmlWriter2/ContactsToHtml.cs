@@ -511,13 +511,13 @@ namespace HtmlWriter2
                     folderpath = folderpath.Replace(c, '_');
                 }
 
-                folderpath = folderpath.Replace(@"*".ToString(), "_");
+                folderpath = folderpath.Replace("*", "_");
                 folderpath = folderpath.Replace("\"", "_");
-                folderpath = folderpath.Replace(@"?".ToString(), "_");
-                folderpath = folderpath.Replace(@"/".ToString(), "_");
-                folderpath = folderpath.Replace(@">".ToString(), "_");
-                folderpath = folderpath.Replace(@"<".ToString(), "_");
-                folderpath = folderpath.Replace(":".ToString(), "_");
+                folderpath = folderpath.Replace("?", "_");
+                folderpath = folderpath.Replace("/", "_");
+                folderpath = folderpath.Replace(">", "_");
+                folderpath = folderpath.Replace("<", "_");
+                folderpath = folderpath.Replace(":", "_");
 
 
 

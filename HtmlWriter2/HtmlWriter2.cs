@@ -2,8 +2,6 @@ using System;
 using TORTEZA.SysMessagingItems;
 using TORTEZA.Writer;
 using TORTEZA.MessagingHelper;
-using System;
-using TORTEZA.SysMessagingItems;
 
 
 namespace HtmlWriter2

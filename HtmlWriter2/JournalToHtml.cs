@@ -145,7 +145,7 @@ namespace HtmlWriter2
 
                 sbr = new StringBuilder();
 
-                PropertyInfo[] myPropInfo = ((TORTEZA.SysMessagingItems.JournalItem)objJournal).GetType().GetProperties();
+                PropertyInfo[] myPropInfo = objJournal.GetType().GetProperties();
 
                 sbr.Append("<html><font face=\"Courier New,Arial\" size=4>");
                 sbr.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objJournal.Subject) + "</h1>");
@@ -162,7 +162,7 @@ namespace HtmlWriter2
                         string propName = propInfo.Name;
                         if ((!propName.Contains("_ID")) && (!propName.Contains("RTF")) && (!propName.Contains("ICSPath")) && (!propName.Contains("Attachments")))
                         {
-                            object propValue = ((TORTEZA.SysMessagingItems.JournalItem)objJournal).GetType().GetProperty(propName).GetValue((TORTEZA.SysMessagingItems.JournalItem)objJournal, null);
+                            object propValue = objJournal.GetType().GetProperty(propName).GetValue(objJournal, null);
                             if (!string.IsNullOrEmpty(propName) && (propValue != null))
                                 AppendProperty(propName, ref sbr, propValue.ToString());
                         }
