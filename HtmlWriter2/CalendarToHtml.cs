@@ -102,7 +102,7 @@ namespace HtmlWriter2
             FileStream fsFstreamSrc = null;
             string RandomFileName = null;
             Random random = new Random();
-            RandomFileName = p_Params.TempStorageFolderPath + Path.DirectorySeparatorChar + random.Next() + ".html";
+            RandomFileName = p_Params.TempStorageFolderPath + Path.DirectorySeparatorChar + random.Next() + Message.FileExtension;
             int ErrorId = 0;
             bool isShortFilePathUsed = false;
 
@@ -111,7 +111,7 @@ namespace HtmlWriter2
                 // String sanitization for illegally used characters in filenames
                 string SanitizedFileName = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
 
-                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + SanitizedFileName + ".html";
+                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + SanitizedFileName + Message.FileExtension;
 
                 AppointmentItem objAppoint = (AppointmentItem)p_Params.objGenericMsgItem;
 

@@ -140,7 +140,7 @@ namespace HtmlWriter2
             string tempFilePath = null;
             Random randomNumberGenerator = new Random();
             string TempfilePath = p_Params.TempStorageFolderPath + Path.DirectorySeparatorChar
-                + randomNumberGenerator.Next() + ".html";
+                + randomNumberGenerator.Next() + Message.FileExtension;
 
             uint counter = 0;
 
@@ -149,7 +149,7 @@ namespace HtmlWriter2
 
                 tempFilePath = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                 SavedFilePath = p_Params.DestinationFolderPath.TrimEnd('\\')
-                                    + @"\" + tempFilePath + ".html";
+                                    + @"\" + tempFilePath + Message.FileExtension;
 
                 ContactItem contactItem = (ContactItem)p_Params.objGenericMsgItem;
 

@@ -485,7 +485,7 @@ namespace HtmlWriter2
             }
             catch (Exception ex)
             {
-                Message.ObjLogger.Error("HTMLWriter2Factory->" + FuncName + " :: " + ex.Message);
+                Message.ObjLogger.Error(CLASS_NAME + "->" + FuncName + " :: " + ex.Message);
                 Message.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
             }
             finally

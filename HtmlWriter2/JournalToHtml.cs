@@ -133,12 +133,12 @@ namespace HtmlWriter2
 
 
             Random objRandom = new Random();
-            string randomFilePath = p_Params.TempStorageFolderPath + System.IO.Path.DirectorySeparatorChar + objRandom.Next() + ".html";
+            string randomFilePath = p_Params.TempStorageFolderPath + System.IO.Path.DirectorySeparatorChar + objRandom.Next() + Message.FileExtension;
 
             try
             {
                 destFilePath = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
-                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + destFilePath + ".html";
+                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + destFilePath + Message.FileExtension;
 
 
                 JournalItem objJournal = (JournalItem)p_Params.objGenericMsgItem;

@@ -112,13 +112,13 @@ namespace HtmlWriter2
             string tempfileOrigianlSourcePath = null;
             string tempFileName = null;
             Random r = new Random();
-            tempFileName = p_Params.TempStorageFolderPath + System.IO.Path.DirectorySeparatorChar + r.Next() + ".html";
+            tempFileName = p_Params.TempStorageFolderPath + System.IO.Path.DirectorySeparatorChar + r.Next() + Message.FileExtension;
             try
             {
 
                 tempfileOrigianlSourcePath = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
 
-                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + tempfileOrigianlSourcePath + ".html";
+                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + tempfileOrigianlSourcePath + Message.FileExtension;
                 TaskItem t = (TaskItem)p_Params.objGenericMsgItem;
 
                 builder = new StringBuilder();
