@@ -306,8 +306,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.mail":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -331,8 +330,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.appointmentitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -356,8 +354,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.contactitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -380,8 +377,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.journalitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + @"\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -405,8 +401,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.noteitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + @"\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -430,8 +425,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.taskitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + @"\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
