@@ -97,8 +97,8 @@ namespace HtmlWriter2
             bool isSaved = false;
             SavedFilePath = null;
             FileNameChanged = false;
-            StringBuilder objSbExcel = null;
-            byte[] ReadBinaryData = null;
+            StringBuilder objSbHtml = null;
+            byte[] HtmlBinaryData = null;
             FileStream fsFstreamSrc = null;
             string RandomFileName = null;
             Random random = new Random();
@@ -115,17 +115,17 @@ namespace HtmlWriter2
 
                 AppointmentItem objAppoint = (AppointmentItem)p_Params.objGenericMsgItem;
 
-                objSbExcel = new StringBuilder();
+                objSbHtml = new StringBuilder();
 
                 PropertyInfo[] AppointmentPropertyInfo = objAppoint.GetType().GetProperties();
 
-                objSbExcel.Append("<html><font face=\"Courier New,Arial\" size=4>");
+                objSbHtml.Append("<html><font face=\"Courier New,Arial\" size=4>");
 
-                objSbExcel.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objAppoint.Subject) + "</h1>");
+                objSbHtml.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objAppoint.Subject) + "</h1>");
 
-                objSbExcel.Append("<body><font face=\"Courier New,Arial\" size=4>");
+                objSbHtml.Append("<body><font face=\"Courier New,Arial\" size=4>");
 
-                objSbExcel.Append("<table border ='1' align ='center'>");
+                objSbHtml.Append("<table border ='1' align ='center'>");
 
                 foreach (PropertyInfo Properties in AppointmentPropertyInfo)
                 {
@@ -139,7 +139,7 @@ namespace HtmlWriter2
                             object PropertyValue = objAppoint.GetType().GetProperty(CurrentProperty).GetValue(objAppoint, null);
                             if (!String.IsNullOrEmpty(CurrentProperty) && PropertyValue != null)
                             {
-                                AppendProperty(CurrentProperty, ref objSbExcel, PropertyValue.ToString());
+                                AppendProperty(CurrentProperty, ref objSbHtml, PropertyValue.ToString());
                             }
                         }
                     }
@@ -149,15 +149,15 @@ namespace HtmlWriter2
                         Message.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
                     }
                 }
-                objSbExcel.Append("</table></html>");
+                objSbHtml.Append("</table></html>");
 
 
                 fsFstreamSrc = new System.IO.FileStream(RandomFileName, FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite);
-                ReadBinaryData = Encoding.UTF8.GetBytes(objSbExcel.ToString());
-                fsFstreamSrc.Write(ReadBinaryData, 0, ReadBinaryData.Length);
+                HtmlBinaryData = Encoding.UTF8.GetBytes(objSbHtml.ToString());
+                fsFstreamSrc.Write(HtmlBinaryData, 0, HtmlBinaryData.Length);
                 fsFstreamSrc.Dispose();
                 fsFstreamSrc = null;
-                ReadBinaryData = null;
+                HtmlBinaryData = null;
                 string strAskedFilePath = SavedFilePath;
                 isShortFilePathUsed = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref SavedFilePath);
                 FileNameChanged = isShortFilePathUsed || SavedFilePath != strAskedFilePath;
@@ -210,7 +210,7 @@ namespace HtmlWriter2
 
                 #region DeAllocate Memory
 
-                objSbExcel = null;
+                objSbHtml = null;
                 random = null;
 
                 #endregion
@@ -517,17 +517,17 @@ namespace HtmlWriter2
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         internal string CreateNewFileIsFileExistAlready(string p_strFilePath)
         {
-            string address = string.Empty, FileName = string.Empty, FileExt = string.Empty;
+            string FolderPath = string.Empty, FileName = string.Empty, FileExt = string.Empty;
             int FileCount = 1;
 
             try
             {
                 FileName = Path.GetFileNameWithoutExtension(p_strFilePath);
-                address = Path.GetDirectoryName(p_strFilePath);
+                FolderPath = Path.GetDirectoryName(p_strFilePath);
                 FileExt = Path.GetExtension(p_strFilePath);
 
                 while (File.Exists(p_strFilePath))
-                    p_strFilePath = address + "\\" + FileName + "(" + FileCount++ + ")" + FileExt;
+                    p_strFilePath = FolderPath + "\\" + FileName + "(" + FileCount++ + ")" + FileExt;
             }
             catch (Exception)
             {

@@ -137,7 +137,7 @@ namespace HtmlWriter2
             byte[] bytes = null;
             FileStream fs = null;
             Boolean isShortFilePath = false;
-            string tempFilePath = null;
+            string sanitizedFileName = null;
             Random randomNumberGenerator = new Random();
             string TempfilePath = p_Params.TempStorageFolderPath + Path.DirectorySeparatorChar
                 + randomNumberGenerator.Next() + Message.FileExtension;
@@ -147,15 +147,15 @@ namespace HtmlWriter2
             try
             {
 
-                tempFilePath = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                sanitizedFileName = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
                 SavedFilePath = p_Params.DestinationFolderPath.TrimEnd('\\')
-                                    + @"\" + tempFilePath + Message.FileExtension;
+                                    + @"\" + sanitizedFileName + Message.FileExtension;
 
                 ContactItem contactItem = (ContactItem)p_Params.objGenericMsgItem;
 
                 html = new StringBuilder();
-                PropertyInfo[] p;
-                p = contactItem.GetType().GetProperties();
+                PropertyInfo[] Properties;
+                Properties = contactItem.GetType().GetProperties();
 
                 html.Append("<html><font face=\"Courier New,Arial\" size=4>");
                 html.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(contactItem.Subject) + "</h1>");
@@ -163,7 +163,7 @@ namespace HtmlWriter2
                 html.Append("<body><font face=\"Courier New,Arial\" size=4>");
                 html.Append("<table border ='1' align ='center'>");
 
-                foreach (PropertyInfo pInfo in p)
+                foreach (PropertyInfo pInfo in Properties)
                 {
                     try
                     {
@@ -408,7 +408,7 @@ namespace HtmlWriter2
         private bool SaveAllAttachmentsToDestFolder(CreateParams p_Params, List<string> AttchList, string SavedFilePath, Boolean p_diskFullInfo)
         {
             bool ret = true;
-            string TempfilePath = null;
+            string AttachFolderPath = null;
             FileStream fs = null;            
             Boolean isShortFilePath = false;
             try
@@ -422,14 +422,14 @@ namespace HtmlWriter2
                                 && p_Params.objGenericMsgItem.Attachments.Count > 0)
                         {
                             m_isRaiseLongFilePath = false;
-                            TempfilePath = SavedFilePath.Substring(0, SavedFilePath.Length - Message.FileExtension.Length); // the saved page's name
+                            AttachFolderPath = SavedFilePath.Substring(0, SavedFilePath.Length - Message.FileExtension.Length); // the saved page's name
 
-                            isShortFilePath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref TempfilePath);
-                            TempfilePath = RemoveInvalidCharsFromFilePath(TempfilePath);
+                            isShortFilePath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref AttachFolderPath);
+                            AttachFolderPath = RemoveInvalidCharsFromFilePath(AttachFolderPath);
                             try
                             {
-                                if (!Directory.Exists(TempfilePath))
-                                    System.IO.Directory.CreateDirectory(TempfilePath);
+                                if (!Directory.Exists(AttachFolderPath))
+                                    System.IO.Directory.CreateDirectory(AttachFolderPath);
                             }
                             #region catch
                             catch (Exception ex)
@@ -446,7 +446,7 @@ namespace HtmlWriter2
                                 //Removed the special characters from attachment names
 
                                 filePath = null;
-                                filePath = TempfilePath + @"\" + RemoveInvalidCharsFromFileName(attachment.FileName);
+                                filePath = AttachFolderPath + @"\" + RemoveInvalidCharsFromFileName(attachment.FileName);
                                 filePath = RemoveInvalidCharsFromFilePath(filePath);
                                 isShortFilePath = GetShortFilePathIfExceedsLongPath(p_Params.ShortFolderPath, ref filePath);
                                 using (fs = new FileStream(filePath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))

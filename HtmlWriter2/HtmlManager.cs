@@ -130,7 +130,7 @@ namespace HtmlWriter2
             try
             {
                 if (p_objFolder == null)
-                    Message.ObjLogger.Error(CLASS_NAME + "->" + FuncName + " :: " + Message.ErrMsg_FoderObject_Is_Null);
+                    Message.ObjLogger.Error(CLASS_NAME + "->" + FuncName + " :: " + Message.ErrMsg_FolderObject_Is_Null);
                 else
                 {
                     try
@@ -472,10 +472,10 @@ namespace HtmlWriter2
         public override TORTEZA.Writer.IWriter CreateInstance(TORTEZA.Writer.SysWriterCommon.CreateWriterParams p_objCreateParam)
         {
             String FuncName = "CreateInstance";
-            HtmlWriter2 MessageManagerObj = null;
+            HtmlWriter2 HtmlManagerObj = null;
             try
             {
-                MessageManagerObj = new HtmlManager(p_objCreateParam.p_strPath);
+                HtmlManagerObj = new HtmlManager(p_objCreateParam.p_strPath);
             }
             catch (Exception ex)
             {
@@ -486,7 +486,7 @@ namespace HtmlWriter2
             {
                 p_objCreateParam = null;
             }
-            return MessageManagerObj;
+            return HtmlManagerObj;
         }
     }
 }

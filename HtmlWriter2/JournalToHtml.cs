@@ -125,7 +125,7 @@ namespace HtmlWriter2
             SavedFilePath = null;
             FileNameChanged = false;
 
-            string destFilePath = null;
+            string destFileName = null;
             StringBuilder sbr = null;
             byte[] buffer = null;         
             FileStream fs = null;            
@@ -137,8 +137,8 @@ namespace HtmlWriter2
 
             try
             {
-                destFilePath = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
-                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + destFilePath + Message.FileExtension;
+                destFileName = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + destFileName + Message.FileExtension;
 
 
                 JournalItem objJournal = (JournalItem)p_Params.objGenericMsgItem;

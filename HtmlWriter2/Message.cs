@@ -16,7 +16,7 @@ namespace HtmlWriter2
         /// <summary>
         /// Folder is null error message...
         /// </summary>
-        internal static string ErrMsg_FoderObject_Is_Null = "Folder object is null.";
+        internal static string ErrMsg_FolderObject_Is_Null = "Folder object is null.";
         /// <summary>
         /// Failure in folder creation error message...
         /// </summary>

@@ -110,7 +110,7 @@ namespace HtmlWriter2
             FileNameChanged = false;
             StringBuilder objbuild = null;
 
-            byte[] bStyleSheet = null;
+            byte[] bHtml = null;
             FileStream fs = null;
             string TempFileName = null;
             bool isFileNameChanged = false;
@@ -135,7 +135,7 @@ namespace HtmlWriter2
                 objbuild = new StringBuilder();
 
                 //Get all properties of source file.
-                PropertyInfo[] pp = objNoteItem.GetType().GetProperties();
+                PropertyInfo[] Properties = objNoteItem.GetType().GetProperties();
 
                 //Append html start tags
                 objbuild.Append("<html><font face=\"Courier New,Arial\" size=4>");
@@ -150,7 +150,7 @@ namespace HtmlWriter2
                 objbuild.Append("<table border ='1' align ='center'>");
 
                 //Create html based on properties.
-                foreach (PropertyInfo p in pp)
+                foreach (PropertyInfo p in Properties)
                 {
                     try
                     {
@@ -180,13 +180,13 @@ namespace HtmlWriter2
                 //Append html end tags
                 objbuild.Append("</table></html>");
                 fs = new FileStream(TempFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite);
-                bStyleSheet = Encoding.UTF8.GetBytes(objbuild.ToString());
+                bHtml = Encoding.UTF8.GetBytes(objbuild.ToString());
 
                 //Write to file stream.
-                fs.Write(bStyleSheet, 0, bStyleSheet.Length);
+                fs.Write(bHtml, 0, bHtml.Length);
                 fs.Dispose();               
                 fs = null;
-                bStyleSheet = null;
+                bHtml = null;
 
                 //Short HTML path based on the input...
                 string strAskedFilePath = SavedFilePath;
@@ -383,19 +383,19 @@ namespace HtmlWriter2
         /// <returns></returns>
         internal string CreateNewFileIsFileExistAlready(string p_strFilePath)
         {
-            string p_strDestinationFilePath = string.Empty;
-            string p_strFileName = string.Empty;
-            string p_strExtension = string.Empty;
+            string strFolderPath = string.Empty;
+            string strFileName = string.Empty;
+            string strExtension = string.Empty;
             int fileNumber = 1;
             try
             {
-                p_strFileName = Path.GetFileNameWithoutExtension(p_strFilePath);
-                p_strDestinationFilePath = Path.GetDirectoryName(p_strFilePath);
-                p_strExtension = Path.GetExtension(p_strFilePath);
+                strFileName = Path.GetFileNameWithoutExtension(p_strFilePath);
+                strFolderPath = Path.GetDirectoryName(p_strFilePath);
+                strExtension = Path.GetExtension(p_strFilePath);
 
                 while (File.Exists(p_strFilePath))
                 {
-                    p_strFilePath = p_strDestinationFilePath + "\\" + p_strFileName + "(" + fileNumber++ + ")" + p_strExtension;
+                    p_strFilePath = strFolderPath + "\\" + strFileName + "(" + fileNumber++ + ")" + strExtension;
                 }
             }
             catch (Exception)

@@ -109,16 +109,16 @@ namespace HtmlWriter2
             byte[] tempBuffer = null;
             FileStream fs = null;
             bool isDestinationFilePathChanged = false;
-            string tempfileOrigianlSourcePath = null;
+            string sanitizedFileName = null;
             string tempFileName = null;
             Random r = new Random();
             tempFileName = p_Params.TempStorageFolderPath + System.IO.Path.DirectorySeparatorChar + r.Next() + Message.FileExtension;
             try
             {
 
-                tempfileOrigianlSourcePath = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                sanitizedFileName = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
 
-                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + tempfileOrigianlSourcePath + Message.FileExtension;
+                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + sanitizedFileName + Message.FileExtension;
                 TaskItem t = (TaskItem)p_Params.objGenericMsgItem;
 
                 builder = new StringBuilder();
