@@ -130,7 +130,7 @@ namespace HtmlWriter2
             try
             {
                 if (p_objFolder == null)
-                    Message.ObjLogger.Error(CLASS_NAME + "->" + FuncName + " :: " + Message.ErrMsg_FoderObject_Is_Null);
+                    Message.ObjLogger.Error(CLASS_NAME + "->" + FuncName + " :: " + Message.ErrMsg_FolderObject_Is_Null);
                 else
                 {
                     try
@@ -306,8 +306,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.mail":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -331,8 +330,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.appointmentitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -356,8 +354,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.contactitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + "\\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -380,8 +377,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.journalitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + @"\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -405,8 +401,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.noteitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + @"\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -430,8 +425,7 @@ namespace HtmlWriter2
                 case "torteza.sysmessagingitems.taskitem":
                     if (p_Params != null && !String.IsNullOrEmpty(p_Params.DestinationFolderPath))
                     {
-                        bool filename = string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension);
-                        if (!filename)
+                        if (!string.IsNullOrEmpty(p_Params.DestinationFileNameWithoutExtension))
                         {
                             TempDestinedPath = p_Params.DestinationFolderPath.TrimEnd('\\') + @"\" + p_Params.DestinationFileNameWithoutExtension + Message.FileExtension;
                         }
@@ -478,21 +472,21 @@ namespace HtmlWriter2
         public override TORTEZA.Writer.IWriter CreateInstance(TORTEZA.Writer.SysWriterCommon.CreateWriterParams p_objCreateParam)
         {
             String FuncName = "CreateInstance";
-            HtmlWriter2 MessageManagerObj = null;
+            HtmlWriter2 HtmlManagerObj = null;
             try
             {
-                MessageManagerObj = new HtmlManager(p_objCreateParam.p_strPath);
+                HtmlManagerObj = new HtmlManager(p_objCreateParam.p_strPath);
             }
             catch (Exception ex)
             {
-                Message.ObjLogger.Error("HTMLWriter2Factory->" + FuncName + " :: " + ex.Message);
+                Message.ObjLogger.Error(CLASS_NAME + "->" + FuncName + " :: " + ex.Message);
                 Message.ObjLogger.Error("StackTrace :: " + ex.StackTrace);
             }
             finally
             {
                 p_objCreateParam = null;
             }
-            return MessageManagerObj;
+            return HtmlManagerObj;
         }
     }
 }

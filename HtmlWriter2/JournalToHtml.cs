@@ -125,7 +125,7 @@ namespace HtmlWriter2
             SavedFilePath = null;
             FileNameChanged = false;
 
-            string destFilePath = null;
+            string destFileName = null;
             StringBuilder sbr = null;
             byte[] buffer = null;         
             FileStream fs = null;            
@@ -133,19 +133,19 @@ namespace HtmlWriter2
 
 
             Random objRandom = new Random();
-            string randomFilePath = p_Params.TempStorageFolderPath + System.IO.Path.DirectorySeparatorChar + objRandom.Next() + ".html";
+            string randomFilePath = p_Params.TempStorageFolderPath + System.IO.Path.DirectorySeparatorChar + objRandom.Next() + Message.FileExtension;
 
             try
             {
-                destFilePath = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
-                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + destFilePath + ".html";
+                destFileName = RemoveInvalidCharsFromFileName(p_Params.DestinationFileNameWithoutExtension);
+                SavedFilePath = p_Params.DestinationFolderPath.TrimEnd(new char[] { '\\' }) + @"\" + destFileName + Message.FileExtension;
 
 
                 JournalItem objJournal = (JournalItem)p_Params.objGenericMsgItem;
 
                 sbr = new StringBuilder();
 
-                PropertyInfo[] myPropInfo = ((TORTEZA.SysMessagingItems.JournalItem)objJournal).GetType().GetProperties();
+                PropertyInfo[] myPropInfo = objJournal.GetType().GetProperties();
 
                 sbr.Append("<html><font face=\"Courier New,Arial\" size=4>");
                 sbr.Append("<h1 align ='center'>" + System.Net.WebUtility.HtmlEncode(objJournal.Subject) + "</h1>");
@@ -162,7 +162,7 @@ namespace HtmlWriter2
                         string propName = propInfo.Name;
                         if ((!propName.Contains("_ID")) && (!propName.Contains("RTF")) && (!propName.Contains("ICSPath")) && (!propName.Contains("Attachments")))
                         {
-                            object propValue = ((TORTEZA.SysMessagingItems.JournalItem)objJournal).GetType().GetProperty(propName).GetValue((TORTEZA.SysMessagingItems.JournalItem)objJournal, null);
+                            object propValue = objJournal.GetType().GetProperty(propName).GetValue(objJournal, null);
                             if (!string.IsNullOrEmpty(propName) && (propValue != null))
                                 AppendProperty(propName, ref sbr, propValue.ToString());
                         }
