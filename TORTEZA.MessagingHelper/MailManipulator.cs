@@ -36,7 +36,7 @@ namespace TORTEZA.MessagingHelper
 
 
         #region EVENTS
-        public event AttachmentFound1 eGetAttachment;
+        public event AttachmentFound eGetAttachment;
         #endregion EVENTS
 
         private List<String> MD5PropertyList = null;

@@ -74,5 +74,5 @@ namespace TORTEZA.SysMessagingItems
     /// <summary>
     /// Raised with each attachment that a mail conversion finds.
     /// </summary>
-    public delegate void AttachmentFound1(Attachment p_objAttachment);
+    public delegate void AttachmentFound(Attachment p_objAttachment);
 }
