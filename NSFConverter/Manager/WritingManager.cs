@@ -1017,31 +1017,30 @@ namespace NSFConverter.Manager
 
             iCalCalendarTimeZone.TZID = p_objAppointment.TimeZone;
 
-            DateTime dt1 = p_objAppointment.CreationTime;
             evt.Created = new DDay.iCal.iCalDateTime(p_objAppointment.CreationTime);
 
-            DateTime l_dt2 = p_objAppointment.Start;
+            DateTime l_dtStart = p_objAppointment.Start;
             
             int iYear = 0; int iMonth = 0; int iDay = 0; int iHour = 0, iMinute = 0, iSecond = 0;
-            iYear = l_dt2.Date.Year;
-            iMonth = l_dt2.Date.Month;
-            iDay = l_dt2.Date.Day;
-            iHour = l_dt2.Hour;
-            iMinute = l_dt2.Minute;
-            iSecond = l_dt2.Second;
+            iYear = l_dtStart.Date.Year;
+            iMonth = l_dtStart.Date.Month;
+            iDay = l_dtStart.Date.Day;
+            iHour = l_dtStart.Hour;
+            iMinute = l_dtStart.Minute;
+            iSecond = l_dtStart.Second;
 
             evt.Start = new DDay.iCal.iCalDateTime(iYear, iMonth, iDay, iHour, iMinute, iSecond);
 
-            DateTime l_dt3 = p_objAppointment.End;
+            DateTime l_dtEnd = p_objAppointment.End;
 
             iYear = 0; iMonth = 0; iDay = 0; iHour = 0; iMinute = 0;
             iSecond = 0;
-            iYear = l_dt3.Date.Year;
-            iMonth = l_dt3.Date.Month;
-            iDay = l_dt3.Date.Day;
-            iHour = l_dt3.Hour;
-            iMinute = l_dt3.Minute;
-            iSecond = l_dt3.Second;
+            iYear = l_dtEnd.Date.Year;
+            iMonth = l_dtEnd.Date.Month;
+            iDay = l_dtEnd.Date.Day;
+            iHour = l_dtEnd.Hour;
+            iMinute = l_dtEnd.Minute;
+            iSecond = l_dtEnd.Second;
 
             evt.End = new DDay.iCal.iCalDateTime(iYear, iMonth, iDay, iHour, iMinute, iSecond);
 
